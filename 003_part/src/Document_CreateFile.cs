@@ -13,7 +13,7 @@ using System.Web.Configuration;
 /// <summary>
 ///创建文件的部分页面
 /// </summary>
-public class Document_CreateFile : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
+public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
     /// <summary>
     /// Head1 control.

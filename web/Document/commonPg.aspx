@@ -1,0 +1,2 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Document_commonPg" %>
+<html><head><title></title></head><body><form id="form1" runat="server"></form></body></html>
