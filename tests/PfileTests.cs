@@ -218,7 +218,7 @@ public class PfileTests
         b.Post("Button3");
         Assert.Contains("请选择文件分类", b.Html);
 
-        b.PostBack("TreeView1", "s1");
+        b.PostBack("TreeView1", "sel|0");
         Assert.Equal("文件类别", b.Fields().First(f => f.Key.EndsWith("txtTreeName")).Value);
         b.PostBack("chk_fileno", "", "chk_fileno", "on");
         b.Post("Button3", "TextBox9", "DOC-1", "saveway", "Radio1", "dpdfilestate", "temp");

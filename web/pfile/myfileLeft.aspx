@@ -13,7 +13,7 @@
   <ajax:AccordionPane ID="AccordionPane2" runat="server">
     <h4>共享文件</h4>
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
-      <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" AppendDataBoundItems="true" OnTextChanged="DropDownList1_TextChanged">
+      <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" AppendDataBoundItems="true" OnSelectedIndexChanged="DropDownList1_TextChanged">
         <asp:ListItem Value="" Text="" />
       </asp:DropDownList>
       <asp:GridView ID="grid_shared" runat="server" AutoGenerateColumns="false" ShowHeader="false">
@@ -21,7 +21,7 @@
           <asp:HyperLinkField DataTextField="folderName" DataNavigateUrlFields="folderid" DataNavigateUrlFormatString="myshare.aspx?id={0}" Target="homeRight" />
         </Columns>
       </asp:GridView>
-      <asp:SqlDataSource ID="SqlDataSource1" runat="server" ProviderName="System.Data.SqlClient" />
+      <asp:SqlDataSource ID="SqlDataSource1" runat="server" ProviderName="System.Data.SqlClient" EnableViewState="false" />
     </ContentTemplate></asp:UpdatePanel>
   </ajax:AccordionPane>
   <ajax:AccordionPane ID="AccordionPane3" runat="server">

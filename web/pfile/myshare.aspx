@@ -20,6 +20,7 @@
     </asp:TemplateField>
   </Columns>
 </asp:GridView>
-<asp:SqlDataSource ID="SqlDataSource1" runat="server" ProviderName="System.Data.SqlClient" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server" ProviderName="System.Data.SqlClient" EnableViewState="false" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"
+    SelectCommand="select id, fileno,fname,folderno,ftype,bytes,cdate from Pfile where 1=0" />
 </form>
 </body></html>

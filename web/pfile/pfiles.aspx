@@ -36,7 +36,7 @@
 </asp:GridView>
 </asp:Panel>
 <asp:Label ID="Label4" runat="server" />
-<asp:SqlDataSource ID="SqlDataSource1" runat="server" ProviderName="System.Data.SqlClient" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server" ProviderName="System.Data.SqlClient" EnableViewState="false" />
 </form>
 </body>
 </html>

@@ -15,7 +15,7 @@
   </Columns>
 </asp:GridView>
 <asp:Panel ID="Panel1" runat="server" Visible="false">
-  部门: <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnTextChanged="DropDownList1_TextChanged" />
+  部门: <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1_TextChanged" />
   <asp:GridView ID="GridView3" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false" AllowPaging="true" PageSize="50" OnPageIndexChanging="GridView3_PageIndexChanging">
     <Columns>
       <asp:TemplateField>
@@ -32,6 +32,7 @@
   <asp:ImageButton ID="ImageButton1" runat="server" AlternateText="关闭" OnClick="ImageButton1_Click" />
 </asp:Panel>
 <asp:SqlDataSource ID="SqlDataSource1" runat="server" ProviderName="System.Data.SqlClient" />
-<asp:SqlDataSource ID="SqlDataSource2" runat="server" ProviderName="System.Data.SqlClient" />
+<asp:SqlDataSource ID="SqlDataSource2" runat="server" ProviderName="System.Data.SqlClient" EnableViewState="false" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"
+    SelectCommand="select Uname,Uid,dept,loginid,duty from vtUser where 1=0" />
 </form>
 </body></html>
