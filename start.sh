@@ -15,7 +15,7 @@ stop() { kill "${pids[@]}" 2>/dev/null; wait 2>/dev/null; }
 trap stop EXIT
 trap 'exit 130' INT TERM
 
-dotnet stubs/SqlServer/bin/SqlServerStandIn.dll --port 14330 --db "$RUN/vtpdm.db" --schema db/vtpdm.sql >"$RUN/logs/sql.log" 2>&1 &
+dotnet stubs/SqlServer/bin/SqlServerStandIn.dll --port 14330 --db "$RUN/vtpdm.db" --schema db/vtpdm.sql --name vtonepdm >"$RUN/logs/sql.log" 2>&1 &
 pids+=($!)
 /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -u vtftp -P vtftp -d "$RUN/ftp" -w >"$RUN/logs/ftp.log" 2>&1 &
 pids+=($!)
