@@ -18,6 +18,8 @@ public class DbTests
         Assert.True(id > 0);
         Assert.True(LDBcon.checkexit("select id from notice where id=" + id));
         Assert.False(LDBcon.checkexit("select id from notice where id=-1"));
+        // text compares as SQL Server's does: case and trailing blanks ignored
+        Assert.True(LDBcon.checkexit("select id from notice where theme='DB-Helper-Test  '"));
         Assert.Equal("", LDBcon.comClassRetStr("select theme from notice where id=-1", "theme"));
         var table = BelveTia.getSelectLike("select id, theme from notice where id=" + id);
         Assert.Equal(typeof(int), table.Columns["id"].DataType);

@@ -47,6 +47,8 @@ static class Program
         using (var cmd = c.CreateCommand()) { cmd.CommandText = "PRAGMA journal_mode=WAL; PRAGMA busy_timeout=30000"; cmd.ExecuteNonQuery(); }
         c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), isDeterministic: false);
         c.CreateFunction("len", (string s) => s == null ? (long?)null : s.TrimEnd(' ').Length);
+        // text compares as SQL Server's default collation: case-insensitive, trailing blanks ignored
+        c.CreateCollation("SQLSERVER", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
         c.CreateFunction("charindex", (string a, string b) => a == null || b == null ? (long?)null : b.IndexOf(a, StringComparison.OrdinalIgnoreCase) + 1);
         return c;
     }

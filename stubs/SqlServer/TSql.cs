@@ -257,7 +257,7 @@ static class TSql
     }
 
     /// <summary>CREATE TABLE: keeps each column's SQL Server type as its declared type (parentheses as '_': nvarchar_50,
-    /// decimal_18_2) for result typing, IDENTITY(1,1) becomes INTEGER PRIMARY KEY AUTOINCREMENT, text columns compare NOCASE.</summary>
+    /// decimal_18_2) for result typing, IDENTITY(1,1) becomes INTEGER PRIMARY KEY AUTOINCREMENT, text columns compare as SQL Server does.</summary>
     static string CreateTable(Stmt s)
     {
         var T = s.T.Where(t => t.Kind != K.Space).ToList();
@@ -289,7 +289,7 @@ static class TSql
             if (k < d.Count && d[k].P("(")) { var args = new List<string>(); for (k++; k < d.Count && !d[k].P(")"); k++) if (!d[k].P(",")) args.Add(d[k].Text.ToLowerInvariant()); k++; type += "_" + string.Join("_", args); }
             bool isId = d[0].Text == identity;
             sb.Append(isId ? "integer PRIMARY KEY AUTOINCREMENT" : type);
-            if (IsTextType(type)) sb.Append(" COLLATE NOCASE");
+            if (IsTextType(type)) sb.Append(" COLLATE SQLSERVER");
             for (; k < d.Count; k++)
             {
                 var t = d[k];
