@@ -1,0 +1,5 @@
+public partial class SystemManagement_DataDictionary
+{
+    protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    protected global::System.Web.UI.WebControls.DataList DataList1;
+}

@@ -1,0 +1,46 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="SystemManagement_updatefmqx" %>
+<html>
+<head><title>类别权限</title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<asp:Label ID="lbl_state" runat="server" />
+类别：<asp:Label ID="Label3" runat="server" />(<asp:Label ID="Label9" runat="server" />)
+<asp:SqlDataSource ID="SqlDataSource4" runat="server" />
+<asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate>
+<asp:GridView ID="GridView4" runat="server" AutoGenerateColumns="false" DataSourceID="SqlDataSource4">
+<Columns>
+<asp:TemplateField HeaderText="编号"><ItemTemplate><asp:Label ID="Label2" runat="server" Text='<%# Eval("id") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="角色"><ItemTemplate><%# Getjs(Eval("roleid")) %></ItemTemplate></asp:TemplateField>
+<asp:BoundField DataField="treeid" HeaderText="类别" />
+<asp:BoundField DataField="roleid" HeaderText="角色编号" />
+<asp:TemplateField HeaderText="reads"><ItemTemplate><asp:CheckBox ID="CheckBox1" runat="server" Checked='<%# Convert.ToString(Eval("reads")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="adds"><ItemTemplate><asp:CheckBox ID="CheckBox2" runat="server" Checked='<%# Convert.ToString(Eval("adds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="download"><ItemTemplate><asp:CheckBox ID="CheckBox3" runat="server" Checked='<%# Convert.ToString(Eval("download")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="deletes"><ItemTemplate><asp:CheckBox ID="CheckBox7" runat="server" Checked='<%# Convert.ToString(Eval("deletes")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="lends"><ItemTemplate><asp:CheckBox ID="CheckBox8" runat="server" Checked='<%# Convert.ToString(Eval("lends")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="prints"><ItemTemplate><asp:CheckBox ID="CheckBox9" runat="server" Checked='<%# Convert.ToString(Eval("prints")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attris"><ItemTemplate><asp:CheckBox ID="CheckBox10" runat="server" Checked='<%# Convert.ToString(Eval("attris")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attAdds"><ItemTemplate><asp:CheckBox ID="attAdds" runat="server" Checked='<%# Convert.ToString(Eval("attAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attReads"><ItemTemplate><asp:CheckBox ID="attReads" runat="server" Checked='<%# Convert.ToString(Eval("attReads")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attdownload"><ItemTemplate><asp:CheckBox ID="attDownload" runat="server" Checked='<%# Convert.ToString(Eval("attdownload")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attPrints"><ItemTemplate><asp:CheckBox ID="attPrints" runat="server" Checked='<%# Convert.ToString(Eval("attPrints")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attDels"><ItemTemplate><asp:CheckBox ID="attDels" runat="server" Checked='<%# Convert.ToString(Eval("attDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verAdds"><ItemTemplate><asp:CheckBox ID="verAdds" runat="server" Checked='<%# Convert.ToString(Eval("verAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verReads"><ItemTemplate><asp:CheckBox ID="verReads" runat="server" Checked='<%# Convert.ToString(Eval("verReads")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verdownload"><ItemTemplate><asp:CheckBox ID="CheckBox5" runat="server" Checked='<%# Convert.ToString(Eval("verdownload")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verPrints"><ItemTemplate><asp:CheckBox ID="verPrints" runat="server" Checked='<%# Convert.ToString(Eval("verPrints")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verDels"><ItemTemplate><asp:CheckBox ID="verDels" runat="server" Checked='<%# Convert.ToString(Eval("verDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="relatedAdds"><ItemTemplate><asp:CheckBox ID="relatedAdds" runat="server" Checked='<%# Convert.ToString(Eval("relatedAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="relatedDels"><ItemTemplate><asp:CheckBox ID="relatedDels" runat="server" Checked='<%# Convert.ToString(Eval("relatedDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="mapAdds"><ItemTemplate><asp:CheckBox ID="mapAdds" runat="server" Checked='<%# Convert.ToString(Eval("mapAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="mapDels"><ItemTemplate><asp:CheckBox ID="mapDels" runat="server" Checked='<%# Convert.ToString(Eval("mapDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="editOffice"><ItemTemplate><asp:CheckBox ID="chk_editOffice" runat="server" Checked='<%# Convert.ToString(Eval("editOffice")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+</Columns>
+</asp:GridView>
+<asp:Button ID="Button5" runat="server" Text="保存" OnClick="Button5_Click" />
+<asp:Label ID="Label4" runat="server" ForeColor="Red" />
+</ContentTemplate></asp:UpdatePanel>
+</form>
+</body>
+</html>
