@@ -34,7 +34,7 @@ public partial class SystemManagement_filePic : System.Web.UI.Page
             string[] files = Directory.GetFiles(Server.MapPath(ppath));
             foreach (string f in files)
             {
-                fname = f.Substring(f.LastIndexOf('\\') + 1);
+                fname = Path.GetFileName(f);
                 if (fname.ToLower() != "thumbs.db")
                     ht.Add((object)fname, (object)(ppath + fname));//显示文件名
             }
