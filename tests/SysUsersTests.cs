@@ -111,7 +111,7 @@ public class SysUsersTests
         b.Post("btn_save", "txt_rolename", "sys1审核", "chk_sysMgt", "on");
         Assert.Contains("保存成功！", b.Html);
         int id = RoleId("sys1审核");
-        Assert.Equal("1", Str("select sysMgt from vtRole where roleid=" + id, "sysMgt"));
+        Assert.Equal("True", Str("select sysMgt from vtRole where roleid=" + id, "sysMgt"));
         b.Get(Sys + "addRole.aspx").Post("btn_save", "txt_rolename", "sys1审核");
         Assert.Contains("角色名称已经存在！", b.Html);
 
@@ -119,8 +119,8 @@ public class SysUsersTests
         Assert.Contains("value=\"sys1审核\"", b.Html);
         b.Post("btn_save", "txt_rolename", "sys1复核", "chk_sysMgt", null, "chk_ftpMgt", "on");
         Assert.Equal("sys1复核", Str("select rolename from vtRole where roleid=" + id, "rolename"));
-        Assert.Equal("0", Str("select sysMgt from vtRole where roleid=" + id, "sysMgt"));
-        Assert.Equal("1", Str("select ftpMgt from vtRole where roleid=" + id, "ftpMgt"));
+        Assert.Equal("False", Str("select sysMgt from vtRole where roleid=" + id, "sysMgt"));
+        Assert.Equal("True", Str("select ftpMgt from vtRole where roleid=" + id, "ftpMgt"));
 
         LDBcon.executeQry("insert into vtfile_power (roleid,treeid,reads) values (" + id + "," + RootTree() + ",1)");
         b.Get(Sys + "SettingRole.aspx");
@@ -168,12 +168,12 @@ public class SysUsersTests
         b.Post("Button1", "chk_reads", "on", "chk_verPrints", "on");
         Assert.Contains("操作成功！", b.Html);
         string row = "select * from vtfile_power where roleid=" + role + " and treeid=" + tree;
-        Assert.Equal("1", Str(row, "reads"));
-        Assert.Equal("1", Str(row, "verPrints"));
-        Assert.Equal("0", Str(row, "adds"));
+        Assert.Equal("True", Str(row, "reads"));
+        Assert.Equal("True", Str(row, "verPrints"));
+        Assert.Equal("False", Str(row, "adds"));
         b.Post("Button1", "chk_reads", null, "chk_adds", "on");
-        Assert.Equal("0", Str(row, "reads"));
-        Assert.Equal("1", Str(row, "adds"));
+        Assert.Equal("False", Str(row, "reads"));
+        Assert.Equal("True", Str(row, "adds"));
         Assert.Equal(1, LDBcon.comClassRetInt("select count(*) as n from vtfile_power where roleid=" + role + " and treeid=" + tree, "n"));
     }
 
@@ -193,11 +193,11 @@ public class SysUsersTests
         b.Post("Button5", prefix + "CheckBox1", "on", prefix + "CheckBox2", null, prefix + "CheckBox5", "on", prefix + "verPrints", null, prefix + "chk_editOffice", "on");
         Assert.Contains("成功更新数据！", b.Html);
         string row = "select * from vtfile_power where id=" + id;
-        Assert.Equal("1", Str(row, "reads"));
-        Assert.Equal("0", Str(row, "adds"));
-        Assert.Equal("1", Str(row, "verdownload"));
-        Assert.Equal("0", Str(row, "verPrints"));
-        Assert.Equal("1", Str(row, "editOffice"));
+        Assert.Equal("True", Str(row, "reads"));
+        Assert.Equal("False", Str(row, "adds"));
+        Assert.Equal("True", Str(row, "verdownload"));
+        Assert.Equal("False", Str(row, "verPrints"));
+        Assert.Equal("True", Str(row, "editOffice"));
     }
 
     [Fact]
@@ -270,7 +270,7 @@ public class SysUsersTests
         b.PostBack("dpd_yes", "", "dpd_yes", "1");
         b.Post("btn_save", "txt_name", "sys1日期", "dpd_zd", "date2");
         Assert.Equal("日期", Str("select ntype from user_adds where vtfile_name='date2'", "ntype"));
-        Assert.Equal("1", Str("select drop_yes from user_adds where vtfile_name='date2'", "drop_yes"));
+        Assert.Equal("True", Str("select drop_yes from user_adds where vtfile_name='date2'", "drop_yes"));
 
         string id = Str("select id from user_adds where vtfile_name='nvarchar7'", "id");
         b.Get(Sys + "userAdds.aspx");

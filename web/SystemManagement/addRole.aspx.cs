@@ -38,12 +38,12 @@ public partial class SystemManagement_addRole : System.Web.UI.Page
                     {
                         txt_rolename.Text = dr["rolename"].ToString().Trim();
                         roleType = dr["roleType"].ToString().Trim();
-                        chk_sys.Checked = dr["sys"].ToString() == "1";
-                        chk_sysMgt.Checked = dr["sysMgt"].ToString() == "1";
-                        chk_folderMgt.Checked = dr["folderMgt"].ToString() == "1";
-                        chk_ftpMgt.Checked = dr["ftpMgt"].ToString() == "1";
-                        chk_userRoleMgt.Checked = dr["userRoleMgt"].ToString() == "1";
-                        chk_othersMgt.Checked = dr["othersMgt"].ToString() == "1";
+                        chk_sys.Checked = dr["sys"].Equals(true);
+                        chk_sysMgt.Checked = dr["sysMgt"].Equals(true);
+                        chk_folderMgt.Checked = dr["folderMgt"].Equals(true);
+                        chk_ftpMgt.Checked = dr["ftpMgt"].Equals(true);
+                        chk_userRoleMgt.Checked = dr["userRoleMgt"].Equals(true);
+                        chk_othersMgt.Checked = dr["othersMgt"].Equals(true);
                     }
                     dr.Close();
                 }

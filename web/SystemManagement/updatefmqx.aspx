@@ -14,28 +14,28 @@
 <asp:TemplateField HeaderText="角色"><ItemTemplate><%# Getjs(Eval("roleid")) %></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="treeid" HeaderText="类别" />
 <asp:BoundField DataField="roleid" HeaderText="角色编号" />
-<asp:TemplateField HeaderText="reads"><ItemTemplate><asp:CheckBox ID="CheckBox1" runat="server" Checked='<%# Convert.ToString(Eval("reads")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="adds"><ItemTemplate><asp:CheckBox ID="CheckBox2" runat="server" Checked='<%# Convert.ToString(Eval("adds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="download"><ItemTemplate><asp:CheckBox ID="CheckBox3" runat="server" Checked='<%# Convert.ToString(Eval("download")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="deletes"><ItemTemplate><asp:CheckBox ID="CheckBox7" runat="server" Checked='<%# Convert.ToString(Eval("deletes")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="lends"><ItemTemplate><asp:CheckBox ID="CheckBox8" runat="server" Checked='<%# Convert.ToString(Eval("lends")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="prints"><ItemTemplate><asp:CheckBox ID="CheckBox9" runat="server" Checked='<%# Convert.ToString(Eval("prints")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="attris"><ItemTemplate><asp:CheckBox ID="CheckBox10" runat="server" Checked='<%# Convert.ToString(Eval("attris")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="attAdds"><ItemTemplate><asp:CheckBox ID="attAdds" runat="server" Checked='<%# Convert.ToString(Eval("attAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="attReads"><ItemTemplate><asp:CheckBox ID="attReads" runat="server" Checked='<%# Convert.ToString(Eval("attReads")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="attdownload"><ItemTemplate><asp:CheckBox ID="attDownload" runat="server" Checked='<%# Convert.ToString(Eval("attdownload")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="attPrints"><ItemTemplate><asp:CheckBox ID="attPrints" runat="server" Checked='<%# Convert.ToString(Eval("attPrints")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="attDels"><ItemTemplate><asp:CheckBox ID="attDels" runat="server" Checked='<%# Convert.ToString(Eval("attDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="verAdds"><ItemTemplate><asp:CheckBox ID="verAdds" runat="server" Checked='<%# Convert.ToString(Eval("verAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="verReads"><ItemTemplate><asp:CheckBox ID="verReads" runat="server" Checked='<%# Convert.ToString(Eval("verReads")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="verdownload"><ItemTemplate><asp:CheckBox ID="CheckBox5" runat="server" Checked='<%# Convert.ToString(Eval("verdownload")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="verPrints"><ItemTemplate><asp:CheckBox ID="verPrints" runat="server" Checked='<%# Convert.ToString(Eval("verPrints")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="verDels"><ItemTemplate><asp:CheckBox ID="verDels" runat="server" Checked='<%# Convert.ToString(Eval("verDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="relatedAdds"><ItemTemplate><asp:CheckBox ID="relatedAdds" runat="server" Checked='<%# Convert.ToString(Eval("relatedAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="relatedDels"><ItemTemplate><asp:CheckBox ID="relatedDels" runat="server" Checked='<%# Convert.ToString(Eval("relatedDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="mapAdds"><ItemTemplate><asp:CheckBox ID="mapAdds" runat="server" Checked='<%# Convert.ToString(Eval("mapAdds")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="mapDels"><ItemTemplate><asp:CheckBox ID="mapDels" runat="server" Checked='<%# Convert.ToString(Eval("mapDels")) == "1" %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="editOffice"><ItemTemplate><asp:CheckBox ID="chk_editOffice" runat="server" Checked='<%# Convert.ToString(Eval("editOffice")) == "1" %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="reads"><ItemTemplate><asp:CheckBox ID="CheckBox1" runat="server" Checked='<%# Eval("reads").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="adds"><ItemTemplate><asp:CheckBox ID="CheckBox2" runat="server" Checked='<%# Eval("adds").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="download"><ItemTemplate><asp:CheckBox ID="CheckBox3" runat="server" Checked='<%# Eval("download").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="deletes"><ItemTemplate><asp:CheckBox ID="CheckBox7" runat="server" Checked='<%# Eval("deletes").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="lends"><ItemTemplate><asp:CheckBox ID="CheckBox8" runat="server" Checked='<%# Eval("lends").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="prints"><ItemTemplate><asp:CheckBox ID="CheckBox9" runat="server" Checked='<%# Eval("prints").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attris"><ItemTemplate><asp:CheckBox ID="CheckBox10" runat="server" Checked='<%# Eval("attris").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attAdds"><ItemTemplate><asp:CheckBox ID="attAdds" runat="server" Checked='<%# Eval("attAdds").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attReads"><ItemTemplate><asp:CheckBox ID="attReads" runat="server" Checked='<%# Eval("attReads").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attdownload"><ItemTemplate><asp:CheckBox ID="attDownload" runat="server" Checked='<%# Eval("attdownload").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attPrints"><ItemTemplate><asp:CheckBox ID="attPrints" runat="server" Checked='<%# Eval("attPrints").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="attDels"><ItemTemplate><asp:CheckBox ID="attDels" runat="server" Checked='<%# Eval("attDels").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verAdds"><ItemTemplate><asp:CheckBox ID="verAdds" runat="server" Checked='<%# Eval("verAdds").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verReads"><ItemTemplate><asp:CheckBox ID="verReads" runat="server" Checked='<%# Eval("verReads").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verdownload"><ItemTemplate><asp:CheckBox ID="CheckBox5" runat="server" Checked='<%# Eval("verdownload").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verPrints"><ItemTemplate><asp:CheckBox ID="verPrints" runat="server" Checked='<%# Eval("verPrints").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="verDels"><ItemTemplate><asp:CheckBox ID="verDels" runat="server" Checked='<%# Eval("verDels").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="relatedAdds"><ItemTemplate><asp:CheckBox ID="relatedAdds" runat="server" Checked='<%# Eval("relatedAdds").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="relatedDels"><ItemTemplate><asp:CheckBox ID="relatedDels" runat="server" Checked='<%# Eval("relatedDels").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="mapAdds"><ItemTemplate><asp:CheckBox ID="mapAdds" runat="server" Checked='<%# Eval("mapAdds").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="mapDels"><ItemTemplate><asp:CheckBox ID="mapDels" runat="server" Checked='<%# Eval("mapDels").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="editOffice"><ItemTemplate><asp:CheckBox ID="chk_editOffice" runat="server" Checked='<%# Eval("editOffice").Equals(true) %>' /></ItemTemplate></asp:TemplateField>
 </Columns>
 </asp:GridView>
 <asp:Button ID="Button5" runat="server" Text="保存" OnClick="Button5_Click" />
