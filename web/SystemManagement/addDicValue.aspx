@@ -8,7 +8,7 @@
 对应<asp:DropDownList ID="drop_mapDataName" runat="server" AutoPostBack="true" OnSelectedIndexChanged="drop_mapDataName_SelectedIndexChanged" />
 <asp:DropDownList ID="drop_mapNameValue" runat="server" />
 <asp:Button ID="Button3" runat="server" Text="添加" OnClick="Button3_Click" />
-<asp:SqlDataSource ID="SqlDataSource1" runat="server" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>" />
 <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" OnRowEditing="GridView1_RowEditing" OnRowCancelingEdit="GridView1_RowCancelingEdit" OnRowUpdating="GridView1_RowUpdating" OnRowDataBound="GridView1_RowDataBound" OnSelectedIndexChanged="GridView1_SelectedIndexChanged">
 <Columns>
 <asp:TemplateField HeaderText="编号"><ItemTemplate><asp:Label ID="Label1" runat="server" Text='<%# Eval("id") %>' /></ItemTemplate></asp:TemplateField>

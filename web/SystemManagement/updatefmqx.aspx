@@ -6,7 +6,7 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:Label ID="lbl_state" runat="server" />
 类别：<asp:Label ID="Label3" runat="server" />(<asp:Label ID="Label9" runat="server" />)
-<asp:SqlDataSource ID="SqlDataSource4" runat="server" />
+<asp:SqlDataSource ID="SqlDataSource4" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>" />
 <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate>
 <asp:GridView ID="GridView4" runat="server" AutoGenerateColumns="false" DataSourceID="SqlDataSource4">
 <Columns>
