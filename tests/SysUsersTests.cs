@@ -38,7 +38,7 @@ public class SysUsersTests
     {
         int at = b.Html.IndexOf(marker);
         Assert.True(at >= 0, marker + " not on the page");
-        return Regex.Match(b.Html.Substring(at), "name=\"([^\"]*\\$" + control + ")\"").Groups[1].Value;
+        return Regex.Match(b.Html.Substring(at), "name=\"((?:[^\"]*\\$)?" + control + ")\"").Groups[1].Value;
     }
 
     // The label control's span showing text, as a marker for the controls of its row.
@@ -70,7 +70,7 @@ public class SysUsersTests
         Assert.Contains("updateUsers.aspx?id=" + admin, b.Html);
         string del = NameAfter(b, "updateUsers.aspx?id=" + admin, "ImageButton5");
         string tag = Regex.Match(b.Html, "<input[^>]*name=\"" + Regex.Escape(del) + "\"[^>]*>").Value;
-        Assert.Contains("disabled", tag);
+        Assert.Contains("aspNetDisabled", tag);
         Assert.Contains("试用版不允许删除用户", tag);
         ClickImage(b, NameAfter(b, "<form", "ImageButton3"));
         Assert.Contains("登陆名", b.Html);
@@ -99,7 +99,7 @@ public class SysUsersTests
         Assert.Equal("5551234", Str("select phone from vtUser where uid=" + uid, "phone"));
         b.Get(Sys + "updateUsers.aspx?id=" + uid).Post("Button1au", "txtpassword", "");
         Assert.Equal("new1", DESHelper.DecryptDES(Str("select password from vtUser where uid=" + uid, "password"), LDBcon.crppwd));
-        Assert.Contains("disabled", Regex.Match(b.Get(Sys + "updateUsers.aspx?id=" + UserId("admin")).Html, "<select[^>]*dropdRole[^>]*>").Value);
+        Assert.Contains("系统管理员角色不能修改", Regex.Match(b.Get(Sys + "updateUsers.aspx?id=" + UserId("admin")).Html, "<select[^>]*dropdRole[^>]*>").Value);
     }
 
     [Fact]
@@ -127,6 +127,9 @@ public class SysUsersTests
         Assert.Contains("sys1复核", b.Html);
         b.PostBack(LinkAfter(b, Span(b, "lbl_roleid", id.ToString()), "lb_edit"));
         Assert.Contains("updateRole.aspx?id=" + id, b.Html);
+        ClickImage(b.Get(Sys + "SettingRole.aspx"), "ImageButton3");
+        Assert.Contains("角色名称", b.Html);
+        Assert.Contains("sys1复核", b.Html);
         b.Get(Sys + "SettingRole.aspx");
         ClickImage(b, NameAfter(b, "addRoleQX.aspx?id=" + id, "LinkButton2"));
         Assert.False(LDBcon.checkexit("select roleid from vtRole where roleid=" + id));
@@ -164,7 +167,8 @@ public class SysUsersTests
         Assert.Contains("sys1权限", b.Html);
         b.Post("Button1");
         Assert.Contains("请选择文件分类！", b.Html);
-        b.PostBack("TreeView1", "s" + tree);
+        b.PostBack("TreeView1", Regex.Match(WebUtility.HtmlDecode(b.Html), "__doPostBack\\('TreeView1','([^']*)'").Groups[1].Value);
+        Assert.Contains("value=\"" + tree + "\"", b.Html);
         b.Post("Button1", "chk_reads", "on", "chk_verPrints", "on");
         Assert.Contains("操作成功！", b.Html);
         string row = "select * from vtfile_power where roleid=" + role + " and treeid=" + tree;
