@@ -1,5 +1,11 @@
 <%@ Page Language="C#" %>
 <% if (Session["loginid"] == null) { Response.Redirect("relogin.aspx"); } %>
+<script runat="server">
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (Session["loginid"] != null) LDBcon.getftp(ftpTree, "select * from ftp", 1, "creatFtpDir", "homeRight");
+    }
+</script>
 <html>
 <body>
 <b>系统管理</b><br />
@@ -13,7 +19,7 @@
 <a href="SystemManagement/setFtype.aspx" target="homeRight">文件类型</a><br />
 <a href="SystemManagement/filePic.aspx" target="homeRight">文件图标</a><br />
 <a href="SystemManagement/sysFtp.aspx" target="homeRight">FTP服务器</a><br />
-<a href="SystemManagement/creatFtpDir.aspx" target="homeRight">FTP目录</a><br />
+FTP目录<form runat="server"><asp:TreeView ID="ftpTree" runat="server" /></form>
 <a href="SystemManagement/SystemSettings.aspx" target="homeRight">系统设置</a><br />
 <a href="SystemManagement/NoticeManagement.aspx" target="homeRight">公告管理</a><br />
 <a href="SystemManagement/LogManagement.aspx" target="homeRight">系统日志</a><br />
@@ -21,6 +27,6 @@
 <a href="SystemManagement/returnLentFile.aspx" target="homeRight">借阅记录</a><br />
 <a href="SystemManagement/data_backup.aspx" target="homeRight">数据备份</a><br />
 <a href="SystemManagement/sysInitial.aspx" target="homeRight">系统初始化</a><br />
-<a href="SystemManagement/fileTransfer.aspx" target="homeRight">文档转移</a><br />
+<a href="SystemManagement/fileTransfer.aspx?treeid=" target="homeRight">文档转移</a><br />
 </body>
 </html>

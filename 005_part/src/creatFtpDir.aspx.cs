@@ -22,6 +22,19 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
 
+        if (Session["loginID"] != null)
+        {
+            loginid = Session["loginid"].ToString();
+            ftpid = Convert.ToInt32(Request["id"].ToString());
+
+            string ftpPath = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpid, "ftpPath");
+            //取ftp根路径
+            string ftppath = sysftp.getFtppathRoot(ftpPath);
+
+            ftpUser = LDBcon.comClassRetStr("select ftplogin from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftplogin");
+            ftpPassWord = LDBcon.comClassRetStr("select ftppwd from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftppwd");
+            rootftpname = LDBcon.comClassRetStr("select ftpname from ftplogin where ftppath='" + ftppath.Replace("'", "''") + "'", "ftpname");
+        }
         if (!IsPostBack)
         {
             if (Session["loginID"] == null)
@@ -37,17 +50,6 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
             {
                 Response.Redirect("../NoAuthority.aspx");
             }
-
-            loginid = Session["loginid"].ToString();
-            ftpid = Convert.ToInt32(Request["id"].ToString());
-
-            string ftpPath = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpid, "ftpPath");
-            //取ftp根路径
-            string ftppath = sysftp.getFtppathRoot(ftpPath);
-
-            ftpUser = LDBcon.comClassRetStr("select ftplogin from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftplogin");
-            ftpPassWord = LDBcon.comClassRetStr("select ftppwd from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftppwd");
-            rootftpname = LDBcon.comClassRetStr("select ftpname from ftplogin where ftppath='" + ftppath.Replace("'", "''") + "'", "ftpname");
 
             showText();
 

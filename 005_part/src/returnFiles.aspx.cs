@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
-using Scripting;
 public partial class SystemManagement_returnFiles : System.Web.UI.Page , System.Web.SessionState.IRequiresSessionState
 {
     protected HtmlHead Head1;
