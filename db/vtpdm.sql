@@ -509,3 +509,5 @@ INSERT INTO dataDic (dataname, datadescription) VALUES (N'职务', N'职务名�
 INSERT INTO dataDic (dataname, datadescription) VALUES (N'公司代码', N'公司的文件编号代码');
 INSERT INTO dataDic (dataname, datadescription) VALUES (N'部门代码', N'部门的文件编号代码');
 INSERT INTO dataDic (dataname, datadescription) VALUES (N'文件发送组别', N'文件发送组');
+-- 005_part: system management, part 2
+INSERT INTO ftp (ftpName, fatherid, ftpPath, cloginid, tops) VALUES (N'ftp根目录', 0, N'ftp://127.0.0.1:2121/', N'admin', 1);

@@ -214,7 +214,7 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
 
         //角色是否可以删除文件夹
         int roleid = LDBcon.comClassRetInt("select roleid from vtUser where loginid='" + Session["loginid"].ToString().Replace("'", "''") + "'", "roleid");
-        if (!LDBcon.checkexit("select ftpMgt from vtrole where ftpMgt=1 and roleid=" + roleid))
+        if (LDBcon.checkexit("select ftpMgt from vtrole where ftpMgt=1 and roleid=" + roleid))
         {
             ftpMgt = true;
         }
@@ -231,8 +231,8 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
                 ftpiddd = GridView1.Rows[i].FindControl("Label1") as Label;
                 sqlftppat = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpiddd.Text.Trim(), "ftpPath").Trim();
 
-                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) == "0" &&
-                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") == "0") ||
+                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) != "0" ||
+                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") != "0") ||
                     ftpMgt == false)
                 {
                     ImageButton ImageButton2 = GridView1.Rows[i].FindControl("ImageButton2") as ImageButton;
@@ -263,8 +263,8 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
                 ftpiddd = GridView2.Rows[i].FindControl("Label1") as Label;
                 sqlftppat = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpiddd.Text.Trim(), "ftpPath").Trim();
 
-                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) == "0" &&
-                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") == "0"))
+                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) != "0" ||
+                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") != "0"))
                 {
                     ImageButton ImageButton3 = GridView2.Rows[i].FindControl("ImageButton3") as ImageButton;
 
