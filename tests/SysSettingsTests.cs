@@ -26,6 +26,11 @@ public class SysSettingsTests
         return Regex.Match(scope, "name=\"([^\"]*" + Regex.Escape(idEnd) + ")\"").Groups[1].Value;
     }
 
+    static string Label(Browser b, string id)
+    {
+        return WebUtility(Regex.Match(b.Html, "<span id=\"" + id + "\"[^>]*>(.*?)</span>", RegexOptions.Singleline).Groups[1].Value);
+    }
+
     /// <summary>Clicks an ImageButton (posts name.x and name.y).</summary>
     static Browser Click(Browser b, string fullName, params string[] nameValues)
     {
@@ -239,7 +244,7 @@ public class SysSettingsTests
         Assert.Equal("15", Str("select b_days from b_data", "b_days"));
 
         b.Post("btn_backup");
-        Assert.Contains("手工备份数据成功", b.Html);
+        Assert.Equal("提示：手工备份数据成功！", Label(b, "lbl_state"));
         string day = Path.Combine(target, DateTime.Now.ToString("yyyyMMdd"));
         var copy = Directory.GetFiles(Path.Combine(day, "database")).Single();
         Assert.StartsWith("SQLite format 3", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(copy), 0, 15));

@@ -125,8 +125,8 @@ public partial class SystemManagement_data_backup : System.Web.UI.Page
         SqlCommand mycmd = null;
 
         string strq = "";
-        string ftp = Server.MapPath("~\\ftpFiles") + "\\";
-        string folder = Server.MapPath("~\\folderFiles")+"\\";
+        string ftp = Server.MapPath("~/ftpFiles") + "\\";
+        string folder = Server.MapPath("~/folderFiles")+"\\";
 
         int autoBk;
         if (Radio1.Checked == true)

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="SystemManagement_AddNotice" %>
+<%@ Page Language="C#" AutoEventWireup="true" ValidateRequest="false" Inherits="SystemManagement_AddNotice" %>
 <%@ Register Assembly="FredCK.FCKeditorV2" Namespace="FredCK.FCKeditorV2" TagPrefix="FCKeditorV2" %>
 <html>
 <head id="Head1" runat="server"><title>公告</title></head>

@@ -5,7 +5,7 @@
 <form id="form1" runat="server">
 当前类别：<asp:Label ID="lbl_treename" runat="server" />
 <asp:CheckBox ID="CheckBox2" runat="server" Text="全选" AutoPostBack="true" OnCheckedChanged="CheckBox2_CheckedChanged" />
-<asp:SqlDataSource ID="SqlDataSource1" runat="server" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server"><SelectParameters><asp:Parameter Name="treeid" /></SelectParameters></asp:SqlDataSource>
 <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" AllowPaging="true" PageSize="20" OnPageIndexChanging="GridView1_PageIndexChanging">
   <Columns>
     <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chk_id" runat="server" ValidationGroup='<%# Eval("id") %>' /></ItemTemplate></asp:TemplateField>
