@@ -1,0 +1,4 @@
+public partial class SystemManagement_myMailleft
+{
+    protected global::AjaxControlToolkit.Accordion Accordion1;
+}

@@ -1,0 +1,11 @@
+public partial class pInfo_mailBox
+{
+    protected global::System.Web.UI.WebControls.TextBox TextBox1;
+    protected global::System.Web.UI.WebControls.TextBox TextBox2;
+    protected global::System.Web.UI.WebControls.TextBox TextBox3;
+    protected global::System.Web.UI.WebControls.TextBox TextBox4;
+    protected global::System.Web.UI.WebControls.TextBox TextBox5;
+    protected global::System.Web.UI.WebControls.Button Button2;
+    protected global::System.Web.UI.WebControls.Button Button1;
+    protected global::System.Web.UI.WebControls.Label Label1;
+}
