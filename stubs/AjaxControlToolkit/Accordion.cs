@@ -1,87 +1,41 @@
-// Stand-in for the AjaxControlToolkit Accordion and AccordionPane server controls: plain
-// containers. Each pane renders its Header and Content templates; the pane at SelectedIndex
-// is marked as the open one. No client-side script.
-using System.Collections.Generic;
-using System.ComponentModel;
+// Stand-in for AjaxControlToolkit's Accordion and AccordionPane (not served by any registry):
+// plain server-side containers. Each pane renders as a div holding its child controls; the pane
+// at SelectedIndex is marked open (class "accordionSelected"), the others closed.
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
 namespace AjaxControlToolkit
 {
-    [ParseChildren(true), PersistChildren(false)]
-    public class Accordion : WebControl, INamingContainer
+    [ParseChildren(false), PersistChildren(true)]
+    public class Accordion : WebControl
     {
-        readonly List<AccordionPane> panes = new List<AccordionPane>();
-
         public Accordion() : base(HtmlTextWriterTag.Div) { }
-
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public List<AccordionPane> Panes { get { return panes; } }
 
         public int SelectedIndex
         {
-            get { return ViewState["SelectedIndex"] == null ? 0 : (int)ViewState["SelectedIndex"]; }
+            get { object o = ViewState["SelectedIndex"]; return o == null ? 0 : (int)o; }
             set { ViewState["SelectedIndex"] = value; }
-        }
-
-        protected override void CreateChildControls()
-        {
-            foreach (AccordionPane pane in panes) Controls.Add(pane);
-        }
-
-        protected override void OnInit(System.EventArgs e)
-        {
-            base.OnInit(e);
-            EnsureChildControls();
         }
 
         protected override void RenderContents(HtmlTextWriter writer)
         {
-            for (int i = 0; i < panes.Count; i++)
+            int i = 0;
+            foreach (Control c in Controls)
             {
-                panes[i].Selected = i == SelectedIndex;
-                panes[i].RenderControl(writer);
+                AccordionPane pane = c as AccordionPane;
+                if (pane != null)
+                {
+                    pane.CssClass = i == SelectedIndex ? "accordionSelected" : "accordionClosed";
+                    i++;
+                }
+                c.RenderControl(writer);
             }
         }
     }
 
-    [ParseChildren(true), PersistChildren(false)]
+    [ParseChildren(false), PersistChildren(true)]
     public class AccordionPane : WebControl
     {
-        readonly Control header = new Control();
-        readonly Control content = new Control();
-
         public AccordionPane() : base(HtmlTextWriterTag.Div) { }
-
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateInstance(TemplateInstance.Single), Browsable(false)]
-        public ITemplate Header { get; set; }
-
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateInstance(TemplateInstance.Single), Browsable(false)]
-        public ITemplate Content { get; set; }
-
-        internal bool Selected;
-
-        protected override void CreateChildControls()
-        {
-            if (Header != null) Header.InstantiateIn(header);
-            if (Content != null) Content.InstantiateIn(content);
-            Controls.Add(header);
-            Controls.Add(content);
-        }
-
-        protected override void OnInit(System.EventArgs e)
-        {
-            base.OnInit(e);
-            EnsureChildControls();
-        }
-
-        protected override void RenderContents(HtmlTextWriter writer)
-        {
-            writer.Write(Selected ? "<div class=\"accordionHeaderSelected\">" : "<div class=\"accordionHeader\">");
-            header.RenderControl(writer);
-            writer.Write("</div><div class=\"accordionContent\">");
-            content.RenderControl(writer);
-            writer.Write("</div>");
-        }
     }
 }

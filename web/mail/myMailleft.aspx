@@ -5,24 +5,22 @@
 <body>
 <form id="form1" runat="server">
 <ajaxToolkit:Accordion ID="Accordion1" runat="server">
-<Panes>
 <ajaxToolkit:AccordionPane ID="AccordionPane1" runat="server">
-<Header>收件箱</Header>
-<Content><a href="receiveMail.aspx" target="homeRight">收件箱</a> 未读 <%= getRead() %> 已读 <%= getUnread() %></Content>
+<h4>收件箱</h4>
+<a href="receiveMail.aspx" target="homeRight">收件箱</a> 未读 <%= getRead() %> 已读 <%= getUnread() %>
 </ajaxToolkit:AccordionPane>
 <ajaxToolkit:AccordionPane ID="AccordionPane2" runat="server">
-<Header>写邮件</Header>
-<Content><a href="writeMail.aspx" target="homeRight">写邮件</a></Content>
+<h4>写邮件</h4>
+<a href="writeMail.aspx" target="homeRight">写邮件</a>
 </ajaxToolkit:AccordionPane>
 <ajaxToolkit:AccordionPane ID="AccordionPane3" runat="server">
-<Header>待办</Header>
-<Content><a href="toDo.aspx" target="homeRight">待办</a> <%= getToDo() %></Content>
+<h4>待办</h4>
+<a href="toDo.aspx" target="homeRight">待办</a> <%= getToDo() %>
 </ajaxToolkit:AccordionPane>
 <ajaxToolkit:AccordionPane ID="AccordionPane4" runat="server">
-<Header>回收站</Header>
-<Content><a href="dustbin.aspx" target="homeRight">回收站</a> <%= getBin() %></Content>
+<h4>回收站</h4>
+<a href="dustbin.aspx" target="homeRight">回收站</a> <%= getBin() %>
 </ajaxToolkit:AccordionPane>
-</Panes>
 </ajaxToolkit:Accordion>
 </form>
 </body>
