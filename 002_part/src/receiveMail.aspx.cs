@@ -207,9 +207,9 @@ public partial class SystemManagement_receiveMail : System.Web.UI.Page
                 objSqlCommand = new SqlCommand("delete from msg where id =" + mids[i], conn);
                 objSqlCommand.ExecuteNonQuery();
 
-                if (attid != "" && LDBcon.GetIdentity("select count(*) from msg where addId=" + attid) == "")
+                if (attid != "" && LDBcon.GetIdentity("select count(*) from msg where attId=" + attid) == "0")
                 {
-                    objSqlCommand = new SqlCommand("delete from msgAttachs where id =" + mids[i], conn);
+                    objSqlCommand = new SqlCommand("delete from msgAttachs where id =" + attid, conn);
                     objSqlCommand.ExecuteNonQuery();
                 }
 
