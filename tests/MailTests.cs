@@ -185,7 +185,7 @@ public class MailTests
         Assert.Contains("紧急", b.Html);
         Assert.Contains("note.txt", b.Html);
         Assert.Equal(true, MailDb.Scalar("select reads from msg where id=@p0", id));
-        string link = System.Net.WebUtility.HtmlDecode(Regex.Match(b.Html, "href=\"(QXSWJ[^\"]*)\">下载").Groups[1].Value);
+        string link = System.Net.WebUtility.HtmlDecode(Regex.Match(b.Html, "href='(QXSWJ[^']*)'>下载").Groups[1].Value);
         Assert.Contains("hz=txt", link);
         Assert.Equal(Attachment, b.Download(link));
     }

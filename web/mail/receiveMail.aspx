@@ -4,7 +4,7 @@
 <body>
 <form id="form1" runat="server">
 共 <asp:Label ID="Label1" runat="server" /> 封，未读 <asp:Label ID="Label2" runat="server" /> 封
-<asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnTextChanged="DropDownList1_TextChanged">
+<asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1_TextChanged">
 <asp:ListItem Value="0" Text="未读" />
 <asp:ListItem Value="1" Text="已读" />
 </asp:DropDownList>
