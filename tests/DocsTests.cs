@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>Document pages (004): category tree, list, search, export, add, open, properties, delete.</summary>
+[Collection("site")]
+public class DocsTests
+{
+    readonly SiteFixture site;
+    public DocsTests(SiteFixture site) { this.site = site; }
+
+    /// <summary>The fresh install's root category (fatherTreeName='K0').</summary>
+    public static int RootTree { get { return LDBcon.comClassRetInt("select treeid from vttree where fatherTreeName='K0'", "treeid"); } }
+
+    /// <summary>
+    /// Adds one document through Document/CreateFile.aspx as a user does: ticks 手工编号 (chk_fileno) and types
+    /// the number, picks the checker and approver in the chooser (btn_checker/btn_approver, tick the user,
+    /// btn_set), ticks the denied users, then uploads the file with 保存方式 (database, ftp, folder) and
+    /// 文件状态 (临时文件, 待审核文件, 待批准文件, 待发送文件) and clicks 创建 (Button3).
+    /// Returns the new vtfile id. treeid 0 means the root category.
+    /// </summary>
+    public static int AddDocument(Browser b, string fileno, string fileName = "doc.txt", byte[] content = null,
+        string saveWay = "database", string state = "临时文件", string checker = null, string approver = null,
+        int treeid = 0, params string[] deniedUsers)
+    {
+        b.Get("/Document/CreateFile.aspx?treeid=" + (treeid == 0 ? RootTree : treeid));
+        b.PostBack("chk_fileno", "", "chk_fileno", "on");
+        if (checker != null) ChooseUser(b, "btn_checker", checker);
+        if (approver != null) ChooseUser(b, "btn_approver", approver);
+        var fields = new System.Collections.Generic.List<string> { "TextBox9", fileno, "saveway", saveWay, "dpdfilestate", state };
+        foreach (string u in deniedUsers) { fields.Add(CheckBoxFor(b, "CheckBox1", u)); fields.Add("on"); }
+        b.Upload("Button3", "FileUpload1", fileName, content ?? Encoding.UTF8.GetBytes("content of " + fileno), fields.ToArray());
+        Assert.Contains("文件成功创建", b.Html);
+        return LDBcon.comClassRetInt("select id from vtfile where fileno='" + fileno.Replace("'", "''") + "'", "id");
+    }
+
+    /// <summary>Opens the checker/approver chooser with button, ticks loginid, and sets it (btn_set).</summary>
+    public static void ChooseUser(Browser b, string button, string loginid)
+    {
+        b.Post(button);
+        string box = CheckBoxFor(b, "chk_selectUser", loginid);
+        b.PostBack(box, "", box, "on");
+        b.Post("btn_set");
+    }
+
+    /// <summary>The posted name of the DataList check box (id) whose tooltip is loginid.</summary>
+    public static string CheckBoxFor(Browser b, string id, string loginid)
+    {
+        var m = Regex.Match(b.Html, "title=\"" + Regex.Escape(loginid) + "\"[^>]*>\\s*<input[^>]*name=\"([^\"]*" + id + ")\"");
+        Assert.True(m.Success, "no " + id + " for " + loginid);
+        return m.Groups[1].Value;
+    }
+
+    /// <summary>Adds a user as addUser.aspx's insert does (the licence check keeps that page from adding users here).</summary>
+    public static void AddUser(string loginid, string dept = "")
+    {
+        if (LDBcon.checkexit("select loginid from vtUser where loginid='" + loginid + "'")) return;
+        LDBcon.executeQry("insert into vtUser (loginid, password, workno, roleid, roleName, uname, dept, state, approverYes, pspace) values ('"
+            + loginid + "','" + DESHelper.EncryptDES("pw", LDBcon.crppwd) + "','" + loginid + "',1,'db_owner','" + loginid + "名','" + dept + "',1,1,100)");
+    }
+
+    /// <summary>Clicks an image button (posts name.x and name.y as a browser does).</summary>
+    static Browser ClickImage(Browser b, string name)
+    {
+        var fields = b.Fields();
+        string full = Regex.Match(b.Html, "name=\"([^\"]*" + Regex.Escape(name) + ")\"").Groups[1].Value;
+        fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(full + ".x", "1"));
+        fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(full + ".y", "1"));
+        return b.PostFields(fields);
+    }
+
+    static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
+
+    [Fact]
+    public void BrowseByCategorySearchAndExport()
+    {
+        var b = Browser.Login();
+        Assert.Contains("Document/docListLeft.aspx", b.Get("/topMenu.aspx").Html);
+        b.Get("/Document/docListLeft.aspx");
+        Assert.Contains("docList.aspx?id=" + RootTree, b.Html);
+        AddDocument(b, "BR-001", "browse.txt");
+        b.Get("/Document/docList.aspx?id=" + RootTree);
+        Assert.Contains("BR-001", b.Html);
+        Assert.Contains("docpage2.aspx?id=", b.Html);
+
+        ClickImage(b, "ImageButton1");
+        b.Post("btnSubmit", "dpdKeywords", "fname", "txtKeyword", "brow");
+        Assert.Contains("查询结果", b.Html);
+        Assert.Contains("BR-001", b.Html);
+
+        ClickImage(b, "imgBtn_toexcel");
+        Assert.Contains("<td", b.Html);
+        Assert.Contains("BR-001", b.Html);
+        Assert.DoesNotContain("__VIEWSTATE", b.Html);
+    }
+
+    [Fact]
+    public void AddDocumentWithCheckerDeniedUserAndNotification()
+    {
+        AddUser("dchk");
+        AddUser("ddeny");
+        var b = Browser.Login();
+        byte[] body = Encoding.UTF8.GetBytes("第一版内容");
+        int id = AddDocument(b, "AD-001", "plan.txt", body, "database", "待审核文件", "dchk", null, 0, "ddeny");
+
+        Assert.Equal("plan", Str("select fname from vtfile where id=" + id, "fname"));
+        Assert.Equal("待审核文件", Str("select filestate from vtfile where id=" + id, "filestate"));
+        Assert.Equal("dchk", Str("select checker from vtfile where id=" + id, "checker"));
+        Assert.Equal("txt", Str("select ftype from vtfile where id=" + id, "ftype"));
+        Assert.Equal("database", Str("select saveWay from vtfile where id=" + id, "saveWay"));
+        Assert.Equal("待审", Str("select state from toapproveFile where fileno='AD-001' and leaderid='dchk'", "state"));
+        Assert.Equal("ddeny", Str("select forbidLoginid from noRightFile where fileno='AD-001'", "forbidLoginid"));
+        Assert.Equal("文件审核通知", Str("select topic from msg where receiverid='dchk'", "topic"));
+        b.Get("/Document/openDoc.aspx?from=vtfile&id=" + id);
+        Assert.Equal(body, File.ReadAllBytes(Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt")));
+    }
+
+    [Fact]
+    public void AddRefusesMissingNumberMissingCheckerAndDuplicateNumber()
+    {
+        var b = Browser.Login();
+        b.Get("/Document/CreateFile.aspx?treeid=" + RootTree);
+        b.Upload("Button3", "FileUpload1", "x.txt", new byte[] { 1 });
+        Assert.Contains("请输入文件编号", b.Html);
+
+        b.PostBack("chk_fileno", "", "chk_fileno", "on");
+        b.Upload("Button3", "FileUpload1", "x.txt", new byte[] { 1 }, "TextBox9", "RF-001", "dpdfilestate", "待审核文件");
+        Assert.Contains("请选择审核人", b.Html);
+        Assert.False(LDBcon.checkexit("select id from vtfile where fileno='RF-001'"));
+
+        AddDocument(b, "RF-002");
+        b.Get("/Document/CreateFile.aspx?treeid=" + RootTree);
+        b.PostBack("chk_fileno", "", "chk_fileno", "on");
+        b.Upload("Button3", "FileUpload1", "y.txt", new byte[] { 2 }, "TextBox9", "RF-002", "dpdfilestate", "临时文件");
+        Assert.Contains("文件编号已存在", b.Html);
+        Assert.Equal(1, LDBcon.comClassRetInt("select count(*) as n from vtfile where fileno='RF-002'", "n"));
+    }
+
+    [Fact]
+    public void OpenDocumentSavedInFolderAndOnFtp()
+    {
+        // the FTP server registered as the default one, with the SQL of sysFtp.aspx
+        if (!LDBcon.checkexit("select ftpname from ftplogin where ftpDefault=1"))
+        {
+            LDBcon.executeQry("insert into ftplogin (ftpname,ftppath,ftplogin,ftppwd,cdate,cloginid,ftpDefault) values ('local','ftp://127.0.0.1:2121','vtftp','vtftp','" + DateTime.Now.Date + "','admin',1)");
+            LDBcon.executeQry("update vttree set ftppath='ftp://127.0.0.1:2121/ftpFiles',fpath='../folderFiles' where fatherTreeName='K0'");
+        }
+        Directory.CreateDirectory(Path.Combine(site.FtpRoot, "ftpFiles"));
+        Directory.CreateDirectory(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles"));
+        var b = Browser.Login();
+        string copy = Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt");
+        foreach (string way in new[] { "folder", "ftp" })
+        {
+            byte[] body = Encoding.UTF8.GetBytes("saved by " + way);
+            int id = AddDocument(b, "OP-" + way, way + ".txt", body, way);
+            Assert.Equal("/OP-" + way + "-" + way + ".txt", Str("select " + (way == "ftp" ? "ftppath" : "fpath") + " as p from vtfile where id=" + id, "p"));
+            b.Get("/Document/openDoc.aspx?from=vtfile&id=" + id);
+            Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());
+            Assert.Equal(body, File.ReadAllBytes(copy));
+        }
+        Assert.True(File.Exists(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles/OP-folder-folder.txt")));
+        // the FTP copy is stored encrypted
+        byte[] onFtp = File.ReadAllBytes(Path.Combine(site.FtpRoot, "ftpFiles/OP-ftp-ftp.txt"));
+        Assert.DoesNotContain("saved by ftp", Encoding.UTF8.GetString(onFtp));
+    }
+
+    [Fact]
+    public void EditPropertiesAndSendTemporaryDocumentIntoApproval()
+    {
+        AddUser("echk");
+        var b = Browser.Login();
+        int id = AddDocument(b, "ED-001");
+        b.Get("/Document/changeDocP.aspx?id=" + id);
+        Assert.Contains("ED-001", b.Html);
+        b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿");
+        Assert.Contains("没有设置文件审核人", b.Html);
+        Assert.Equal("临时文件", Str("select filestate from vtfile where id=" + id, "filestate"));
+
+        ChooseUser(b, "btn_checker", "echk");
+        b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿", "txbkeyword", "计划");
+        Assert.Contains("文件属性修改成功", b.Html);
+        Assert.Equal("待审核文件", Str("select filestate from vtfile where id=" + id, "filestate"));
+        Assert.Equal("第二稿", Str("select note from vtfile where id=" + id, "note"));
+        Assert.Equal("计划", Str("select keywords from vtfile where id=" + id, "keywords"));
+        Assert.Equal("待审", Str("select state from toapproveFile where fileno='ED-001' and leaderid='echk'", "state"));
+        Assert.Equal("文件审核通知", Str("select topic from msg where receiverid='echk'", "topic"));
+    }
+
+    [Fact]
+    public void DeleteTemporaryAndArchivedDocumentsButNotOnesInApproval()
+    {
+        AddUser("xchk");
+        var b = Browser.Login();
+        int temp = AddDocument(b, "DL-001");
+        int archived = AddDocument(b, "DL-002");
+        LDBcon.executeQry("update vtFile set fileState='已归档文件' where id=" + archived);
+        int pending = AddDocument(b, "DL-003", state: "待审核文件", checker: "xchk");
+        b.Get("/Document/docList.aspx?id=" + RootTree);
+        Assert.Null(DeleteButton(b, pending));
+        foreach (int id in new[] { temp, archived })
+        {
+            ClickImage(b, DeleteButton(b, id));
+            Assert.False(LDBcon.checkexit("select id from vtfile where id=" + id));
+        }
+        Assert.True(LDBcon.checkexit("select id from vtfile where id=" + pending));
+        Assert.True(LDBcon.checkexit("select logid from vtLog where logContent like '%DL-002%'"));
+    }
+
+    /// <summary>The name of the list row's delete button for document id, or null when the row has none.</summary>
+    static string DeleteButton(Browser b, int id)
+    {
+        var m = Regex.Match(b.Html, ">" + id + "</span><input[^>]*name=\"([^\"]*ImageButton5)\"");
+        return m.Success ? m.Groups[1].Value : null;
+    }
+}
