@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Document_CreateFile" %>
 <html>
-<head><title>添加文件</title></head>
+<head runat="server"><title>添加文件</title></head>
 <body>
 <form id="form1" runat="server">
 <asp:Menu ID="Menu1" runat="server" Orientation="Horizontal" OnMenuItemClick="Menu1_MenuItemClick">

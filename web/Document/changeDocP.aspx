@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Document_changeDocP" %>
 <html>
-<head><title>修改文件属性</title></head>
+<head runat="server"><title>修改文件属性</title></head>
 <body>
 <form id="form1" runat="server">
 <asp:Menu ID="Menu1" runat="server" Orientation="Horizontal" OnMenuItemClick="Menu1_MenuItemClick">
