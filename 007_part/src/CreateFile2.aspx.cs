@@ -12,7 +12,7 @@ using System.Web.Configuration;
 using System.IO.Ports;
 using System.Data.SqlClient;
 
-public partial class Document_CreateFile : System.Web.UI.Page
+public partial class myApp_CreateFile2 : System.Web.UI.Page
 {
     protected string nvarchar1 = "";
     protected string nvarchar2 = "";
