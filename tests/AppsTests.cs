@@ -115,4 +115,133 @@ public class AppsTests
         Assert.False(LDBcon.checkexit("select id from lentFile where id=" + lent));
         Assert.True(LDBcon.checkexit("select logid from vtLog where logContent like '%LD-001%'"));
     }
+
+    [Fact]
+    public void AskToModifyAndOnceApprovedUploadTheNewVersion()
+    {
+        AddUser("modu");
+        Archived(Browser.Login(), "MD-001");
+        var b = Browser.Login("modu", "pw");
+        Assert.Contains("updateApp.aspx?id=" + Root, b.Get("/myApp/appleft.aspx").Html);
+        b.Get("/myApp/updateApp.aspx?id=" + Root);
+        b.Post("Button1");
+        Assert.Contains("请选择要申请修改的文件", b.Html);
+        b.Post("Button1", InRow(b, "MD-001", "chk_id"), "on", "TextBox1", "改错字");
+        Assert.Contains("成功提交:1 份", b.Html);
+        string app = Str("select id from fileApp where fileno='MD-001' and lenderid='modu' and lenderState='修改'", "id");
+        Assert.Equal("待批", Str("select state from fileApp where id=" + app, "state"));
+        Assert.Equal("admin", Str("select approverid from fileApp where id=" + app, "approverid"));
+
+        b.Get("/myApp/toUpdate.aspx");
+        InRow(b, "MD-001", "ImageButton2");
+        Assert.DoesNotContain("sx(" + app + ")", b.Html);
+
+        // approved as toApprovedUpdate.aspx does
+        LDBcon.executeQry("update fileApp set state='同意',adate='" + DateTime.Now + "',leaderReason='同意修改' where id=" + app);
+        LDBcon.executeQry("update vtfile set filestate='待修改文件' where fileno='MD-001'");
+        b.Get("/myApp/toUpdate.aspx");
+        Assert.Contains("sx(" + app + ")", b.Html);
+        Assert.Contains("同意修改", b.Get("/myApp/checkLeaderWords.aspx?id=" + app + "&type=1").Html);
+
+        b.Get("/myApp/updateVer.aspx?id=" + app);
+        Assert.Contains("value=\"MD-001\"", b.Html);
+        byte[] v2 = Encoding.UTF8.GetBytes("second version");
+        b.Upload("Button1", "File1", "doc.txt", v2, "TextBox3", "2.0", "TxtMemo", "第二版");
+        Assert.Contains("文件改版成功", b.Html);
+        Assert.Equal("2.0", Str("select version from vtfile where fileno='MD-001'", "version"));
+        Assert.Equal("完成", Str("select state from fileApp where id=" + app, "state"));
+        Assert.Equal("第二版", Str("select memo from oldversion where fileno='MD-001'", "memo"));
+        Assert.Equal("待审核文件", Str("select filestate from vtfile where fileno='MD-001'", "filestate"));
+        Assert.Equal("待审", Str("select state from toapproveFile where fileno='MD-001' and leaderid='admin'", "state"));
+        Assert.Equal(v2, Fileupload.SqlBlobToFileByte("MD-001"));
+    }
+
+    [Fact]
+    public void NewVersionNeedsTheRequesterANewVersionNumberAndTheSameFileName()
+    {
+        AddUser("modv");
+        Archived(Browser.Login(), "MD-002");
+        LDBcon.executeQry("insert into fileApp (fileno,fname,lenderid,approverid,state,lenderState) values ('MD-002','doc','modv','admin','同意','修改')");
+        string app = Str("select id from fileApp where fileno='MD-002'", "id");
+        Assert.Contains("您没有文件修改权限", Browser.Login().Get("/myApp/updateVer.aspx?id=" + app).Html);
+
+        var b = Browser.Login("modv", "pw").Get("/myApp/updateVer.aspx?id=" + app);
+        b.Upload("Button1", "File1", "doc.txt", new byte[] { 1 }, "TextBox3", "");
+        Assert.Contains("请输入新版本号", b.Html);
+        b.Upload("Button1", "File1", "other.txt", new byte[] { 1 }, "TextBox3", "2.0");
+        Assert.Contains("文件名称不相符", b.Html);
+        Assert.Equal("同意", Str("select state from fileApp where id=" + app, "state"));
+    }
+
+    [Fact]
+    public void AskToDestroyWithdrawAndOnceApprovedCarryItOut()
+    {
+        AddUser("delu");
+        Archived(Browser.Login(), "DS-001");
+        var b = Browser.Login("delu", "pw");
+        Assert.Contains("toDel.aspx?id=" + Root, b.Get("/myApp/appleft.aspx").Html);
+        b.Get("/myApp/toDel.aspx?id=" + Root);
+        b.Post("Button1", InRow(b, "DS-001", "chk_id"), "on");
+        string app = Str("select id from fileApp where fileno='DS-001' and lenderState='销毁'", "id");
+        Assert.Equal("待批", Str("select state from fileApp where id=" + app, "state"));
+
+        // a pending request can be given up, not carried out
+        b.Get("/myApp/toDelete.aspx");
+        Assert.DoesNotContain("LinkButton2", b.Html);
+        ClickImage(b, InRow(b, "DS-001", "ImageButton2"));
+        File.WriteAllText("/tmp/apps-dbg.html", b.Html);
+        Assert.Contains("删除记录操作成功", b.Html);
+        Assert.False(LDBcon.checkexit("select id from fileApp where id=" + app));
+
+        b.Get("/myApp/toDel.aspx?id=" + Root);
+        b.Post("Button1", InRow(b, "DS-001", "chk_id"), "on");
+        app = Str("select id from fileApp where fileno='DS-001' and lenderState='销毁'", "id");
+        // approved as toApproveDelete.aspx does
+        LDBcon.executeQry("update fileApp set state='同意',adate='" + DateTime.Now + "',leaderReason='可以销毁' where id=" + app);
+        LDBcon.executeQry("update vtfile set filestate='待销毁文件' where fileno='DS-001'");
+        b.Get("/myApp/toDelete.aspx");
+        b.PostBack(LinkInRow(b, "DS-001", "LinkButton2"));
+        Assert.Contains("销毁操作成功", b.Html);
+        Assert.Equal("已销毁文件", Str("select filestate from vtfile where fileno='DS-001'", "filestate"));
+        Assert.Equal("True", Str("select del from vtfile where fileno='DS-001'", "del"));
+        Assert.Equal("完成", Str("select state from fileApp where id=" + app, "state"));
+        Assert.Contains("完成 1", b.Get("/myApp/appleft.aspx").Html);
+    }
+
+    [Fact]
+    public void RejectedDocumentsAreListedResubmittedOrDeleted()
+    {
+        AddUser("rju");
+        var b = Browser.Login("rju", "pw");
+        foreach (string no in new[] { "RJ-001", "RJ-002" })
+        {
+            DocsTests.AddDocument(b, no, state: "待审核文件", checker: "admin", approver: "admin");
+            // rejected as toCheck.aspx does
+            LDBcon.executeQry("update vtFile set fileState='审批未通过' where fileno='" + no + "'");
+            LDBcon.executeQry("update toapprovefile set state='审核退回', leaderword='请补充" + no + "', udate='" + DateTime.Now + "' where fileno='" + no + "'");
+        }
+        b.Get("/myApp/notApproved.aspx");
+        Assert.Contains("请补充RJ-001", b.Html);
+        Assert.Contains("请补充RJ-002", b.Html);
+        Assert.Contains("退回的文件</a> 2", b.Get("/myApp/appleft.aspx").Html);
+
+        string ta = Str("select id from toapproveFile where fileno='RJ-001'", "id");
+        Assert.Contains("文件状态错误或没有修改权限", Browser.Login().Get("/myApp/CreateFile2.aspx?id=" + ta).Html);
+        b.Get("/myApp/CreateFile2.aspx?id=" + ta);
+        Assert.Contains("value=\"RJ-001\"", b.Html);
+        byte[] v2 = Encoding.UTF8.GetBytes("补充后的内容");
+        b.Upload("Button3", "File1", "doc.txt", v2, "dpdfilestate", "待审核文件", "txt_note", "已补充");
+        Assert.Contains("文件重新提交成功", b.Html);
+        Assert.Equal("待审核文件", Str("select filestate from vtfile where fileno='RJ-001'", "filestate"));
+        Assert.Equal("已补充", Str("select note from vtfile where fileno='RJ-001'", "note"));
+        Assert.Equal("待审", Str("select state from toapproveFile where fileno='RJ-001'", "state"));
+        Assert.Equal(v2, Fileupload.SqlBlobToFileByte("RJ-001"));
+
+        b.Get("/myApp/notApproved.aspx");
+        Assert.DoesNotContain("RJ-001", b.Html);
+        ClickImage(b, InRow(b, "RJ-002", "ImageButton2"));
+        Assert.Contains("删除记录操作成功", b.Html);
+        Assert.False(LDBcon.checkexit("select id from vtfile where fileno='RJ-002'"));
+        Assert.False(LDBcon.checkexit("select id from toapproveFile where fileno='RJ-002'"));
+    }
 }
