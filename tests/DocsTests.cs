@@ -33,7 +33,7 @@ public class DocsTests
         var fields = new System.Collections.Generic.List<string> { "TextBox9", fileno, "saveway", saveWay, "dpdfilestate", state };
         foreach (string u in deniedUsers) { fields.Add(CheckBoxFor(b, "CheckBox1", u)); fields.Add("on"); }
         b.Upload("Button3", "FileUpload1", fileName, content ?? Encoding.UTF8.GetBytes("content of " + fileno), fields.ToArray());
-        Assert.Contains("文件成功创建", b.Html);
+        Assert.True(b.Html.Contains("文件成功创建"), "CreateFile says: " + Regex.Match(b.Html, "id=\"lblState\"[^>]*>([^<]*)").Groups[1].Value);
         return LDBcon.comClassRetInt("select id from vtfile where fileno='" + fileno.Replace("'", "''") + "'", "id");
     }
 
@@ -104,7 +104,7 @@ public class DocsTests
         AddUser("ddeny");
         var b = Browser.Login();
         byte[] body = Encoding.UTF8.GetBytes("第一版内容");
-        int id = AddDocument(b, "AD-001", "plan.txt", body, "database", "待审核文件", "dchk", null, 0, "ddeny");
+        int id = AddDocument(b, "AD-001", "plan.txt", body, "database", "待审核文件", "dchk", "admin", 0, "ddeny");
 
         Assert.Equal("plan", Str("select fname from vtfile where id=" + id, "fname"));
         Assert.Equal("待审核文件", Str("select filestate from vtfile where id=" + id, "filestate"));
@@ -181,7 +181,7 @@ public class DocsTests
 
         ChooseUser(b, "btn_checker", "echk");
         b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿", "txbkeyword", "计划");
-        Assert.Contains("文件属性修改成功", b.Html);
+        Assert.True(b.Html.Contains("文件属性修改成功"), Regex.Match(b.Html, "id=\"lbl_state\"[^>]*>([^<]*)").Groups[1].Value);
         Assert.Equal("待审核文件", Str("select filestate from vtfile where id=" + id, "filestate"));
         Assert.Equal("第二稿", Str("select note from vtfile where id=" + id, "note"));
         Assert.Equal("计划", Str("select keywords from vtfile where id=" + id, "keywords"));
@@ -197,7 +197,7 @@ public class DocsTests
         int temp = AddDocument(b, "DL-001");
         int archived = AddDocument(b, "DL-002");
         LDBcon.executeQry("update vtFile set fileState='已归档文件' where id=" + archived);
-        int pending = AddDocument(b, "DL-003", state: "待审核文件", checker: "xchk");
+        int pending = AddDocument(b, "DL-003", state: "待批准文件", approver: "xchk");
         b.Get("/Document/docList.aspx?id=" + RootTree);
         Assert.Null(DeleteButton(b, pending));
         foreach (int id in new[] { temp, archived })
