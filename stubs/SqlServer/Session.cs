@@ -14,6 +14,10 @@ sealed class Session
     int packetSize = 4096;
     bool nocount, interrupted;
     long tranId;   // 0 = no open transaction
+    // SQLite has one writer: the session whose transaction holds the write lock. A write from another session
+    // outside a transaction runs on that transaction's connection instead of waiting for it (SQL Server would
+    // let it through when it touches other rows, e.g. a message sent while a document update is open).
+    static Session holder;
 
     static readonly bool Trace = Environment.GetEnvironmentVariable("SQLSTANDIN_TRACE") == "1";
 
@@ -50,6 +54,7 @@ sealed class Session
         finally
         {
             if (tranId != 0) try { Sql("ROLLBACK"); } catch (SqliteException) { }
+            if (holder == this) holder = null;
             db?.Dispose(); client.Dispose();
         }
     }
@@ -57,11 +62,11 @@ sealed class Session
     /// <summary>Connection reset from the pool: open transaction rolled back, session options back to their defaults.</summary>
     void Reset(bool rollback)
     {
-        if (rollback && tranId != 0) { Sql("ROLLBACK"); tranId = 0; }
+        if (rollback && tranId != 0) { Sql("ROLLBACK"); tranId = 0; if (holder == this) holder = null; }
         nocount = false;
     }
 
-    void Sql(string sql) { using var c = db.CreateCommand(); c.CommandText = sql; c.ExecuteNonQuery(); }
+    void Sql(string sql) { lock (db) { using var c = db.CreateCommand(); c.CommandText = sql; c.ExecuteNonQuery(); } }
 
     static byte[] PreLogin()
     {
@@ -177,6 +182,9 @@ sealed class Session
         byte done = inProc ? (byte)0xFF : (byte)0xFD;
         var words = st.Sig().Select(i => st.T[i]).ToList();
         string w1 = words.Count > 1 ? words[1].Text.ToLowerInvariant() : "";
+        var h = holder;
+        var conn = tranId == 0 && h != null && h != this && st.Verb is "insert" or "update" or "delete" ? h.db : db;
+        Monitor.Enter(conn);
         try
         {
             switch (st.Verb)
@@ -200,7 +208,7 @@ sealed class Session
             foreach (var t in words.Where(t => t.Kind == K.Param))
                 if (!prms.ContainsKey(t.Text.ToLowerInvariant())) return Fail(o, done, 137, 2, 15, $"Must declare the scalar variable \"{t.Text}\".");
             var p = new Dictionary<string, object>(prms);
-            using var cmd = db.CreateCommand();
+            using var cmd = conn.CreateCommand();
             cmd.CommandText = TSql.Rewrite(st, p);
             cmd.CommandTimeout = 30;
             foreach (var kv in p)
@@ -231,6 +239,7 @@ sealed class Session
             var (num, cls, msg) = Errors.Map(e);
             return Fail(o, done, num, 1, cls, msg);
         }
+        finally { Monitor.Exit(conn); }
     }
 
     static bool Fail(TdsOut o, byte done, int num, int state, int cls, string msg)
@@ -266,6 +275,7 @@ sealed class Session
     void Begin(TdsOut o)
     {
         Sql("BEGIN IMMEDIATE");
+        holder = this;
         tranId = Program.NextTranId();
         o.EnvChange(8, BitConverter.GetBytes(tranId), Array.Empty<byte>());
     }
@@ -273,6 +283,7 @@ sealed class Session
     void End(TdsOut o, bool commit)
     {
         Sql(commit ? "COMMIT" : "ROLLBACK");
+        if (holder == this) holder = null;
         o.EnvChange(commit ? (byte)9 : (byte)10, Array.Empty<byte>(), BitConverter.GetBytes(tranId));
         tranId = 0;
     }
