@@ -91,10 +91,9 @@ public class DocsTests
         Assert.Contains("查询结果", b.Html);
         Assert.Contains("BR-001", b.Html);
 
+        // the spreadsheet: an HTML table with Excel's text format on each cell
         ClickImage(b, "imgBtn_toexcel");
-        Assert.Contains("<td", b.Html);
-        Assert.Contains("BR-001", b.Html);
-        Assert.DoesNotContain("__VIEWSTATE", b.Html);
+        Assert.Contains("<td STYLE='MSO-NUMBER-FORMAT:\\@'>BR-001</td>", b.Html);
     }
 
     [Fact]
@@ -173,7 +172,9 @@ public class DocsTests
         AddUser("echk");
         var b = Browser.Login();
         int id = AddDocument(b, "ED-001");
-        b.Get("/Document/changeDocP.aspx?id=" + id);
+        b.Get("/Document/docpage2.aspx?id=" + id);
+        Assert.Contains("ED-001", b.Html);
+        b.Get("changeDocP.aspx?id=" + id);
         Assert.Contains("ED-001", b.Html);
         b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿");
         Assert.Contains("没有设置文件审核人", b.Html);
@@ -207,6 +208,21 @@ public class DocsTests
         }
         Assert.True(LDBcon.checkexit("select id from vtfile where id=" + pending));
         Assert.True(LDBcon.checkexit("select logid from vtLog where logContent like '%DL-002%'"));
+    }
+
+    [Fact]
+    public void TrialVersionRefusesAddingBeyondNineHundredFiles()
+    {
+        int n = LDBcon.comClassRetInt("select count(*) as n from vtfile", "n");
+        try
+        {
+            for (int i = n; i <= 900; i++)
+                LDBcon.executeQry("insert into vtfile (fileno, filestate, treeid) values ('TRIAL-" + i + "', '临时文件', 0)");
+            var b = Browser.Login().Get("/Document/CreateFile.aspx?treeid=" + RootTree);
+            Assert.Contains("文件数已经超过试用版规定的数目", b.Html);
+            Assert.Matches("name=\"Button3\"[^>]*disabled", b.Html);
+        }
+        finally { LDBcon.executeQry("delete from vtfile where fileno like 'TRIAL-%'"); }
     }
 
     /// <summary>The name of the list row's delete button for document id, or null when the row has none.</summary>
