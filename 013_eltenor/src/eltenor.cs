@@ -1145,14 +1145,3 @@ public class CryptoHelp
         return fileLength;
     }
 }
-/// <summary>
-/// Exception for CryptoHelp class.
-/// </summary>
-public class CryptoHelpException : Exception
-{
-    /// <summary>
-    /// Constructor.
-    /// </summary>
-    /// <param name="message">Message.</param>
-    public CryptoHelpException(string message) : base(message) { }
-}
