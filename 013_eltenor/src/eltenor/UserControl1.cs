@@ -566,7 +566,7 @@ namespace eltenor
         //取得保存到所选目录下的本地文件完整路径
         private static string localTarget(string folder, string name)
         {
-            string baseDir = Path.GetFullPath(folder).TrimEnd('\\') + "\\";
+            string baseDir = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             string target = Path.GetFullPath(Path.Combine(baseDir, Path.GetFileName(name ?? "")));
             if (!target.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) || target.Length == baseDir.Length)
             {
