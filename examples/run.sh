@@ -10,7 +10,7 @@ mkdir -p "$RUN/ftp" "$RUN/logs"
 export MONO_IOMAP=all
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null; wait 2>/dev/null' EXIT
-dotnet stubs/SqlServer/bin/SqlServerStandIn.dll --port 14330 --db "$RUN/vtpdm.db" --schema db/vtpdm.sql >"$RUN/logs/sql.log" 2>&1 &
+dotnet stubs/SqlServer/bin/SqlServerStandIn.dll --port 14330 --db "$RUN/vtpdm.db" --schema db/vtpdm.sql --name vtonepdm >"$RUN/logs/sql.log" 2>&1 &
 pids+=($!)
 /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -u vtftp -P vtftp -d "$RUN/ftp" -w >"$RUN/logs/ftp.log" 2>&1 &
 pids+=($!)
@@ -22,5 +22,5 @@ mono examples/briledor/bin/briledor-example.exe "$RUN/download"
 echo "== SyroRa: XML config and query helpers"
 mono examples/SyroRa/bin/SyroRa-example.exe web/vtConfig.xml
 echo "== eltenor: UserControl1 in a window under Xvfb, downloading a stored document"
-xvfb-run -a mono examples/eltenor/bin/eltenor-example.exe "$RUN/download"
+xvfb-run -a -n $((100 + RANDOM % 800)) mono examples/eltenor/bin/eltenor-example.exe "$RUN/download"
 echo "FTP folder $RUN/ftp holds (encrypted):"; (cd "$RUN/ftp" && find . -type f | sort)

@@ -9,7 +9,7 @@ class Program
 {
     static int Main(string[] args)
     {
-        LDBcon.conStr = "Data Source=127.0.0.1,14330;Initial Catalog=vtpdm;User ID=sa;Password=vtpdm";
+        LDBcon.conStr = "Data Source=127.0.0.1,14330;Initial Catalog=vtonepdm;User ID=sa;Password=vtpdm";
         string xml = args.Length > 0 ? args[0] : "web/vtConfig.xml";
 
         Console.WriteLine("config " + xml + ": fileSaveIn = " + LDBcon.GetElement(xml, "fileSaveIn") + ", smtp = " + LDBcon.GetElement(xml, "smtp"));

@@ -16,7 +16,7 @@ class Program
 
     static int Main(string[] args)
     {
-        LDBcon.conStr = "Data Source=127.0.0.1,14330;Initial Catalog=vtpdm;User ID=sa;Password=vtpdm";
+        LDBcon.conStr = "Data Source=127.0.0.1,14330;Initial Catalog=vtonepdm;User ID=sa;Password=vtpdm";
         string folder = Path.GetFullPath(args.Length > 0 ? args[0] : "download");
         Directory.CreateDirectory(folder);
 
