@@ -134,6 +134,7 @@ public class LibrariesTests
         string folder = Path.Combine(site.RunDir, "eltenor-download");
         string rootFtp = LDBcon.comClassRetStr("select ftpPath from vttree where fatherTreeName='K0'", "ftpPath");
         int lastFtp = LDBcon.comClassRetInt("select isnull(max(id), 0) as id from ftplogin", "id");
+        int lastFile = LDBcon.comClassRetInt("select isnull(max(id), 0) as id from vtFile", "id");
         try
         {
             // the example hosts UserControl1 in a window, calls Cstc and presses Download
@@ -153,6 +154,7 @@ public class LibrariesTests
         {
             LDBcon.executeQry("update vttree set ftpPath='" + rootFtp.Replace("'", "''") + "' where fatherTreeName='K0'");
             LDBcon.executeQry("delete from ftplogin where id>" + lastFtp);
+            LDBcon.executeQry("delete from vtFile where id>" + lastFile);
         }
     }
 
