@@ -22,6 +22,19 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
 
+        if (Session["loginID"] != null)
+        {
+            loginid = Session["loginid"].ToString();
+            ftpid = Convert.ToInt32(Request["id"].ToString());
+
+            string ftpPath = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpid, "ftpPath");
+            //取ftp根路径
+            string ftppath = sysftp.getFtppathRoot(ftpPath);
+
+            ftpUser = LDBcon.comClassRetStr("select ftplogin from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftplogin");
+            ftpPassWord = LDBcon.comClassRetStr("select ftppwd from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftppwd");
+            rootftpname = LDBcon.comClassRetStr("select ftpname from ftplogin where ftppath='" + ftppath.Replace("'", "''") + "'", "ftpname");
+        }
         if (!IsPostBack)
         {
             if (Session["loginID"] == null)
@@ -37,17 +50,6 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
             {
                 Response.Redirect("../NoAuthority.aspx");
             }
-
-            loginid = Session["loginid"].ToString();
-            ftpid = Convert.ToInt32(Request["id"].ToString());
-
-            string ftpPath = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpid, "ftpPath");
-            //取ftp根路径
-            string ftppath = sysftp.getFtppathRoot(ftpPath);
-
-            ftpUser = LDBcon.comClassRetStr("select ftplogin from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftplogin");
-            ftpPassWord = LDBcon.comClassRetStr("select ftppwd from ftplogin where ftpPath='" + ftppath.Replace("'", "''") + "'", "ftppwd");
-            rootftpname = LDBcon.comClassRetStr("select ftpname from ftplogin where ftppath='" + ftppath.Replace("'", "''") + "'", "ftpname");
 
             showText();
 
@@ -212,7 +214,7 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
 
         //角色是否可以删除文件夹
         int roleid = LDBcon.comClassRetInt("select roleid from vtUser where loginid='" + Session["loginid"].ToString().Replace("'", "''") + "'", "roleid");
-        if (!LDBcon.checkexit("select ftpMgt from vtrole where ftpMgt=1 and roleid=" + roleid))
+        if (LDBcon.checkexit("select ftpMgt from vtrole where ftpMgt=1 and roleid=" + roleid))
         {
             ftpMgt = true;
         }
@@ -229,8 +231,8 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
                 ftpiddd = GridView1.Rows[i].FindControl("Label1") as Label;
                 sqlftppat = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpiddd.Text.Trim(), "ftpPath").Trim();
 
-                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) == "0" &&
-                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") == "0") ||
+                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) != "0" ||
+                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") != "0") ||
                     ftpMgt == false)
                 {
                     ImageButton ImageButton2 = GridView1.Rows[i].FindControl("ImageButton2") as ImageButton;
@@ -261,8 +263,8 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
                 ftpiddd = GridView2.Rows[i].FindControl("Label1") as Label;
                 sqlftppat = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpiddd.Text.Trim(), "ftpPath").Trim();
 
-                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) == "0" &&
-                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") == "0"))
+                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) != "0" ||
+                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") != "0"))
                 {
                     ImageButton ImageButton3 = GridView2.Rows[i].FindControl("ImageButton3") as ImageButton;
 
