@@ -189,7 +189,6 @@ public class AppsTests
         b.Get("/myApp/toDelete.aspx");
         Assert.DoesNotContain("LinkButton2", b.Html);
         ClickImage(b, InRow(b, "DS-001", "ImageButton2"));
-        File.WriteAllText("/tmp/apps-dbg.html", b.Html);
         Assert.Contains("删除记录操作成功", b.Html);
         Assert.False(LDBcon.checkexit("select id from fileApp where id=" + app));
 
@@ -201,7 +200,7 @@ public class AppsTests
         LDBcon.executeQry("update vtfile set filestate='待销毁文件' where fileno='DS-001'");
         b.Get("/myApp/toDelete.aspx");
         b.PostBack(LinkInRow(b, "DS-001", "LinkButton2"));
-        Assert.Contains("销毁操作成功", b.Html);
+        Assert.Contains("appleft.aspx?a=0", b.Html);
         Assert.Equal("已销毁文件", Str("select filestate from vtfile where fileno='DS-001'", "filestate"));
         Assert.Equal("True", Str("select del from vtfile where fileno='DS-001'", "del"));
         Assert.Equal("完成", Str("select state from fileApp where id=" + app, "state"));

@@ -18,6 +18,10 @@ sealed class Session
     // outside a transaction runs on that transaction's connection instead of waiting for it (SQL Server would
     // let it through when it touches other rows, e.g. a message sent while a document update is open).
     static Session holder;
+    // A transaction begun while another session's transaction holds the lock rides on that connection as a
+    // savepoint (SQL Server would run both when they touch other rows, e.g. a log entry written in its own
+    // transaction while a delete is open).
+    Session host;
 
     static readonly bool Trace = Environment.GetEnvironmentVariable("SQLSTANDIN_TRACE") == "1";
 
@@ -53,7 +57,7 @@ sealed class Session
         catch (Exception e) { Console.Error.WriteLine("session ended: " + e); }
         finally
         {
-            if (tranId != 0) try { Sql("ROLLBACK"); } catch (SqliteException) { }
+            if (tranId != 0) try { if (host != null) End(new TdsOut(), false); else Sql("ROLLBACK"); } catch (SqliteException) { }
             if (holder == this) holder = null;
             db?.Dispose(); client.Dispose();
         }
@@ -62,11 +66,11 @@ sealed class Session
     /// <summary>Connection reset from the pool: open transaction rolled back, session options back to their defaults.</summary>
     void Reset(bool rollback)
     {
-        if (rollback && tranId != 0) { Sql("ROLLBACK"); tranId = 0; if (holder == this) holder = null; }
+        if (rollback && tranId != 0) { if (host != null) End(new TdsOut(), false); else Sql("ROLLBACK"); tranId = 0; if (holder == this) holder = null; }
         nocount = false;
     }
 
-    void Sql(string sql) { lock (db) { using var c = db.CreateCommand(); c.CommandText = sql; c.ExecuteNonQuery(); } }
+    void Sql(string sql) { var d = host?.db ?? db; lock (d) { using var c = d.CreateCommand(); c.CommandText = sql; c.ExecuteNonQuery(); } }
 
     static byte[] PreLogin()
     {
@@ -183,7 +187,7 @@ sealed class Session
         var words = st.Sig().Select(i => st.T[i]).ToList();
         string w1 = words.Count > 1 ? words[1].Text.ToLowerInvariant() : "";
         var h = holder;
-        var conn = tranId == 0 && h != null && h != this && st.Verb is "insert" or "update" or "delete" ? h.db : db;
+        var conn = host != null ? host.db : tranId == 0 && h != null && h != this && st.Verb is "insert" or "update" or "delete" ? h.db : db;
         Monitor.Enter(conn);
         try
         {
@@ -274,15 +278,18 @@ sealed class Session
 
     void Begin(TdsOut o)
     {
-        Sql("BEGIN IMMEDIATE");
-        holder = this;
-        tranId = Program.NextTranId();
+        long id = Program.NextTranId();
+        var h = holder;
+        if (h != null && h != this && h.tranId != 0) { host = h; try { Sql("SAVEPOINT s" + id); } catch { host = null; throw; } }
+        else { Sql("BEGIN IMMEDIATE"); holder = this; }
+        tranId = id;
         o.EnvChange(8, BitConverter.GetBytes(tranId), Array.Empty<byte>());
     }
 
     void End(TdsOut o, bool commit)
     {
-        Sql(commit ? "COMMIT" : "ROLLBACK");
+        if (host != null) { Sql(commit ? "RELEASE s" + tranId : "ROLLBACK TO s" + tranId + "; RELEASE s" + tranId); host = null; }
+        else Sql(commit ? "COMMIT" : "ROLLBACK");
         if (holder == this) holder = null;
         o.EnvChange(commit ? (byte)9 : (byte)10, Array.Empty<byte>(), BitConverter.GetBytes(tranId));
         tranId = 0;
