@@ -243,4 +243,17 @@ public class AppsTests
         Assert.False(LDBcon.checkexit("select id from vtfile where fileno='RJ-002'"));
         Assert.False(LDBcon.checkexit("select id from toapproveFile where fileno='RJ-002'"));
     }
+
+    [Fact]
+    public void BorrowingNeedsTheLendRightAndNoReadRight()
+    {
+        var b = Browser.Login();
+        Assert.Contains("appleft.aspx", b.Get("/myApp/app.aspx").Html);
+        Assert.Contains("无需借阅该类别文件", b.Get("/myApp/toLend.aspx?id=" + Root).Html);
+        LDBcon.executeQry("insert into vtRole (rolename,roleType,sys,sysMgt,folderMgt,ftpMgt,userRoleMgt,othersMgt) values ('无借阅权','',0,0,0,0,0,0)");
+        AddUser("nolend", LDBcon.comClassRetInt("select roleid from vtRole where rolename='无借阅权'", "roleid"));
+        b = Browser.Login("nolend", "pw").Get("/myApp/toLend.aspx?id=" + Root);
+        Assert.Contains("不具有该类文件的借阅权", b.Html);
+        Assert.DoesNotContain("chk_id", b.Html);
+    }
 }
