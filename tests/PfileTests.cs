@@ -221,7 +221,7 @@ public class PfileTests
         b.PostBack("TreeView1", "sel|0");
         Assert.Equal("文件类别", b.Fields().First(f => f.Key.EndsWith("txtTreeName")).Value);
         b.PostBack("chk_fileno", "", "chk_fileno", "on");
-        b.Post("Button3", "TextBox9", "DOC-1", "saveway", "Radio1", "dpdfilestate", "temp");
+        b.Post("Button3", "TextBox9", "DOC-1", "saveway", "Radio1", "dpdfilestate", "临时文件");
         Assert.Contains("文件成功创建", b.Html);
         Assert.Equal("database", Str("select saveway from vtfile where fileno='DOC-1'", "saveway").Trim());
         Assert.Equal("spec", Str("select fname from vtfile where fileno='DOC-1'", "fname"));

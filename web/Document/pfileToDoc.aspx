@@ -22,7 +22,7 @@
 部门: <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" />
 负责人: <asp:DropDownList ID="dpdpeople" runat="server" OnSelectedIndexChanged="dpdpeople_SelectedIndexChanged" /><br />
 文件状态: <asp:DropDownList ID="dpdfilestate" runat="server">
-  <asp:ListItem Value="temp" Text="临时文件" /><asp:ListItem Value="待审核文件" Text="待审核文件" /><asp:ListItem Value="待批准文件" Text="待批准文件" /><asp:ListItem Value="待发送文件" Text="待发送文件" />
+  <asp:ListItem Value="临时文件" Text="临时文件" /><asp:ListItem Value="待审核文件" Text="待审核文件" /><asp:ListItem Value="待批准文件" Text="待批准文件" /><asp:ListItem Value="待发送文件" Text="待发送文件" />
 </asp:DropDownList><br />
 审核人: <asp:TextBox ID="txt_checker_name" runat="server" ReadOnly="true" /><asp:TextBox ID="txt_checker" runat="server" /><asp:Button ID="btn_checker" runat="server" Text="选择" OnClick="btn_checker_Click" /><br />
 批准人: <asp:TextBox ID="txt_approver_name" runat="server" ReadOnly="true" /><asp:TextBox ID="txt_approver" runat="server" /><asp:Button ID="btn_approver" runat="server" Text="选择" OnClick="btn_approver_Click" /><br />

@@ -15,7 +15,7 @@ POP3 <asp:TextBox ID="TxtPop3" runat="server" /><br />
   <asp:ListItem Value="database">数据库</asp:ListItem><asp:ListItem Value="folder">文件夹</asp:ListItem><asp:ListItem Value="ftp">ftp</asp:ListItem>
 </asp:DropDownList><br />
 默认文件状态 <asp:DropDownList ID="DropDownList3" runat="server">
-  <asp:ListItem Value="temp">临时文件</asp:ListItem><asp:ListItem Value="待审核文件">待审核文件</asp:ListItem><asp:ListItem Value="待批准文件">待批准文件</asp:ListItem><asp:ListItem Value="待发送文件">待发送文件</asp:ListItem>
+  <asp:ListItem>临时文件</asp:ListItem><asp:ListItem Value="待审核文件">待审核文件</asp:ListItem><asp:ListItem Value="待批准文件">待批准文件</asp:ListItem><asp:ListItem Value="待发送文件">待发送文件</asp:ListItem>
 </asp:DropDownList><br />
 <asp:CheckBox ID="CheckBox1" runat="server" Text="批准后即为已发送" /><br />
 <asp:CheckBox ID="chk_toCheck" runat="server" Text="审核后即归档" /><br />
