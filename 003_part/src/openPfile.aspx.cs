@@ -135,7 +135,8 @@ public partial class pfile_openPfile : System.Web.UI.Page
     /// <param name="fpth"></param>
     protected void openByCtrl(string fpth)
     {
-        Response.Redirect("../notOpen/openByCtrl.aspx?fpath=" + HttpUtility.UrlEncode(fpth));
+        Response.Redirect("../notOpen/openByCtrl.aspx?shared=no&from=pfile&id=" + DBHelper.GetScalar("select id from pfile where fileno=@fileno", new System.Data.SqlClient.SqlParameter("@fileno", Request["fileno"].ToString().Trim()))
+            + "&fpath=" + HttpUtility.UrlEncode(DESHelper.EncryptDES(ResolveUrl(fpth), LDBcon.crppwd)));
 
     }
     

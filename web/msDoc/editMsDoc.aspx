@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="msDoc_editMsDoc" %>
+<html>
+<head><title><%: filename %></title></head>
+<body>
+<object id="office" width="100%" height="95%">
+<param name="URL" value="<%: URL %>" />
+<param name="filename" value="<%: filename %>" />
+<param name="misPrint" value="<%: misPrint %>" />
+<param name="misSave" value="<%: misSave %>" />
+<param name="misNoCopy" value="<%: misNoCopy %>" />
+<param name="misReadOnly" value="<%: misReadOnly %>" />
+<param name="fid" value="<%: fid %>" />
+<param name="from" value="<%: tblName %>" />
+<param name="uname" value="<%: uname %>" />
+<param name="saveUrl" value="saveInfo.aspx" />
+</object>
+</body>
+</html>
