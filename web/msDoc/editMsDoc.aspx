@@ -12,7 +12,10 @@
 <param name="fid" value="<%: fid %>" />
 <param name="from" value="<%: tblName %>" />
 <param name="uname" value="<%: uname %>" />
-<param name="saveUrl" value="saveInfo.aspx" />
 </object>
+<form id="save" action="saveInfo.aspx" method="post" enctype="multipart/form-data">
+<input type="hidden" name="fileUrl" value="<%: URL %>" />
+<input type="file" name="uploadfile" />
+</form>
 </body>
 </html>
