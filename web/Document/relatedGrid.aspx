@@ -4,7 +4,7 @@
 <body>
 <form id="form1" runat="server">
 类别：<%= getTreeName() %><br />
-<asp:SqlDataSource ID="SqlDataSource1" runat="server" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>" />
 <asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false" AllowPaging="true" PageSize="15"
     OnDataBound="GridView1_DataBound" OnPageIndexChanging="GridView1_PageIndexChanging">
     <Columns>

@@ -4,7 +4,7 @@
 <body>
 <form id="form1" runat="server">
 历史版本：
-<asp:SqlDataSource ID="SqlDataSource1" runat="server" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>" />
 <asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false">
     <Columns>
         <asp:BoundField DataField="fileno" HeaderText="文件编号" />
@@ -15,7 +15,7 @@
     </Columns>
 </asp:GridView>
 当前版本：
-<asp:SqlDataSource ID="SqlDataSource2" runat="server" />
+<asp:SqlDataSource ID="SqlDataSource2" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>" />
 <asp:GridView ID="GridView2" runat="server" DataSourceID="SqlDataSource2" AutoGenerateColumns="false">
     <Columns>
         <asp:BoundField DataField="fileno" HeaderText="文件编号" />
