@@ -1,0 +1,302 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+/// <summary>Document pages (2): batch add, single-user denial, attachments, BOM, related
+/// documents, category mapping, version memo and roll-back.</summary>
+[Collection("site")]
+public class Docs2Tests
+{
+    const string Archived = "已归档文件";
+
+    static string Unique(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+    static void Exec(string sql, params object[] nameValues)
+    {
+        using (var con = LDBcon.getcon())
+        {
+            var cmd = new SqlCommand(sql, con);
+            for (int i = 0; i < nameValues.Length; i += 2) cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+            con.Open();
+            cmd.ExecuteNonQuery();
+        }
+    }
+
+    static string Q(string s) { return s.Replace("'", "''"); }
+
+    /// <summary>A category under the root with all rights for db_owner (no page creates categories).</summary>
+    static int Category(string name)
+    {
+        Exec("insert into vttree (treeName, fatherTreeName, fatherTreeid, orderid, adder) values (@n, N'文件类别', 1, 0, N'admin')", "@n", name);
+        int treeid = LDBcon.comClassRetInt("select treeid from vttree where treeName='" + Q(name) + "'", "treeid");
+        Exec("insert into vtfile_power (roleid, treeid, adds, reads, attAdds, relatedAdds, mapAdds) values (1, @t, 1, 1, 1, 1, 1)", "@t", treeid);
+        return treeid;
+    }
+
+    /// <summary>A document stored in the database save way.</summary>
+    static string Document(int treeid, string fname, byte[] content, string state = Archived)
+    {
+        string fileno = Unique("D2-");
+        Fileupload.insertFileToSqlBl("insert into vtfile (loginid, fileno, fname, treeid, treename, people, filestate, version, ftype, bytes, saveWay, fcontents, del) values ('admin', '"
+            + fileno + "', '" + Q(fname) + "', " + treeid + ", '', 'admin', '" + state + "', 'A', 'txt', " + content.Length + ", 'database', @fcontents, 0)", "@fcontents", content);
+        return fileno;
+    }
+
+    /// <summary>A user of a role that may only read the given category.</summary>
+    static string Reader(int treeid)
+    {
+        string login = Unique("r");
+        Exec("insert into vtrole (rolename) values (@r)", "@r", login);
+        int roleid = LDBcon.comClassRetInt("select roleid from vtrole where rolename='" + login + "'", "roleid");
+        Exec("insert into vtUser (loginId, passWord, roleid, roleName, uname, dept, state) values (@l, @p, @r, @l, @u, N'质量部', 1)",
+            "@l", login, "@p", DESHelper.EncryptDES("pw", LDBcon.crppwd), "@r", roleid, "@u", "读者" + login);
+        Exec("insert into vtfile_power (roleid, treeid, reads) values (@r, @t, 1)", "@r", roleid, "@t", treeid);
+        return login;
+    }
+
+    static string Hidden(Browser b, string id)
+    {
+        return HttpUtility.HtmlDecode(Regex.Match(b.Html, "<input[^>]*id=\"" + id + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value);
+    }
+
+    static byte[] Blob(string sql)
+    {
+        string path = Path.GetTempFileName();
+        Assert.True(Fileupload.SqlBlobToLocal(sql, path));
+        byte[] bytes = File.ReadAllBytes(path);
+        File.Delete(path);
+        return bytes;
+    }
+
+    /// <summary>Name of the checkbox input that follows the given text (tree node) or sits in the element titled so.</summary>
+    static string CheckBoxNear(Browser b, string text)
+    {
+        var m = Regex.Match(b.Html, "<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"[^>]*>(?:(?!<input).)*?" + Regex.Escape(text), RegexOptions.Singleline);
+        Assert.True(m.Success, "no checkbox near " + text);
+        return HttpUtility.HtmlDecode(m.Groups[1].Value);
+    }
+
+    [Fact]
+    public void LotAddHandsTheBatchControlItsParametersForNewFilesAndOldVersions()
+    {
+        int tree = Category(Unique("批量"));
+        var b = Browser.Login();
+        b.Get("/Document/lotAdd.aspx?treeid=" + tree);
+        Assert.Equal(LDBcon.getSqlConstr(), DESHelper.DecryptDES(Hidden(b, "Hidden1"), LDBcon.crppwd));
+        Assert.Equal("admin", Hidden(b, "Hidden2"));
+        Assert.Equal(LDBcon.crppwd, Hidden(b, "Hidden3"));
+        Assert.Equal(tree.ToString(), Hidden(b, "Hidden4"));
+        Assert.Equal("notDel", Hidden(b, "Hidden5"));
+        Assert.Equal("temp", Hidden(b, "Hidden6"));
+        Assert.Equal("vtfile", Hidden(b, "Hidden7"));
+        b.Post("Button1");
+        Assert.Contains("opener.document.location='./docList.aspx?id=" + tree + "'", b.Html);
+
+        string fileno = Document(tree, "旧版本", new byte[] { 1 });
+        b.Get("/Document/lotAdd.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        Assert.Equal(fileno, Hidden(b, "Hidden4"));
+        Assert.Equal("notDel", Hidden(b, "Hidden5"));
+        Assert.Equal("oldversion", Hidden(b, "Hidden7"));
+        b.Post("Button1");
+        Assert.Contains("window.close();", b.Html);
+        Assert.DoesNotContain("opener", b.Html);
+    }
+
+    [Fact]
+    public void LotAddRefusesAUserWithoutTheAddRight()
+    {
+        int tree = Category(Unique("批量"));
+        var b = Browser.Login(Reader(tree), "pw");
+        b.Get("/Document/lotAdd.aspx?treeid=" + tree);
+        Assert.Contains("您没有添加文件的权限", b.Html);
+        Assert.Contains("请首先选择文件类别", b.Get("/Document/lotAdd.aspx?treeid=").Html);
+    }
+
+    [Fact]
+    public void FileRightDeniesAndRestoresSingleUsers()
+    {
+        int tree = Category(Unique("权限"));
+        string fileno = Document(tree, "保密文件", new byte[] { 1 });
+        string reader = Reader(tree);
+        var b = Browser.Login();
+        b.Get("/SystemManagement/FileRight.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        string box = Regex.Match(b.Html, "<span title=\"" + reader + "\"><input[^>]*name=\"([^\"]+)\"").Groups[1].Value;
+        Assert.NotEqual("", box);
+        b.PostBack(box, "", box, "on");
+        Assert.Contains("读者" + reader + ";", b.Html);
+        b.Post("btn_submit");
+        Assert.Contains("文件权限设置成功", b.Html);
+        Assert.Equal(reader, LDBcon.comClassRetStr("select forbidLoginid from noRightFile where fileno='" + fileno + "'", "forbidLoginid"));
+
+        // opened again, the denied user is listed and ticked; unticking and submitting lifts the denial
+        b.Get("/SystemManagement/FileRight.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        Assert.Contains("读者" + reader + ";", b.Html);
+        Assert.Matches("<span title=\"" + reader + "\"><input[^>]*checked", b.Html);
+        b.Post("btn_submit", box, null);
+        Assert.Contains("文件权限设置成功", b.Html);
+        Assert.Equal(0, LDBcon.comClassRetInt("select count(*) as n from noRightFile where fileno='" + fileno + "'", "n"));
+    }
+
+    [Fact]
+    public void AddFileAttStoresTheAttachmentInTheDatabase()
+    {
+        int tree = Category(Unique("附件"));
+        string fileno = Document(tree, "主文件", new byte[] { 1 });
+        var b = Browser.Login();
+        b.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        Assert.Contains("主文件", b.Html);
+        byte[] content = Encoding.UTF8.GetBytes("附件内容");
+        b.Upload("Button1", "File1", "说明书.txt", content);
+        Assert.Contains("添加文件附件成功", b.Html);
+        Assert.Equal("说明书", LDBcon.comClassRetStr("select attfname from attfile where fileno='" + fileno + "'", "attfname"));
+        Assert.Equal("admin", LDBcon.comClassRetStr("select adder from attfile where fileno='" + fileno + "'", "adder"));
+        Assert.Equal(content, Blob("select fcontents from attfile where fileno='" + fileno + "'"));
+    }
+
+    [Fact]
+    public void AddFileAttWithoutAFileOrWithoutTheRightAddsNothing()
+    {
+        int tree = Category(Unique("附件"));
+        string fileno = Document(tree, "主文件", new byte[] { 1 });
+        var b = Browser.Login();
+        b.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        b.Upload("Button1", "File1", "", new byte[0]);
+        Assert.DoesNotContain("添加文件附件", b.Html);
+
+        var r = Browser.Login(Reader(tree), "pw");
+        Assert.Contains("您没有添加文件附件的权限", r.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno)).Html);
+        r.Upload("Button1", "File1", "x.txt", new byte[] { 2 });
+        Assert.Contains("您没有添加文件附件的权限", r.Html);
+        Assert.Equal(0, LDBcon.comClassRetInt("select count(*) as n from attfile where fileno='" + fileno + "'", "n"));
+    }
+
+    [Fact]
+    public void AddBomStoresOneBomFileAndRefusesASecond()
+    {
+        int tree = Category(Unique("BOM"));
+        string fileno = Document(tree, "装配图", new byte[] { 1 });
+        var b = Browser.Login();
+        b.Get("/Document/addBom.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        Assert.Contains("装配图", b.Html);
+        b.Upload("Button1", "File1", "", new byte[0]);
+        Assert.Contains("请选择BOM文件", b.Html);
+        byte[] content = Encoding.UTF8.GetBytes("零件,数量\n螺钉,4\n");
+        b.Upload("Button1", "File1", "装配图BOM.csv", content);
+        Assert.Contains("添加BOM表文件成功", b.Html);
+        Assert.Equal("装配图BOM", LDBcon.comClassRetStr("select bname from bom where fileno='" + fileno + "'", "bname"));
+        Assert.Equal(content, Blob("select fcontents from bom where fileno='" + fileno + "'"));
+        b.Upload("Button1", "File1", "again.csv", content);
+        Assert.Contains("BOM文件已经存在", b.Html);
+        Assert.Equal(1, LDBcon.comClassRetInt("select count(*) as n from bom where fileno='" + fileno + "'", "n"));
+    }
+
+    [Fact]
+    public void AddRelatedLinksArchivedDocumentsOfACategory()
+    {
+        string treeName = Unique("相关");
+        int tree = Category(treeName);
+        string fileno = Document(tree, "主图", new byte[] { 1 });
+        string other = Document(tree, "配套图", new byte[] { 2 });
+        string temp = Document(tree, "草稿图", new byte[] { 3 }, "临时文件");
+        var b = Browser.Login();
+        b.Get("/Document/addRelated.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        Assert.Contains("主图", b.Html);
+        string link = "relatedGrid.aspx?fileno=" + fileno + "&amp;treeid=" + tree;
+        Assert.Contains(link, b.Html);
+
+        b.Get(HttpUtility.HtmlDecode(link));
+        Assert.Contains(treeName, b.Html);
+        Assert.Contains(other, b.Html);
+        Assert.DoesNotContain(temp, b.Html);
+        Assert.Matches(Regex.Escape(fileno) + "</td>(?:(?!</tr>).)*disabled", b.Html);
+        b.Post("Button1");
+        Assert.Contains("您没有选中文件", b.Html);
+        string box = CheckBoxNear(b, "配套图");
+        b.Post("Button1", box, "on");
+        Assert.Contains("添加相关文件成功", b.Html);
+        Assert.Equal("配套图", LDBcon.comClassRetStr("select rfname from related where fileno='" + fileno + "' and rfileno='" + other + "'", "rfname"));
+        b.Post("Button1");
+        Assert.Equal(1, LDBcon.comClassRetInt("select count(*) as n from related where fileno='" + fileno + "'", "n"));
+    }
+
+    [Fact]
+    public void AddToTreeMapsADocumentIntoMoreCategories()
+    {
+        int home = Category(Unique("本类"));
+        string targetName = Unique("映射");
+        int target = Category(targetName);
+        string fileno = Document(home, "通用件", new byte[] { 1 });
+        var b = Browser.Login();
+        b.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        Assert.Contains("通用件", b.Html);
+        b.Post("Button1", CheckBoxNear(b, targetName), "on");
+        Assert.Contains("成功添加", b.Html);
+        Assert.Equal(target, LDBcon.comClassRetInt("select toTreeid from toTree where fileno='" + fileno + "'", "toTreeid"));
+        Assert.Equal(targetName, LDBcon.comClassRetStr("select totreename from toTree where fileno='" + fileno + "'", "totreename"));
+
+        // opened again, the mapped category offers no checkbox any more
+        b.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        Assert.DoesNotMatch("type=\"checkbox\"[^>]*>(?:(?!<input).)*?" + targetName, b.Html);
+
+        var r = Browser.Login(Reader(home), "pw");
+        Assert.Contains("您没有文件映射添加权限", r.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno)).Html);
+    }
+
+    /// <summary>An old version as updateVer stores it when a new version replaces the document.</summary>
+    static int OldVersion(string fileno, string fname, string version, byte[] content, string memo)
+    {
+        Fileupload.insertFileToSqlBl("insert into oldversion (fileno, fname, version, people, cdate, saveWay, ftype, bytes, memo, fcontents) values ('"
+            + fileno + "', '" + Q(fname) + "', '" + version + "', 'admin', '2020-01-02 03:04:05', 'database', 'txt', " + content.Length + ", '" + Q(memo) + "', @fcontents)", "@fcontents", content);
+        return LDBcon.comClassRetInt("select max(id) as id from oldversion where fileno='" + fileno + "'", "id");
+    }
+
+    [Fact]
+    public void CheckMemoShowsTheVersionMemo()
+    {
+        int tree = Category(Unique("备忘"));
+        string fileno = Document(tree, "工艺卡", new byte[] { 1 });
+        int vid = OldVersion(fileno, "工艺卡旧", "A", new byte[] { 0 }, "改了尺寸");
+        var b = Browser.Login();
+        b.Get("/Document/checkMemo.aspx?id=" + vid);
+        Assert.Contains("工艺卡旧", b.Html);
+        Assert.Contains("改了尺寸", b.Html);
+        Assert.Contains("没有修改备忘", b.Get("/Document/checkMemo.aspx?id=" + OldVersion(fileno, "工艺卡旧", "B", new byte[] { 0 }, "")).Html);
+    }
+
+    [Fact]
+    public void VerbackSwapsTheOldVersionWithTheCurrentOne()
+    {
+        int tree = Category(Unique("回退"));
+        byte[] current = Encoding.UTF8.GetBytes("version B"), old = Encoding.UTF8.GetBytes("version A");
+        string fileno = Document(tree, "图纸B", current);
+        int vid = OldVersion(fileno, "图纸A", "A", old, "");
+        var b = Browser.Login();
+        b.Get("/Document/verback.aspx?vid=" + vid);
+        Assert.Contains("图纸A", b.Html);
+        Assert.Contains("图纸B", b.Html);
+        b.Post("btn_save", "txt_note", "退回A版");
+        Assert.Contains("版本回退操作成功", b.Html);
+        Assert.Equal("图纸A", LDBcon.comClassRetStr("select fname from vtfile where fileno='" + fileno + "'", "fname"));
+        Assert.Equal("A", LDBcon.comClassRetStr("select version from vtfile where fileno='" + fileno + "'", "version"));
+        Assert.Equal(old, Fileupload.SqlBlobToFileByte(fileno));
+        Assert.Equal("图纸B", LDBcon.comClassRetStr("select fname from oldversion where id=" + vid, "fname"));
+        Assert.Equal("退回A版", LDBcon.comClassRetStr("select memo from oldversion where id=" + vid, "memo"));
+        Assert.Equal(current, Blob("select fcontents from oldversion where id=" + vid));
+    }
+
+    [Fact]
+    public void VerbackRefusesADocumentThatIsNotArchived()
+    {
+        int tree = Category(Unique("回退"));
+        string fileno = Document(tree, "草稿", new byte[] { 1 }, "临时文件");
+        int vid = OldVersion(fileno, "草稿旧", "A", new byte[] { 0 }, "");
+        var b = Browser.Login();
+        b.Get("/Document/verback.aspx?vid=" + vid).Post("btn_save");
+        Assert.Contains("当前文件不是正式文件", b.Html);
+        Assert.Equal("草稿", LDBcon.comClassRetStr("select fname from vtfile where fileno='" + fileno + "'", "fname"));
+    }
+}
