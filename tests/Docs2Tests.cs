@@ -72,12 +72,13 @@ public class Docs2Tests
         return bytes;
     }
 
-    /// <summary>Name of the checkbox input that follows the given text (tree node) or sits in the element titled so.</summary>
-    static string CheckBoxNear(Browser b, string text)
+    /// <summary>Name of the checkbox in the table row (grid row or tree node) that shows the text.</summary>
+    static string CheckBoxInRow(Browser b, string text)
     {
-        var m = Regex.Match(b.Html, "<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"[^>]*>(?:(?!<input).)*?" + Regex.Escape(text), RegexOptions.Singleline);
-        Assert.True(m.Success, "no checkbox near " + text);
-        return HttpUtility.HtmlDecode(m.Groups[1].Value);
+        var m = Regex.Match(b.Html, "<tr>(?:(?!</tr>).)*?<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"(?:(?!</tr>).)*?" + Regex.Escape(text) + "|"
+            + Regex.Escape(text) + "(?:(?!</tr>).)*?<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"", RegexOptions.Singleline);
+        Assert.True(m.Success, "no checkbox beside " + text);
+        return HttpUtility.HtmlDecode(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
     }
 
     [Fact]
@@ -215,7 +216,7 @@ public class Docs2Tests
         Assert.Matches(Regex.Escape(fileno) + "</td>(?:(?!</tr>).)*disabled", b.Html);
         b.Post("Button1");
         Assert.Contains("您没有选中文件", b.Html);
-        string box = CheckBoxNear(b, "配套图");
+        string box = CheckBoxInRow(b, "配套图");
         b.Post("Button1", box, "on");
         Assert.Contains("添加相关文件成功", b.Html);
         Assert.Equal("配套图", LDBcon.comClassRetStr("select rfname from related where fileno='" + fileno + "' and rfileno='" + other + "'", "rfname"));
@@ -233,14 +234,14 @@ public class Docs2Tests
         var b = Browser.Login();
         b.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
         Assert.Contains("通用件", b.Html);
-        b.Post("Button1", CheckBoxNear(b, targetName), "on");
+        b.Post("Button1", CheckBoxInRow(b, targetName), "on");
         Assert.Contains("成功添加", b.Html);
         Assert.Equal(target, LDBcon.comClassRetInt("select toTreeid from toTree where fileno='" + fileno + "'", "toTreeid"));
         Assert.Equal(targetName, LDBcon.comClassRetStr("select totreename from toTree where fileno='" + fileno + "'", "totreename"));
 
         // opened again, the mapped category offers no checkbox any more
         b.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
-        Assert.DoesNotMatch("type=\"checkbox\"[^>]*>(?:(?!<input).)*?" + targetName, b.Html);
+        Assert.DoesNotMatch("<tr>(?:(?!</tr>).)*?type=\"checkbox\"(?:(?!</tr>).)*?" + targetName, b.Html);
 
         var r = Browser.Login(Reader(home), "pw");
         Assert.Contains("您没有文件映射添加权限", r.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno)).Html);
