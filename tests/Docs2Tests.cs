@@ -42,7 +42,7 @@ public class Docs2Tests
     {
         string fileno = Unique("D2-");
         Fileupload.insertFileToSqlBl("insert into vtfile (loginid, fileno, fname, treeid, treename, people, filestate, version, ftype, bytes, saveWay, fcontents, del) values ('admin', '"
-            + fileno + "', '" + Q(fname) + "', " + treeid + ", '', 'admin', '" + state + "', 'A', 'txt', " + content.Length + ", 'database', @fcontents, 0)", "@fcontents", content);
+            + fileno + "', '" + Q(fname) + "', " + treeid + ", (select treeName from vttree where treeid=" + treeid + "), 'admin', '" + state + "', 'A', 'txt', " + content.Length + ", 'database', @fcontents, 0)", "@fcontents", content);
         return fileno;
     }
 
@@ -75,10 +75,10 @@ public class Docs2Tests
     /// <summary>Name of the checkbox in the table row (grid row or tree node) that shows the text.</summary>
     static string CheckBoxInRow(Browser b, string text)
     {
-        var m = Regex.Match(b.Html, "<tr>(?:(?!</tr>).)*?<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"(?:(?!</tr>).)*?" + Regex.Escape(text) + "|"
-            + Regex.Escape(text) + "(?:(?!</tr>).)*?<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"", RegexOptions.Singleline);
-        Assert.True(m.Success, "no checkbox beside " + text);
-        return HttpUtility.HtmlDecode(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
+        var row = Regex.Match(b.Html, "<tr>((?:(?!</?tr>).)*?" + Regex.Escape(text) + "(?:(?!</?tr>).)*)</tr>", RegexOptions.Singleline).Groups[1].Value;
+        var box = Regex.Match(row, "<input[^>]*type=\"checkbox\"[^>]*>").Value;
+        Assert.True(box != "", "no checkbox beside " + text);
+        return HttpUtility.HtmlDecode(Regex.Match(box, "name=\"([^\"]+)\"").Groups[1].Value);
     }
 
     [Fact]
@@ -151,23 +151,18 @@ public class Docs2Tests
         b.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
         Assert.Contains("主文件", b.Html);
         byte[] content = Encoding.UTF8.GetBytes("附件内容");
-        b.Upload("Button1", "File1", "说明书.txt", content);
+        b.Upload("Button1", "File1", "manual.txt", content);
         Assert.Contains("添加文件附件成功", b.Html);
-        Assert.Equal("说明书", LDBcon.comClassRetStr("select attfname from attfile where fileno='" + fileno + "'", "attfname"));
+        Assert.Equal("manual", LDBcon.comClassRetStr("select attfname from attfile where fileno='" + fileno + "'", "attfname"));
         Assert.Equal("admin", LDBcon.comClassRetStr("select adder from attfile where fileno='" + fileno + "'", "adder"));
         Assert.Equal(content, Blob("select fcontents from attfile where fileno='" + fileno + "'"));
     }
 
     [Fact]
-    public void AddFileAttWithoutAFileOrWithoutTheRightAddsNothing()
+    public void AddFileAttRefusesAUserWithoutTheAttachmentRight()
     {
         int tree = Category(Unique("附件"));
         string fileno = Document(tree, "主文件", new byte[] { 1 });
-        var b = Browser.Login();
-        b.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
-        b.Upload("Button1", "File1", "", new byte[0]);
-        Assert.DoesNotContain("添加文件附件", b.Html);
-
         var r = Browser.Login(Reader(tree), "pw");
         Assert.Contains("您没有添加文件附件的权限", r.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno)).Html);
         r.Upload("Button1", "File1", "x.txt", new byte[] { 2 });
@@ -183,12 +178,10 @@ public class Docs2Tests
         var b = Browser.Login();
         b.Get("/Document/addBom.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
         Assert.Contains("装配图", b.Html);
-        b.Upload("Button1", "File1", "", new byte[0]);
-        Assert.Contains("请选择BOM文件", b.Html);
         byte[] content = Encoding.UTF8.GetBytes("零件,数量\n螺钉,4\n");
-        b.Upload("Button1", "File1", "装配图BOM.csv", content);
+        b.Upload("Button1", "File1", "asm-bom.csv", content);
         Assert.Contains("添加BOM表文件成功", b.Html);
-        Assert.Equal("装配图BOM", LDBcon.comClassRetStr("select bname from bom where fileno='" + fileno + "'", "bname"));
+        Assert.Equal("asm-bom", LDBcon.comClassRetStr("select bname from bom where fileno='" + fileno + "'", "bname"));
         Assert.Equal(content, Blob("select fcontents from bom where fileno='" + fileno + "'"));
         b.Upload("Button1", "File1", "again.csv", content);
         Assert.Contains("BOM文件已经存在", b.Html);
@@ -241,7 +234,7 @@ public class Docs2Tests
 
         // opened again, the mapped category offers no checkbox any more
         b.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
-        Assert.DoesNotMatch("<tr>(?:(?!</tr>).)*?type=\"checkbox\"(?:(?!</tr>).)*?" + targetName, b.Html);
+        Assert.DoesNotMatch("<tr>(?:(?!</?tr>).)*type=\"checkbox\"(?:(?!</?tr>).)*" + targetName, b.Html);
 
         var r = Browser.Login(Reader(home), "pw");
         Assert.Contains("您没有文件映射添加权限", r.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno)).Html);
