@@ -37,12 +37,13 @@ public class Docs2Tests
         return treeid;
     }
 
-    /// <summary>A document stored in the database save way.</summary>
+    /// <summary>A document added through CreateFile.aspx (database save way); an archived one is then marked
+    /// so as the approval on the my-works pages leaves it.</summary>
     static string Document(int treeid, string fname, byte[] content, string state = Archived)
     {
         string fileno = Unique("D2-");
-        Fileupload.insertFileToSqlBl("insert into vtfile (loginid, fileno, fname, treeid, treename, people, filestate, version, ftype, bytes, saveWay, fcontents, del) values ('admin', '"
-            + fileno + "', '" + Q(fname) + "', " + treeid + ", (select treeName from vttree where treeid=" + treeid + "), 'admin', '" + state + "', 'A', 'txt', " + content.Length + ", 'database', @fcontents, 0)", "@fcontents", content);
+        DocsTests.AddDocument(Browser.Login(), fileno, fname + ".txt", content, treeid: treeid);
+        if (state == Archived) Exec("update vtfile set filestate=@s where fileno=@f", "@s", state, "@f", fileno);
         return fileno;
     }
 
@@ -92,12 +93,12 @@ public class Docs2Tests
         Assert.Equal(LDBcon.crppwd, Hidden(b, "Hidden3"));
         Assert.Equal(tree.ToString(), Hidden(b, "Hidden4"));
         Assert.Equal("notDel", Hidden(b, "Hidden5"));
-        Assert.Equal("temp", Hidden(b, "Hidden6"));
+        Assert.Equal(vtconfig.GetElement(Path.Combine(SiteFixture.RepoRoot, "web", "vtConfig.xml"), "defaultFileState"), Hidden(b, "Hidden6"));
         Assert.Equal("vtfile", Hidden(b, "Hidden7"));
         b.Post("Button1");
         Assert.Contains("opener.document.location='./docList.aspx?id=" + tree + "'", b.Html);
 
-        string fileno = Document(tree, "旧版本", new byte[] { 1 });
+        string fileno = Document(tree, "oldver", new byte[] { 1 });
         b.Get("/Document/lotAdd.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
         Assert.Equal(fileno, Hidden(b, "Hidden4"));
         Assert.Equal("notDel", Hidden(b, "Hidden5"));
@@ -121,7 +122,7 @@ public class Docs2Tests
     public void FileRightDeniesAndRestoresSingleUsers()
     {
         int tree = Category(Unique("权限"));
-        string fileno = Document(tree, "保密文件", new byte[] { 1 });
+        string fileno = Document(tree, "secret", new byte[] { 1 });
         string reader = Reader(tree);
         var b = Browser.Login();
         b.Get("/SystemManagement/FileRight.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
@@ -146,10 +147,10 @@ public class Docs2Tests
     public void AddFileAttStoresTheAttachmentInTheDatabase()
     {
         int tree = Category(Unique("附件"));
-        string fileno = Document(tree, "主文件", new byte[] { 1 });
+        string fileno = Document(tree, "mainfile", new byte[] { 1 });
         var b = Browser.Login();
         b.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
-        Assert.Contains("主文件", b.Html);
+        Assert.Contains("mainfile", b.Html);
         byte[] content = Encoding.UTF8.GetBytes("附件内容");
         b.Upload("Button1", "File1", "manual.txt", content);
         Assert.Contains("添加文件附件成功", b.Html);
@@ -162,7 +163,7 @@ public class Docs2Tests
     public void AddFileAttRefusesAUserWithoutTheAttachmentRight()
     {
         int tree = Category(Unique("附件"));
-        string fileno = Document(tree, "主文件", new byte[] { 1 });
+        string fileno = Document(tree, "mainfile", new byte[] { 1 });
         var r = Browser.Login(Reader(tree), "pw");
         Assert.Contains("您没有添加文件附件的权限", r.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno)).Html);
         r.Upload("Button1", "File1", "x.txt", new byte[] { 2 });
@@ -174,10 +175,10 @@ public class Docs2Tests
     public void AddBomStoresOneBomFileAndRefusesASecond()
     {
         int tree = Category(Unique("BOM"));
-        string fileno = Document(tree, "装配图", new byte[] { 1 });
+        string fileno = Document(tree, "assembly", new byte[] { 1 });
         var b = Browser.Login();
         b.Get("/Document/addBom.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
-        Assert.Contains("装配图", b.Html);
+        Assert.Contains("assembly", b.Html);
         byte[] content = Encoding.UTF8.GetBytes("零件,数量\n螺钉,4\n");
         b.Upload("Button1", "File1", "asm-bom.csv", content);
         Assert.Contains("添加BOM表文件成功", b.Html);
@@ -193,12 +194,12 @@ public class Docs2Tests
     {
         string treeName = Unique("相关");
         int tree = Category(treeName);
-        string fileno = Document(tree, "主图", new byte[] { 1 });
-        string other = Document(tree, "配套图", new byte[] { 2 });
-        string temp = Document(tree, "草稿图", new byte[] { 3 }, "临时文件");
+        string fileno = Document(tree, "maindrawing", new byte[] { 1 });
+        string other = Document(tree, "matedrawing", new byte[] { 2 });
+        string temp = Document(tree, "draftdrawing", new byte[] { 3 }, "临时文件");
         var b = Browser.Login();
         b.Get("/Document/addRelated.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
-        Assert.Contains("主图", b.Html);
+        Assert.Contains("maindrawing", b.Html);
         string link = "relatedGrid.aspx?fileno=" + fileno + "&amp;treeid=" + tree;
         Assert.Contains(link, b.Html);
 
@@ -209,10 +210,10 @@ public class Docs2Tests
         Assert.Matches(Regex.Escape(fileno) + "</td>(?:(?!</tr>).)*disabled", b.Html);
         b.Post("Button1");
         Assert.Contains("您没有选中文件", b.Html);
-        string box = CheckBoxInRow(b, "配套图");
+        string box = CheckBoxInRow(b, "matedrawing");
         b.Post("Button1", box, "on");
         Assert.Contains("添加相关文件成功", b.Html);
-        Assert.Equal("配套图", LDBcon.comClassRetStr("select rfname from related where fileno='" + fileno + "' and rfileno='" + other + "'", "rfname"));
+        Assert.Equal("matedrawing", LDBcon.comClassRetStr("select rfname from related where fileno='" + fileno + "' and rfileno='" + other + "'", "rfname"));
         b.Post("Button1");
         Assert.Equal(1, LDBcon.comClassRetInt("select count(*) as n from related where fileno='" + fileno + "'", "n"));
     }
@@ -223,10 +224,10 @@ public class Docs2Tests
         int home = Category(Unique("本类"));
         string targetName = Unique("映射");
         int target = Category(targetName);
-        string fileno = Document(home, "通用件", new byte[] { 1 });
+        string fileno = Document(home, "commonpart", new byte[] { 1 });
         var b = Browser.Login();
         b.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
-        Assert.Contains("通用件", b.Html);
+        Assert.Contains("commonpart", b.Html);
         b.Post("Button1", CheckBoxInRow(b, targetName), "on");
         Assert.Contains("成功添加", b.Html);
         Assert.Equal(target, LDBcon.comClassRetInt("select toTreeid from toTree where fileno='" + fileno + "'", "toTreeid"));
@@ -252,13 +253,13 @@ public class Docs2Tests
     public void CheckMemoShowsTheVersionMemo()
     {
         int tree = Category(Unique("备忘"));
-        string fileno = Document(tree, "工艺卡", new byte[] { 1 });
-        int vid = OldVersion(fileno, "工艺卡旧", "A", new byte[] { 0 }, "改了尺寸");
+        string fileno = Document(tree, "routecard", new byte[] { 1 });
+        int vid = OldVersion(fileno, "routecard-old", "A", new byte[] { 0 }, "改了尺寸");
         var b = Browser.Login();
         b.Get("/Document/checkMemo.aspx?id=" + vid);
-        Assert.Contains("工艺卡旧", b.Html);
+        Assert.Contains("routecard-old", b.Html);
         Assert.Contains("改了尺寸", b.Html);
-        Assert.Contains("没有修改备忘", b.Get("/Document/checkMemo.aspx?id=" + OldVersion(fileno, "工艺卡旧", "B", new byte[] { 0 }, "")).Html);
+        Assert.Contains("没有修改备忘", b.Get("/Document/checkMemo.aspx?id=" + OldVersion(fileno, "routecard-old", "B", new byte[] { 0 }, "")).Html);
     }
 
     [Fact]
@@ -266,18 +267,18 @@ public class Docs2Tests
     {
         int tree = Category(Unique("回退"));
         byte[] current = Encoding.UTF8.GetBytes("version B"), old = Encoding.UTF8.GetBytes("version A");
-        string fileno = Document(tree, "图纸B", current);
-        int vid = OldVersion(fileno, "图纸A", "A", old, "");
+        string fileno = Document(tree, "drawingB", current);
+        int vid = OldVersion(fileno, "drawingA", "A", old, "");
         var b = Browser.Login();
         b.Get("/Document/verback.aspx?vid=" + vid);
-        Assert.Contains("图纸A", b.Html);
-        Assert.Contains("图纸B", b.Html);
+        Assert.Contains("drawingA", b.Html);
+        Assert.Contains("drawingB", b.Html);
         b.Post("btn_save", "txt_note", "退回A版");
         Assert.Contains("版本回退操作成功", b.Html);
-        Assert.Equal("图纸A", LDBcon.comClassRetStr("select fname from vtfile where fileno='" + fileno + "'", "fname"));
+        Assert.Equal("drawingA", LDBcon.comClassRetStr("select fname from vtfile where fileno='" + fileno + "'", "fname"));
         Assert.Equal("A", LDBcon.comClassRetStr("select version from vtfile where fileno='" + fileno + "'", "version"));
         Assert.Equal(old, Fileupload.SqlBlobToFileByte(fileno));
-        Assert.Equal("图纸B", LDBcon.comClassRetStr("select fname from oldversion where id=" + vid, "fname"));
+        Assert.Equal("drawingB", LDBcon.comClassRetStr("select fname from oldversion where id=" + vid, "fname"));
         Assert.Equal("退回A版", LDBcon.comClassRetStr("select memo from oldversion where id=" + vid, "memo"));
         Assert.Equal(current, Blob("select fcontents from oldversion where id=" + vid));
     }
@@ -286,11 +287,11 @@ public class Docs2Tests
     public void VerbackRefusesADocumentThatIsNotArchived()
     {
         int tree = Category(Unique("回退"));
-        string fileno = Document(tree, "草稿", new byte[] { 1 }, "临时文件");
-        int vid = OldVersion(fileno, "草稿旧", "A", new byte[] { 0 }, "");
+        string fileno = Document(tree, "draft", new byte[] { 1 }, "临时文件");
+        int vid = OldVersion(fileno, "draft-old", "A", new byte[] { 0 }, "");
         var b = Browser.Login();
         b.Get("/Document/verback.aspx?vid=" + vid).Post("btn_save");
         Assert.Contains("当前文件不是正式文件", b.Html);
-        Assert.Equal("草稿", LDBcon.comClassRetStr("select fname from vtfile where fileno='" + fileno + "'", "fname"));
+        Assert.Equal("draft", LDBcon.comClassRetStr("select fname from vtfile where fileno='" + fileno + "'", "fname"));
     }
 }
