@@ -133,6 +133,13 @@ public class Docs2Tests
         b.Post("btn_submit");
         Assert.Contains("文件权限设置成功", b.Html);
         Assert.Equal(reader, LDBcon.comClassRetStr("select forbidLoginid from noRightFile where fileno='" + fileno + "'", "forbidLoginid"));
+        // with single-file rights on (系统设置), the category's list hides the document from the denied user
+        string config = Path.Combine(SiteFixture.RepoRoot, "web", "vtConfig.xml");
+        byte[] saved = File.ReadAllBytes(config);
+        var r = Browser.Login(reader, "pw");
+        vtconfig.UpdateElement(config, "singleFileRight", "true");
+        try { Assert.DoesNotContain(fileno, r.Get("/Document/docList.aspx?id=" + tree).Html); }
+        finally { File.WriteAllBytes(config, saved); }
 
         // opened again, the denied user is listed and ticked; unticking and submitting lifts the denial
         b.Get("/SystemManagement/FileRight.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
