@@ -82,6 +82,15 @@ public class Docs2Tests
         return HttpUtility.HtmlDecode(Regex.Match(box, "name=\"([^\"]+)\"").Groups[1].Value);
     }
 
+    /// <summary>Opens the document's detail popup (docpage2.aspx) and follows its link to page.</summary>
+    static Browser FromDetail(Browser b, string fileno, string page)
+    {
+        b.Get("/Document/docpage2.aspx?id=" + LDBcon.comClassRetInt("select id from vtfile where fileno='" + fileno + "'", "id"));
+        var m = Regex.Match(b.Html, "href='([^']*" + Regex.Escape(page) + "[^']*)'");
+        Assert.True(m.Success, "docpage2 has no link to " + page);
+        return b.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+    }
+
     [Fact]
     public void LotAddHandsTheBatchControlItsParametersForNewFilesAndOldVersions()
     {
@@ -125,7 +134,7 @@ public class Docs2Tests
         string fileno = Document(tree, "secret", new byte[] { 1 });
         string reader = Reader(tree);
         var b = Browser.Login();
-        b.Get("/SystemManagement/FileRight.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        FromDetail(b, fileno, "FileRight.aspx");
         string box = Regex.Match(b.Html, "<span title=\"" + reader + "\"><input[^>]*name=\"([^\"]+)\"").Groups[1].Value;
         Assert.NotEqual("", box);
         b.PostBack(box, "", box, "on");
@@ -156,7 +165,7 @@ public class Docs2Tests
         int tree = Category(Unique("附件"));
         string fileno = Document(tree, "mainfile", new byte[] { 1 });
         var b = Browser.Login();
-        b.Get("/Document/addFileAtt.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        FromDetail(b, fileno, "addFileAtt.aspx");
         Assert.Contains("mainfile", b.Html);
         byte[] content = Encoding.UTF8.GetBytes("附件内容");
         b.Upload("Button1", "File1", "manual.txt", content);
@@ -184,7 +193,7 @@ public class Docs2Tests
         int tree = Category(Unique("BOM"));
         string fileno = Document(tree, "assembly", new byte[] { 1 });
         var b = Browser.Login();
-        b.Get("/Document/addBom.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        FromDetail(b, fileno, "addBom.aspx");
         Assert.Contains("assembly", b.Html);
         byte[] content = Encoding.UTF8.GetBytes("零件,数量\n螺钉,4\n");
         b.Upload("Button1", "File1", "asm-bom.csv", content);
@@ -205,7 +214,7 @@ public class Docs2Tests
         string other = Document(tree, "matedrawing", new byte[] { 2 });
         string temp = Document(tree, "draftdrawing", new byte[] { 3 }, "临时文件");
         var b = Browser.Login();
-        b.Get("/Document/addRelated.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        FromDetail(b, fileno, "addRelated.aspx");
         Assert.Contains("maindrawing", b.Html);
         string link = "relatedGrid.aspx?fileno=" + fileno + "&amp;treeid=" + tree;
         Assert.Contains(link, b.Html);
@@ -233,7 +242,7 @@ public class Docs2Tests
         int target = Category(targetName);
         string fileno = Document(home, "commonpart", new byte[] { 1 });
         var b = Browser.Login();
-        b.Get("/Document/addToTree.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        FromDetail(b, fileno, "addToTree.aspx");
         Assert.Contains("commonpart", b.Html);
         b.Post("Button1", CheckBoxInRow(b, targetName), "on");
         Assert.Contains("成功添加", b.Html);
@@ -263,7 +272,7 @@ public class Docs2Tests
         string fileno = Document(tree, "routecard", new byte[] { 1 });
         int vid = OldVersion(fileno, "routecard-old", "A", new byte[] { 0 }, "改了尺寸");
         var b = Browser.Login();
-        b.Get("/Document/checkMemo.aspx?id=" + vid);
+        FromDetail(b, fileno, "checkMemo.aspx?id=" + vid);
         Assert.Contains("routecard-old", b.Html);
         Assert.Contains("改了尺寸", b.Html);
         Assert.Contains("没有修改备忘", b.Get("/Document/checkMemo.aspx?id=" + OldVersion(fileno, "routecard-old", "B", new byte[] { 0 }, "")).Html);
@@ -277,7 +286,7 @@ public class Docs2Tests
         string fileno = Document(tree, "drawingB", current);
         int vid = OldVersion(fileno, "drawingA", "A", old, "");
         var b = Browser.Login();
-        b.Get("/Document/verback.aspx?vid=" + vid);
+        FromDetail(b, fileno, "verback.aspx?vid=" + vid);
         Assert.Contains("drawingA", b.Html);
         Assert.Contains("drawingB", b.Html);
         b.Post("btn_save", "txt_note", "退回A版");

@@ -30,6 +30,17 @@
 <a href='lotAdd.aspx?fileno=<%# Server.UrlEncode(Eval("fileno").ToString()) %>&amp;treeid=<%# Eval("treeid") %>'>添加旧版本</a>
 </ItemTemplate>
 </asp:FormView>
+<asp:SqlDataSource ID="dsVersions" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"
+ SelectCommand="select oldversion.id, oldversion.version, oldversion.fname from oldversion, vtfile where oldversion.fileno=vtfile.fileno and vtfile.id=@id order by oldversion.id">
+<SelectParameters><asp:QueryStringParameter Name="id" QueryStringField="id" Type="Int32" /></SelectParameters>
+</asp:SqlDataSource>
+<br />历史版本：
+<asp:Repeater ID="Versions" runat="server" DataSourceID="dsVersions"><ItemTemplate>
+<br /><%# Eval("version") %> <%# Eval("fname") %>
+<a href='openDoc.aspx?from=oldversion&amp;id=<%# Eval("id") %>'>打开</a> |
+<a href='checkMemo.aspx?id=<%# Eval("id") %>'>修改备忘</a> |
+<a href='verback.aspx?vid=<%# Eval("id") %>'>回退到此版本</a>
+</ItemTemplate></asp:Repeater>
 </form>
 </body>
 </html>
