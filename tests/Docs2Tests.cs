@@ -108,7 +108,7 @@ public class Docs2Tests
         Assert.Contains("opener.document.location='./docList.aspx?id=" + tree + "'", b.Html);
 
         string fileno = Document(tree, "oldver", new byte[] { 1 });
-        b.Get("/Document/lotAdd.aspx?fileno=" + HttpUtility.UrlEncode(fileno));
+        FromDetail(b, fileno, "lotAdd.aspx?fileno=");
         Assert.Equal(fileno, Hidden(b, "Hidden4"));
         Assert.Equal("notDel", Hidden(b, "Hidden5"));
         Assert.Equal("oldversion", Hidden(b, "Hidden7"));

@@ -27,7 +27,7 @@
 <a href='addBom.aspx?fileno=<%# Server.UrlEncode(Eval("fileno").ToString()) %>'>BOM</a> |
 <a href='addRelated.aspx?fileno=<%# Server.UrlEncode(Eval("fileno").ToString()) %>'>关联文件</a> |
 <a href='addToTree.aspx?fileno=<%# Server.UrlEncode(Eval("fileno").ToString()) %>'>映射类别</a> |
-<a href='lotAdd.aspx?fileno=<%# Server.UrlEncode(Eval("fileno").ToString()) %>&amp;treeid=<%# Eval("treeid") %>'>添加旧版本</a>
+<a href='lotAdd.aspx?fileno=<%# Server.UrlEncode(Eval("fileno").ToString()) %>'>添加旧版本</a>
 </ItemTemplate>
 </asp:FormView>
 <asp:SqlDataSource ID="dsVersions" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"
