@@ -12,7 +12,6 @@
 <a href="SystemManagement/UserManagement.aspx" target="homeRight">用户管理</a><br />
 <a href="SystemManagement/SettingRole.aspx" target="homeRight">角色管理</a><br />
 <a href="SystemManagement/treeRight.aspx" target="homeRight">目录权限</a><br />
-<a href="SystemManagement/FileRight.aspx" target="homeRight">文件权限</a><br />
 <a href="SystemManagement/DataDictionary.aspx" target="homeRight">数据字典</a><br />
 <a href="SystemManagement/sendGroup.aspx" target="homeRight">发送组</a><br />
 <a href="SystemManagement/userAdds.aspx" target="homeRight">自定义字段</a><br />
