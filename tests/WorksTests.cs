@@ -104,7 +104,8 @@ public class WorksTests
         Assert.Equal("wka>wkb", Str("select checker from vtfile where fileno='WK-S1'", "checker"));
 
         var a = As("wka");
-        Assert.Contains("left.aspx", a.Get("/topMenu.aspx").Html);
+        Assert.Contains("myWorks/left.aspx", a.Get("/topMenu.aspx").Html);
+        Assert.Contains("src=\"left.aspx\"", a.Get("/myWorks/myWorks.aspx").Html);
         Assert.Matches("toCheck.aspx\" target=\"homeRight\">待我审核</a> 1<", a.Get("/myWorks/left.aspx").Html);
         a.Get("/myWorks/toCheck.aspx");
         Assert.Contains("WK-S1", a.Html);
