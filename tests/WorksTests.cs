@@ -285,10 +285,12 @@ public class WorksTests
     public void ApprovedDocumentSentToUsersAndGroupThenDistributedFromItsFolder()
     {
         foreach (string u in new[] { "wku", "wkv", "wkw" }) AddUser(u);
-        Exec("insert into dataDetails (dataname,nameValue,orderid) values ('文件发送组别',@g,0)", "@g", "WK组");
+        var b = Browser.Login().Get("/SystemManagement/addDicValue.aspx?datadid=" + Str("select dataid from dataDic where dataname='文件发送组别'", "dataid"));
+        b.Post("Button3", "TextBox6", "WK组");
+        // no page adds group members (sendGroup)
         Exec("insert into sendGroup (groupName, loginid) values (@g,@u)", "@g", "WK组", "@u", "wkv");
         Submit("WK-T1", "待发送文件", new string[0], true, null, "dpdsend", "admin");
-        var b = Browser.Login().Get("/myWorks/MeToSend.aspx");
+        b.Get("/myWorks/MeToSend.aspx");
         Assert.Contains("WK-T1", b.Html);
         Assert.Contains("请选择要发送的文件", b.Post("Button5").Html);
         Tick(b, "CheckBox2", "WK-T1");
