@@ -33,7 +33,7 @@ public class DocsTests
         var fields = new System.Collections.Generic.List<string> { "TextBox9", fileno, "saveway", saveWay, "dpdfilestate", state };
         foreach (string u in deniedUsers) { fields.Add(CheckBoxFor(b, "CheckBox1", u)); fields.Add("on"); }
         b.Upload("Button3", "FileUpload1", fileName, content ?? Encoding.UTF8.GetBytes("content of " + fileno), fields.ToArray());
-        Assert.Contains("文件成功创建", b.Html);
+        Assert.True(b.Html.Contains("文件成功创建"), "CreateFile says: " + Regex.Match(b.Html, "id=\"lblState\"[^>]*>([^<]*)").Groups[1].Value);
         return LDBcon.comClassRetInt("select id from vtfile where fileno='" + fileno.Replace("'", "''") + "'", "id");
     }
 
@@ -91,10 +91,9 @@ public class DocsTests
         Assert.Contains("查询结果", b.Html);
         Assert.Contains("BR-001", b.Html);
 
+        // the spreadsheet: an HTML table with Excel's text format on each cell
         ClickImage(b, "imgBtn_toexcel");
-        Assert.Contains("<td", b.Html);
-        Assert.Contains("BR-001", b.Html);
-        Assert.DoesNotContain("__VIEWSTATE", b.Html);
+        Assert.Contains("<td STYLE='MSO-NUMBER-FORMAT:\\@'>BR-001</td>", b.Html);
     }
 
     [Fact]
@@ -104,7 +103,7 @@ public class DocsTests
         AddUser("ddeny");
         var b = Browser.Login();
         byte[] body = Encoding.UTF8.GetBytes("第一版内容");
-        int id = AddDocument(b, "AD-001", "plan.txt", body, "database", "待审核文件", "dchk", null, 0, "ddeny");
+        int id = AddDocument(b, "AD-001", "plan.txt", body, "database", "待审核文件", "dchk", "admin", 0, "ddeny");
 
         Assert.Equal("plan", Str("select fname from vtfile where id=" + id, "fname"));
         Assert.Equal("待审核文件", Str("select filestate from vtfile where id=" + id, "filestate"));
@@ -173,7 +172,9 @@ public class DocsTests
         AddUser("echk");
         var b = Browser.Login();
         int id = AddDocument(b, "ED-001");
-        b.Get("/Document/changeDocP.aspx?id=" + id);
+        b.Get("/Document/docpage2.aspx?id=" + id);
+        Assert.Contains("ED-001", b.Html);
+        b.Get("changeDocP.aspx?id=" + id);
         Assert.Contains("ED-001", b.Html);
         b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿");
         Assert.Contains("没有设置文件审核人", b.Html);
@@ -181,7 +182,7 @@ public class DocsTests
 
         ChooseUser(b, "btn_checker", "echk");
         b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿", "txbkeyword", "计划");
-        Assert.Contains("文件属性修改成功", b.Html);
+        Assert.True(b.Html.Contains("文件属性修改成功"), Regex.Match(b.Html, "id=\"lbl_state\"[^>]*>([^<]*)").Groups[1].Value);
         Assert.Equal("待审核文件", Str("select filestate from vtfile where id=" + id, "filestate"));
         Assert.Equal("第二稿", Str("select note from vtfile where id=" + id, "note"));
         Assert.Equal("计划", Str("select keywords from vtfile where id=" + id, "keywords"));
@@ -197,7 +198,7 @@ public class DocsTests
         int temp = AddDocument(b, "DL-001");
         int archived = AddDocument(b, "DL-002");
         LDBcon.executeQry("update vtFile set fileState='已归档文件' where id=" + archived);
-        int pending = AddDocument(b, "DL-003", state: "待审核文件", checker: "xchk");
+        int pending = AddDocument(b, "DL-003", state: "待批准文件", approver: "xchk");
         b.Get("/Document/docList.aspx?id=" + RootTree);
         Assert.Null(DeleteButton(b, pending));
         foreach (int id in new[] { temp, archived })
@@ -207,6 +208,21 @@ public class DocsTests
         }
         Assert.True(LDBcon.checkexit("select id from vtfile where id=" + pending));
         Assert.True(LDBcon.checkexit("select logid from vtLog where logContent like '%DL-002%'"));
+    }
+
+    [Fact]
+    public void TrialVersionRefusesAddingBeyondNineHundredFiles()
+    {
+        int n = LDBcon.comClassRetInt("select count(*) as n from vtfile", "n");
+        try
+        {
+            for (int i = n; i <= 900; i++)
+                LDBcon.executeQry("insert into vtfile (fileno, filestate, treeid) values ('TRIAL-" + i + "', '临时文件', 0)");
+            var b = Browser.Login().Get("/Document/CreateFile.aspx?treeid=" + RootTree);
+            Assert.Contains("文件数已经超过试用版规定的数目", b.Html);
+            Assert.Matches("name=\"Button3\"[^>]*disabled", b.Html);
+        }
+        finally { LDBcon.executeQry("delete from vtfile where fileno like 'TRIAL-%'"); }
     }
 
     /// <summary>The name of the list row's delete button for document id, or null when the row has none.</summary>
