@@ -31,6 +31,23 @@ public class WorksTests
         }
     }
 
+    /// <summary>A category of these tests under the root, administered by admin, with the root's role rights (no page adds categories),
+    /// so their documents stay off the root category's list.</summary>
+    static int Tree
+    {
+        get
+        {
+            if (!LDBcon.checkexit("select treeid from vttree where treeName='我的工作测试'"))
+            {
+                Exec("insert into vttree (treeName, fatherTreeName, fatherTreeid, adder, fileAdministrator, saveWay, fPath) values ('我的工作测试', '文件类别', @root, 'admin', 'admin', 'database', '../folderFiles')", "@root", DocsTests.RootTree);
+                int id = LDBcon.comClassRetInt("select treeid from vttree where treeName='我的工作测试'", "treeid");
+                string rights = "adds, reads, lends, download, prints, deletes, attris, attAdds, attReads, attdownload, attPrints, attDels, verAdds, verReads, verdownload, verPrints, verDels, relatedAdds, relatedDels, mapAdds, mapDels, editOffice";
+                Exec("insert into vtfile_power (roleid, treeid, " + rights + ") select roleid, @id, " + rights + " from vtfile_power where treeid=@root", "@id", id, "@root", DocsTests.RootTree);
+            }
+            return LDBcon.comClassRetInt("select treeid from vttree where treeName='我的工作测试'", "treeid");
+        }
+    }
+
     static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
     static string FileState(string fileno) { return Str("select filestate from vtfile where fileno='" + fileno + "'", "filestate"); }
     static string Task(string fileno, string leader) { return Str("select state from toapproveFile where fileno='" + fileno + "' and leaderid='" + leader + "' order by id desc", "state"); }
@@ -41,7 +58,7 @@ public class WorksTests
     static void Submit(string fileno, string state, string[] checkers, bool serial, string approver, params string[] fields)
     {
         var b = Browser.Login();
-        b.Get("/Document/CreateFile.aspx?treeid=" + DocsTests.RootTree);
+        b.Get("/Document/CreateFile.aspx?treeid=" + Tree);
         b.PostBack("chk_fileno", "", "chk_fileno", "on");
         if (checkers.Length > 0)
         {
@@ -206,8 +223,8 @@ public class WorksTests
     {
         foreach (string u in new[] { "wkn", "wko" }) AddUser(u);
         var admin = Browser.Login();
-        DocsTests.AddDocument(admin, "WK-U1");
-        DocsTests.AddDocument(admin, "WK-U2");
+        DocsTests.AddDocument(admin, "WK-U1", treeid: Tree);
+        DocsTests.AddDocument(admin, "WK-U2", treeid: Tree);
         AddFileApp("WK-U1", "wkn", "wko", "修改");
         AddFileApp("WK-U2", "wkn", "wko", "修改");
         var b = As("wko");
@@ -234,7 +251,7 @@ public class WorksTests
     public void DestructionRequestPassedOnThenApproved()
     {
         foreach (string u in new[] { "wkp", "wkq", "wkr" }) AddUser(u);
-        DocsTests.AddDocument(Browser.Login(), "WK-D1");
+        DocsTests.AddDocument(Browser.Login(), "WK-D1", treeid: Tree);
         AddFileApp("WK-D1", "wkp", "wkq", "销毁");
         var q = As("wkq").Get("/myWorks/toApproveDelete.aspx");
         Tick(q, "CheckBox2", "WK-D1");
@@ -260,7 +277,7 @@ public class WorksTests
     public void BorrowRequestApprovedWithExpiry()
     {
         foreach (string u in new[] { "wks", "wkt" }) AddUser(u);
-        DocsTests.AddDocument(Browser.Login(), "WK-L1");
+        DocsTests.AddDocument(Browser.Login(), "WK-L1", treeid: Tree);
         Exec("insert into lentfile (fileno, fname, lenderId, approverId, state, lendReason, cdate, prints, downloads) values (@fileno,@fname,@lender,@approver,'待批',@reason,@cdate,1,0)",
             "@fileno", "WK-L1", "@fname", "WK-L1", "@lender", "wks", "@approver", "wkt", "@reason", "借阅", "@cdate", DateTime.Now);
         var b = As("wkt");
@@ -310,8 +327,8 @@ public class WorksTests
 
         // the archived document can be sent again from its folder by the folder's administrator
         b.Get("/myWorks/left.aspx");
-        Assert.Contains("sendFile.aspx?id=" + DocsTests.RootTree, b.Html);
-        b.Get("/myWorks/sendFile.aspx?id=" + DocsTests.RootTree);
+        Assert.Contains("sendFile.aspx?id=" + Tree, b.Html);
+        b.Get("/myWorks/sendFile.aspx?id=" + Tree);
         Tick(b, "CheckBox2", "WK-T1");
         b.Post("Button5");
         b.Post("Button3");
@@ -320,6 +337,6 @@ public class WorksTests
         b.Post("Button1");
         Assert.Contains("文件发送成功", b.Html);
         Assert.Equal("wkw", Str("select receiver from sentFile where fileno='WK-T1' and eDate is null", "receiver"));
-        Assert.Contains("您没有权限发送该类别文件", As("wkw").Get("/myWorks/sendFile.aspx?id=" + DocsTests.RootTree).Html);
+        Assert.Contains("您没有权限发送该类别文件", As("wkw").Get("/myWorks/sendFile.aspx?id=" + Tree).Html);
     }
 }
