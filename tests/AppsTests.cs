@@ -53,6 +53,16 @@ public class AppsTests
         return l.Groups[1].Success ? l.Groups[1].Value : l.Groups[2].Value;
     }
 
+    /// <summary>As admin on a my-works page: ticks the row of fileno (box), opens the panel and posts the decision.</summary>
+    static Browser Decide(string page, string box, string fileno, params string[] fields)
+    {
+        var b = Browser.Login().Get("/myWorks/" + page);
+        string name = InRow(b, fileno, box);
+        b.PostBack(name, "", name, "on");
+        b.Post("Button1");
+        return b.Post("Button2", fields);
+    }
+
     static Browser ClickImage(Browser b, string name)
     {
         var fields = b.Fields();
@@ -97,8 +107,8 @@ public class AppsTests
         Assert.DoesNotContain("href=\"../document/openDoc", b.Html);
         Assert.Contains("待批 1 ", b.Get("/myApp/appleft.aspx").Html);
 
-        // approved as lentRecords.aspx does
-        LDBcon.executeQry("update lentFile set state='同意',adate='" + DateTime.Now + "',leaderReason='可以' where id=" + lent);
+        Assert.Contains("批准成功", Decide("lentRecords.aspx", "CheckBox2", "LD-001", "TextBox3", "可以").Html);
+        Assert.Equal("同意", Str("select state from lentFile where id=" + lent, "state"));
         b.Get("/myApp/lentFiles.aspx");
         Assert.Contains("df(" + doc + "," + lent + " )", b.Html);
         string href = Regex.Match(b.Html, "href='([^']*map=lentfile[^']*)'").Groups[1].Value.Replace("&amp;", "&");
@@ -136,9 +146,8 @@ public class AppsTests
         InRow(b, "MD-001", "ImageButton2");
         Assert.DoesNotContain("sx(" + app + ")", b.Html);
 
-        // approved as toApprovedUpdate.aspx does
-        LDBcon.executeQry("update fileApp set state='同意',adate='" + DateTime.Now + "',leaderReason='同意修改' where id=" + app);
-        LDBcon.executeQry("update vtfile set filestate='待修改文件' where fileno='MD-001'");
+        Decide("toApprovedUpdate.aspx", "CheckBox2", "MD-001", "TextBox3", "同意修改");
+        Assert.Equal("同意", Str("select state from fileApp where id=" + app, "state"));
         b.Get("/myApp/toUpdate.aspx");
         Assert.Contains("sx(" + app + ")", b.Html);
         Assert.Contains("同意修改", b.Get("/myApp/checkLeaderWords.aspx?id=" + app + "&type=1").Html);
@@ -195,9 +204,8 @@ public class AppsTests
         b.Get("/myApp/toDel.aspx?id=" + Root);
         b.Post("Button1", InRow(b, "DS-001", "chk_id"), "on");
         app = Str("select id from fileApp where fileno='DS-001' and lenderState='销毁'", "id");
-        // approved as toApproveDelete.aspx does
-        LDBcon.executeQry("update fileApp set state='同意',adate='" + DateTime.Now + "',leaderReason='可以销毁' where id=" + app);
-        LDBcon.executeQry("update vtfile set filestate='待销毁文件' where fileno='DS-001'");
+        Decide("toApproveDelete.aspx", "CheckBox2", "DS-001", "TextBox3", "可以销毁");
+        Assert.Equal("待销毁文件", Str("select filestate from vtfile where fileno='DS-001'", "filestate"));
         b.Get("/myApp/toDelete.aspx");
         b.PostBack(LinkInRow(b, "DS-001", "LinkButton2"));
         Assert.Contains("appleft.aspx?a=0", b.Html);
@@ -215,9 +223,7 @@ public class AppsTests
         foreach (string no in new[] { "RJ-001", "RJ-002" })
         {
             DocsTests.AddDocument(b, no, state: "待审核文件", checker: "admin", approver: "admin");
-            // rejected as toCheck.aspx does
-            LDBcon.executeQry("update vtFile set fileState='审批未通过' where fileno='" + no + "'");
-            LDBcon.executeQry("update toapprovefile set state='审核退回', leaderword='请补充" + no + "', udate='" + DateTime.Now + "' where fileno='" + no + "'");
+            Decide("toCheck.aspx", "CheckBox3", no, "result", "RadioButton2", "TextBox3", "请补充" + no);
         }
         b.Get("/myApp/notApproved.aspx");
         Assert.Contains("请补充RJ-001", b.Html);
