@@ -110,6 +110,7 @@ public class AppsTests
         Assert.Contains("批准成功", Decide("lentRecords.aspx", "CheckBox2", "LD-001", "TextBox3", "可以").Html);
         Assert.Equal("同意", Str("select state from lentFile where id=" + lent, "state"));
         b.Get("/myApp/lentFiles.aspx");
+        Assert.Contains("<td>可以</td>", b.Html);
         Assert.Contains("df(" + doc + "," + lent + " )", b.Html);
         string href = Regex.Match(b.Html, "href='([^']*map=lentfile[^']*)'").Groups[1].Value.Replace("&amp;", "&");
         Assert.Equal("../document/openDoc.aspx?from=vtfile&id=" + doc + "&map=lentfile&mapid=" + lent, href);

@@ -20,6 +20,7 @@ function df(fid, mapid) { window.open('../Document/openDoc.aspx?from=vtfile&id='
     <asp:BoundField DataField="adate" HeaderText="批准日期" />
     <asp:BoundField DataField="edate" HeaderText="到期日期" />
     <asp:TemplateField HeaderText="批准人"><ItemTemplate><%# getApproverName(Eval("approverid")) %></ItemTemplate></asp:TemplateField>
+    <asp:BoundField DataField="leaderReason" HeaderText="批准意见" />
     <asp:TemplateField>
       <ItemTemplate>
         <asp:LinkButton ID="linkb_checkleaderwords" runat="server" Text="审批意见" ValidationGroup='<%# Eval("id") %>' />
