@@ -40,6 +40,7 @@ http {
     listen 127.0.0.1:$PORT;
     root $ROOT/web;
     client_max_body_size 100m;
+    charset utf-8;
     location / {
       fastcgi_pass 127.0.0.1:9000;
       include /etc/nginx/fastcgi_params;
