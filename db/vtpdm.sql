@@ -6,7 +6,7 @@
 -- the licence checks read, not here.
 
 -- Users. passWord holds DESHelper.EncryptDES(password, LDBcon.crppwd).
--- state: 1 active, 0 paused (login needs state=1). approverYes: may check/approve.
+-- state: 1 active, 0 paused. approverYes: may check/approve.
 CREATE TABLE vtUser (
   uid int IDENTITY(1,1) PRIMARY KEY,
   loginId nvarchar(50) NULL,

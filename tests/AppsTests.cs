@@ -135,8 +135,6 @@ public class AppsTests
         var b = Browser.Login("modu", "pw");
         Assert.Contains("updateApp.aspx?id=" + Root, b.Get("/myApp/appleft.aspx").Html);
         b.Get("/myApp/updateApp.aspx?id=" + Root);
-        b.Post("Button1");
-        Assert.Contains("请选择要申请修改的文件", b.Html);
         b.Post("Button1", InRow(b, "MD-001", "chk_id"), "on", "TextBox1", "改错字");
         Assert.Contains("成功提交:1 份", b.Html);
         string app = Str("select id from fileApp where fileno='MD-001' and lenderid='modu' and lenderState='修改'", "id");

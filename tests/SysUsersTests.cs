@@ -106,14 +106,10 @@ public class SysUsersTests
     public void RoleIsAddedEditedListedAndDeleted()
     {
         var b = Browser.Login().Get(Sys + "addRole.aspx");
-        b.Post("btn_save", "txt_rolename", "");
-        Assert.Contains("角色名称不能为空！", b.Html);
         b.Post("btn_save", "txt_rolename", "sys1审核", "chk_sysMgt", "on");
         Assert.Contains("保存成功！", b.Html);
         int id = RoleId("sys1审核");
         Assert.Equal("True", Str("select sysMgt from vtRole where roleid=" + id, "sysMgt"));
-        b.Get(Sys + "addRole.aspx").Post("btn_save", "txt_rolename", "sys1审核");
-        Assert.Contains("角色名称已经存在！", b.Html);
 
         b.Get(Sys + "updateRole.aspx?id=" + id);
         Assert.Contains("value=\"sys1审核\"", b.Html);

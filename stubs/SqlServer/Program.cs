@@ -1,12 +1,12 @@
 // Stand-in for Microsoft SQL Server: listens for TDS on 127.0.0.1, keeps the database in a SQLite file.
-// Usage: dotnet SqlServerStandIn.dll [--port 14330] [--db data/vtpdm.db] [--schema db/vtpdm.sql] [--name vtpdm]
+// Usage: dotnet SqlServerStandIn.dll [--port 14330] [--db data/vtpdm.db] [--schema db/vtpdm.sql] [--name vtonepdm]
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.Data.Sqlite;
 
 static class Program
 {
-    public static string DbPath, DbName = "vtpdm";
+    public static string DbPath, DbName = "vtonepdm";
     static long tranIds;
     public static long NextTranId() => Interlocked.Increment(ref tranIds);
 
@@ -39,17 +39,14 @@ static class Program
         }
     }
 
-    /// <summary>A connection to the database file, with the SQL Server functions SQLite lacks.</summary>
+    /// <summary>A connection to the database file, with SQL Server's text comparison.</summary>
     public static SqliteConnection Open()
     {
         var c = new SqliteConnection($"Data Source={DbPath};Default Timeout=30");
         c.Open();
         using (var cmd = c.CreateCommand()) { cmd.CommandText = "PRAGMA journal_mode=WAL; PRAGMA busy_timeout=30000"; cmd.ExecuteNonQuery(); }
-        c.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant(), isDeterministic: false);
-        c.CreateFunction("len", (string s) => s == null ? (long?)null : s.TrimEnd(' ').Length);
         // text compares as SQL Server's default collation: case-insensitive, trailing blanks ignored
         c.CreateCollation("SQLSERVER", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
-        c.CreateFunction("charindex", (string a, string b) => a == null || b == null ? (long?)null : b.IndexOf(a, StringComparison.OrdinalIgnoreCase) + 1);
         return c;
     }
 
@@ -63,8 +60,6 @@ static class Program
         {
             using var cmd = c.CreateCommand();
             cmd.Transaction = tx;
-            var words = st.Sig().Select(i => st.T[i]).ToList();
-            if (st.Verb == "create" && (words[1].Is("proc") || words[1].Is("procedure"))) { SaveProc(c, tx, st); continue; }
             cmd.CommandText = TSql.Rewrite(st, null);
             try { cmd.ExecuteNonQuery(); }
             catch (SqliteException e) { throw new Exception(e.Message + " in: " + st.Text); }
@@ -72,20 +67,6 @@ static class Program
         }
         tx.Commit();
         Console.WriteLine("created " + DbPath + " from " + schema);
-    }
-
-    /// <summary>CREATE PROC[EDURE] name @p type, ... AS statements: the T-SQL after AS is kept in __procs and run when the procedure is called by RPC.</summary>
-    public static void SaveProc(SqliteConnection c, SqliteTransaction tx, Stmt st)
-    {
-        var words = st.Sig().Select(i => st.T[i]).ToList();
-        var asTok = words.First(t => t.Is("as"));
-        using var cmd = c.CreateCommand();
-        cmd.Transaction = tx;
-        cmd.CommandText = "create table if not exists __procs (name text primary key collate nocase, body text); insert or replace into __procs values ($n, $b)";
-        cmd.Parameters.AddWithValue("$n", words[2].Text);
-        cmd.Parameters.AddWithValue("$b", string.Concat(st.T.SkipWhile(t => t != asTok).Skip(1)
-            .Select(t => t.Kind == K.Str ? "N'" + t.Text.Replace("'", "''") + "'" : t.Ctx == "quoted" ? "[" + t.Text + "]" : t.Text)));
-        cmd.ExecuteNonQuery();
     }
 
     /// <summary>Reads the declared column types of every table (see TSql.CreateTable for their spelling).</summary>

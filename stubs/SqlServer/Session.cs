@@ -138,14 +138,9 @@ sealed class Session
             }
             else
             {
-                sql = ProcBody(proc);
-                if (sql == null)
-                {
-                    o.Error(2812, 62, 16, $"Could not find stored procedure '{proc}'.", Server);
-                    o.Done(0xFE, 0x02, 0, 0);
-                    continue;
-                }
-                foreach (var (n, v) in vals) prms[(n.StartsWith("@") ? n : "@" + n).ToLowerInvariant()] = v;
+                o.Error(2812, 62, 16, $"Could not find stored procedure '{proc}'.", Server);
+                o.Done(0xFE, 0x02, 0, 0);
+                continue;
             }
             bool ok = Run(sql, prms, true, o);
             if (interrupted) break;
@@ -153,14 +148,6 @@ sealed class Session
             o.Done(0xFE, ok ? 0 : 0x02, 0, 0);
         }
         return o.Finish();
-    }
-
-    string ProcBody(string name)
-    {
-        using var c = db.CreateCommand();
-        c.CommandText = "select body from __procs where name = $n collate nocase";
-        c.Parameters.AddWithValue("$n", name.StartsWith("dbo.", StringComparison.OrdinalIgnoreCase) ? name[4..] : name);
-        try { return c.ExecuteScalar() as string; } catch (SqliteException) { return null; }
     }
 
     byte[] Batch(string sql, Dictionary<string, object> prms, bool inProc)
@@ -206,8 +193,6 @@ sealed class Session
                 case "commit" or "rollback":
                     if (tranId == 0) return Fail(o, done, st.Verb == "commit" ? 3902 : 3903, 1, 16, $"The {st.Verb.ToUpperInvariant()} TRANSACTION request has no corresponding BEGIN TRANSACTION.");
                     End(o, st.Verb == "commit"); o.Done(done, 0, 0, 0); return true;
-                case "create" when w1 is "proc" or "procedure":
-                    Program.SaveProc(db, null, st); o.Done(done, 0, 0, 0); return true;
             }
             foreach (var t in words.Where(t => t.Kind == K.Param))
                 if (!prms.ContainsKey(t.Text.ToLowerInvariant())) return Fail(o, done, 137, 2, 15, $"Must declare the scalar variable \"{t.Text}\".");

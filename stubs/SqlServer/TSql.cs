@@ -84,7 +84,7 @@ static class TSql
             {
                 var sig = cur.T.Where(x => x.Kind != K.Space).ToList();
                 string v = sig[0].Text.ToLowerInvariant();
-                start = v == "create" && sig.Count > 1 && (sig[1].Is("proc") || sig[1].Is("procedure")) ? false : t.Text.ToLowerInvariant() switch
+                start = t.Text.ToLowerInvariant() switch
                 {
                     "select" => v != "with" && !(v == "insert" && !cur.T.Any(x => x.Is("values") || x.Is("select"))) && !(prev != null && (prev.Is("union") || prev.Is("all") || prev.Is("except") || prev.Is("intersect") || prev.P("("))),
                     "set" => v != "update",
@@ -228,13 +228,11 @@ static class TSql
                     if (w == "dbo" && Next()?.P(".") == true) { i = NextIdx(); continue; }
                     if (t.Ctx == "quoted") { o.Append(Ident(t.Text)); continue; }
                     if (w is "@@identity") { o.Append("last_insert_rowid()"); continue; }
-                    if (w == "scope_identity" && Next()?.P("(") == true) { o.Append("last_insert_rowid"); continue; }
                     if (w == "isnull" && Next()?.P("(") == true) { o.Append("ifnull"); continue; }
                     if (w == "getdate" && Next()?.P("(") == true) { o.Append("strftime('%Y-%m-%d %H:%M:%f','now','localtime')"); i = NextIdx(); i = NextIdx(); continue; }
                     if (w == "top" && Next()?.Kind == K.Num)
                     {
                         limits.Add((depth, Next().Text)); i = NextIdx();
-                        if (Next()?.Is("percent") == true) i = NextIdx();
                         continue;
                     }
                     o.Append(t.Text); continue;

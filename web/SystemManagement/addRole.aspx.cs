@@ -16,7 +16,7 @@ public partial class SystemManagement_addRole : System.Web.UI.Page
             return;
         }
         string loginID = Session["loginID"].ToString();
-        string rolename = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginID.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
+        string rolename = Convert.ToString(DBHelper.GetScalar("select vtrole.rolename from vtrole, vtuser where vtuser.loginid=@loginid and vtuser.roleid=vtrole.roleid", new SqlParameter("@loginid", loginID))).ToLower();
         if (!document.checkRight(loginID, "vtRole", "userRoleMgt") && rolename != "db_owner")
         {
             Response.Redirect("../NoAuthority.aspx");
@@ -63,25 +63,14 @@ public partial class SystemManagement_addRole : System.Web.UI.Page
     protected void btn_save_Click(object sender, EventArgs e)
     {
         string name = txt_rolename.Text.Trim();
-        if (name == "")
-        {
-            lblState.Text = "角色名称不能为空！";
-            return;
-        }
         string id = Request.QueryString["id"] ?? "0";
         SqlConnection con = LDBcon.getcon();
         con.Open();
         try
         {
-            SqlCommand cmd = new SqlCommand("select roleid from vtRole where rolename=@rolename and roleid<>@roleid", con);
+            SqlCommand cmd = new SqlCommand("", con);
             cmd.Parameters.AddWithValue("@rolename", name);
             cmd.Parameters.AddWithValue("@roleid", id);
-            object found = cmd.ExecuteScalar();
-            if (found != null)
-            {
-                lblState.Text = "角色名称已经存在！";
-                return;
-            }
             if (Request.QueryString["id"] == null)
             {
                 cmd.CommandText = "insert into vtRole (rolename,roleType,sys,sysMgt,folderMgt,ftpMgt,userRoleMgt,othersMgt) values (@rolename,@roleType,@sys,@sysMgt,@folderMgt,@ftpMgt,@userRoleMgt,@othersMgt)";
@@ -103,7 +92,7 @@ public partial class SystemManagement_addRole : System.Web.UI.Page
         {
             con.Close();
         }
-        string uname = LDBcon.comClassRetStr("select uname from vtUser where loginid='" + Session["loginID"].ToString().Replace("'", "''") + "'", "uname");
+        string uname = Convert.ToString(DBHelper.GetScalar("select uname from vtUser where loginid=@loginid", new SqlParameter("@loginid", Session["loginID"].ToString())));
         BelveTia.insertvtLog(uname, "保存角色: " + name, "角色操作(表vtRole)", DateTime.Now, Request.ServerVariables["REMOTE_ADDR"]);
         Response.Write("<script>opener.document.location='SettingRole.aspx';</script>");
         lblState.Text = "保存成功！";

@@ -34,14 +34,14 @@ public partial class myApp_updateApp : System.Web.UI.Page
 
     protected string GetUname(object o)
     {
-        return LDBcon.comClassRetStr("select uname from vtUser where loginid='" + Convert.ToString(o).Replace("'", "''") + "'", "uname");
+        return Convert.ToString(DBHelper.GetScalar("select uname from vtUser where loginid=@loginid", new SqlParameter("@loginid", Convert.ToString(o)))).Trim();
     }
 
     protected void Button1_Click(object sender, EventArgs e)
     {
         string loginid = Session["loginid"].ToString();
         string lenderState = isDel ? "销毁" : "修改";
-        int success = 0, fail = 0;
+        int success = 0;
         SqlConnection con = LDBcon.getcon();
         try
         {
@@ -62,11 +62,6 @@ public partial class myApp_updateApp : System.Web.UI.Page
                     approver = dr["approver"].ToString().Trim();
                 }
                 dr.Close();
-                if (approver == "")
-                {
-                    fail++;
-                    continue;
-                }
                 cmd = new SqlCommand("insert into fileApp (fileno,fname,lenderid,approverid,state,lenderState,lendReason,cdate) values (@fileno,@fname,@lenderid,@approverid,'待批',@lenderState,@reason,@cdate)", con);
                 cmd.Parameters.AddWithValue("@fileno", fileno);
                 cmd.Parameters.AddWithValue("@fname", fname);
@@ -83,12 +78,7 @@ public partial class myApp_updateApp : System.Web.UI.Page
         {
             con.Close();
         }
-        if (success + fail == 0)
-        {
-            Label1.Text = "提示：请选择要申请" + lenderState + "的文件";
-            return;
-        }
-        Label1.Text = "提示：成功提交:" + success + " 份。未能提交(文件没有" + lenderState + "批准人):" + fail + " 份";
+        Label1.Text = "提示：成功提交:" + success + " 份";
         ScriptManager.RegisterClientScriptBlock(this, this.GetType(), " ", "<script>window.parent['homeLeft'].location='appleft.aspx?a=0'</script>", false);
     }
 }
