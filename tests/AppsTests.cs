@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Db;
 
 /// <summary>My applications pages (007): borrow, modify and destroy requests, rejected documents.</summary>
 [Collection("site")]
@@ -11,16 +12,9 @@ public class AppsTests
     readonly SiteFixture site;
     public AppsTests(SiteFixture site) { this.site = site; }
 
-    static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
     static int Root { get { return DocsTests.RootTree; } }
 
     /// <summary>Adds a user with addUser.aspx's insert (its licence check refuses here); password "pw".</summary>
-    static void AddUser(string loginid, int roleid = 1)
-    {
-        if (LDBcon.checkexit("select loginid from vtUser where loginid='" + loginid + "'")) return;
-        LDBcon.executeQry("insert into vtUser (loginid, password, workno, roleid, roleName, uname, dept, state, approverYes, pspace) values ('"
-            + loginid + "','" + DESHelper.EncryptDES("pw", LDBcon.crppwd) + "','" + loginid + "'," + roleid + ",'r','" + loginid + "名','',1,1,100)");
-    }
 
     /// <summary>
     /// Adds a document through Document/CreateFile.aspx and archives it as MeToSend.aspx does, with approver as its
@@ -63,14 +57,6 @@ public class AppsTests
         return b.Post("Button2", fields);
     }
 
-    static Browser ClickImage(Browser b, string name)
-    {
-        var fields = b.Fields();
-        fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(name + ".x", "1"));
-        fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(name + ".y", "1"));
-        return b.PostFields(fields);
-    }
-
     [Fact]
     public void BorrowDocumentsOfAFolderSeeStateOpenAndWithdraw()
     {
@@ -78,7 +64,7 @@ public class AppsTests
         LDBcon.executeQry("insert into vtRole (rolename,roleType,sys,sysMgt,folderMgt,ftpMgt,userRoleMgt,othersMgt) values ('借阅者','',0,0,0,0,0,0)");
         int role = LDBcon.comClassRetInt("select roleid from vtRole where rolename='借阅者'", "roleid");
         LDBcon.executeQry("insert into vtfile_power (adds,reads,lends,roleid,treeid) values (0,0,1," + role + "," + Root + ")");
-        AddUser("lendu", role);
+        AddUser("lendu", roleid: role);
         int doc = Archived(Browser.Login(), "LD-001");
 
         var b = Browser.Login("lendu", "pw");
@@ -121,7 +107,7 @@ public class AppsTests
 
         // withdraw
         b.Get("/myApp/lentFiles.aspx");
-        ClickImage(b, InRow(b, "LD-001", "ImageButton2"));
+        b.ClickImage(InRow(b, "LD-001", "ImageButton2"));
         Assert.Contains("删除记录操作成功", b.Html);
         Assert.False(LDBcon.checkexit("select id from lentFile where id=" + lent));
         Assert.True(LDBcon.checkexit("select logid from vtLog where logContent like '%LD-001%'"));
@@ -196,7 +182,7 @@ public class AppsTests
         // a pending request can be given up, not carried out
         b.Get("/myApp/toDelete.aspx");
         Assert.DoesNotContain("LinkButton2", b.Html);
-        ClickImage(b, InRow(b, "DS-001", "ImageButton2"));
+        b.ClickImage(InRow(b, "DS-001", "ImageButton2"));
         Assert.Contains("删除记录操作成功", b.Html);
         Assert.False(LDBcon.checkexit("select id from fileApp where id=" + app));
 
@@ -243,7 +229,7 @@ public class AppsTests
 
         b.Get("/myApp/notApproved.aspx");
         Assert.DoesNotContain("RJ-001", b.Html);
-        ClickImage(b, InRow(b, "RJ-002", "ImageButton2"));
+        b.ClickImage(InRow(b, "RJ-002", "ImageButton2"));
         Assert.Contains("删除记录操作成功", b.Html);
         Assert.False(LDBcon.checkexit("select id from vtfile where fileno='RJ-002'"));
         Assert.False(LDBcon.checkexit("select id from toapproveFile where fileno='RJ-002'"));
@@ -256,7 +242,7 @@ public class AppsTests
         Assert.Contains("appleft.aspx", b.Get("/myApp/app.aspx").Html);
         Assert.Contains("无需借阅该类别文件", b.Get("/myApp/toLend.aspx?id=" + Root).Html);
         LDBcon.executeQry("insert into vtRole (rolename,roleType,sys,sysMgt,folderMgt,ftpMgt,userRoleMgt,othersMgt) values ('无借阅权','',0,0,0,0,0,0)");
-        AddUser("nolend", LDBcon.comClassRetInt("select roleid from vtRole where rolename='无借阅权'", "roleid"));
+        AddUser("nolend", roleid: LDBcon.comClassRetInt("select roleid from vtRole where rolename='无借阅权'", "roleid"));
         b = Browser.Login("nolend", "pw").Get("/myApp/toLend.aspx?id=" + Root);
         Assert.Contains("不具有该类文件的借阅权", b.Html);
         Assert.DoesNotContain("chk_id", b.Html);

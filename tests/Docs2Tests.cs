@@ -1,10 +1,10 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
+using static Db;
 
 /// <summary>Document pages (2): batch add, single-user denial, attachments, BOM, related
 /// documents, category mapping, version memo and roll-back.</summary>
@@ -14,17 +14,6 @@ public class Docs2Tests
     const string Archived = "已归档文件";
 
     static string Unique(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
-
-    static void Exec(string sql, params object[] nameValues)
-    {
-        using (var con = LDBcon.getcon())
-        {
-            var cmd = new SqlCommand(sql, con);
-            for (int i = 0; i < nameValues.Length; i += 2) cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-            con.Open();
-            cmd.ExecuteNonQuery();
-        }
-    }
 
     static string Q(string s) { return s.Replace("'", "''"); }
 
@@ -53,8 +42,7 @@ public class Docs2Tests
         string login = Unique("r");
         Exec("insert into vtrole (rolename) values (@r)", "@r", login);
         int roleid = LDBcon.comClassRetInt("select roleid from vtrole where rolename='" + login + "'", "roleid");
-        Exec("insert into vtUser (loginId, passWord, roleid, roleName, uname, dept, state) values (@l, @p, @r, @l, @u, N'质量部', 1)",
-            "@l", login, "@p", DESHelper.EncryptDES("pw", LDBcon.crppwd), "@r", roleid, "@u", "读者" + login);
+        AddUser(login, roleid: roleid, dept: "质量部", uname: "读者" + login, approverYes: 0);
         Exec("insert into vtfile_power (roleid, treeid, reads) values (@r, @t, 1)", "@r", roleid, "@t", treeid);
         return login;
     }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Db;
 
 /// <summary>Document pages (004): category tree, list, search, export, add, open, properties, delete.</summary>
 [Collection("site")]
@@ -54,26 +55,6 @@ public class DocsTests
         return m.Groups[1].Value;
     }
 
-    /// <summary>Adds a user as addUser.aspx's insert does (the licence check keeps that page from adding users here).</summary>
-    public static void AddUser(string loginid, string dept = "")
-    {
-        if (LDBcon.checkexit("select loginid from vtUser where loginid='" + loginid + "'")) return;
-        LDBcon.executeQry("insert into vtUser (loginid, password, workno, roleid, roleName, uname, dept, state, approverYes, pspace) values ('"
-            + loginid + "','" + DESHelper.EncryptDES("pw", LDBcon.crppwd) + "','" + loginid + "',1,'db_owner','" + loginid + "名','" + dept + "',1,1,100)");
-    }
-
-    /// <summary>Clicks an image button (posts name.x and name.y as a browser does).</summary>
-    static Browser ClickImage(Browser b, string name)
-    {
-        var fields = b.Fields();
-        string full = Regex.Match(b.Html, "name=\"([^\"]*" + Regex.Escape(name) + ")\"").Groups[1].Value;
-        fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(full + ".x", "1"));
-        fields.Add(new System.Collections.Generic.KeyValuePair<string, string>(full + ".y", "1"));
-        return b.PostFields(fields);
-    }
-
-    static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
-
     [Fact]
     public void BrowseByCategorySearchAndExport()
     {
@@ -86,13 +67,13 @@ public class DocsTests
         Assert.Contains("BR-001", b.Html);
         Assert.Contains("docpage2.aspx?id=", b.Html);
 
-        ClickImage(b, "ImageButton1");
+        b.ClickImage("ImageButton1");
         b.Post("btnSubmit", "dpdKeywords", "fname", "txtKeyword", "brow");
         Assert.Contains("查询结果", b.Html);
         Assert.Contains("BR-001", b.Html);
 
         // the spreadsheet: an HTML table with Excel's text format on each cell
-        ClickImage(b, "imgBtn_toexcel");
+        b.ClickImage("imgBtn_toexcel");
         Assert.Contains("<td STYLE='MSO-NUMBER-FORMAT:\\@'>BR-001</td>", b.Html);
     }
 
@@ -203,7 +184,7 @@ public class DocsTests
         Assert.Null(DeleteButton(b, pending));
         foreach (int id in new[] { temp, archived })
         {
-            ClickImage(b, DeleteButton(b, id));
+            b.ClickImage(DeleteButton(b, id));
             Assert.False(LDBcon.checkexit("select id from vtfile where id=" + id));
         }
         Assert.True(LDBcon.checkexit("select id from vtfile where id=" + pending));

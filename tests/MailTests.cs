@@ -19,14 +19,6 @@ public static class MailDb
         }
     }
 
-    /// <summary>A user whose password is his login id, stored as the login page reads it.</summary>
-    public static void User(string loginId, string name)
-    {
-        if (Scalar("select count(*) from vtUser where loginId=@p0", loginId).ToString() == "0")
-            Scalar("insert into vtUser (loginId, passWord, uname, roleid, roleName, state, approverYes) values (@p0, @p1, @p2, 1, 'db_owner', 1, 0)",
-                loginId, DESHelper.EncryptDES(loginId, LDBcon.crppwd), name);
-    }
-
     /// <summary>Ticks (or unticks) the AutoPostBack CheckBox3 of the grid row holding text,
     /// turning the grid's pages until the row shows.</summary>
     public static Browser Tick(Browser b, string text, bool on = true)
@@ -52,10 +44,10 @@ public class MailTests
 
     public MailTests()
     {
-        MailDb.User("mu1", "Mail One");
-        MailDb.User("mu2", "Mail Two");
-        MailDb.User("mu3", "Mail Three");
-        MailDb.User("mu4", "Mail Four");
+        Db.AddUser("mu1", "mu1", uname: "Mail One", approverYes: 0);
+        Db.AddUser("mu2", "mu2", uname: "Mail Two", approverYes: 0);
+        Db.AddUser("mu3", "mu3", uname: "Mail Three", approverYes: 0);
+        Db.AddUser("mu4", "mu4", uname: "Mail Four", approverYes: 0);
     }
 
     /// <summary>admin writes a message to the given users on the compose page.</summary>

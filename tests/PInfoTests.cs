@@ -6,10 +6,10 @@ public class PInfoTests
 {
     public PInfoTests()
     {
-        MailDb.User("pu1", "Info One");
-        MailDb.User("pu2", "Info Two");
-        MailDb.User("pu3", "Info Three");
-        MailDb.User("pu4", "Info Four");
+        Db.AddUser("pu1", "pu1", uname: "Info One", approverYes: 0);
+        Db.AddUser("pu2", "pu2", uname: "Info Two", approverYes: 0);
+        Db.AddUser("pu3", "pu3", uname: "Info Three", approverYes: 0);
+        Db.AddUser("pu4", "pu4", uname: "Info Four", approverYes: 0);
     }
 
     [Fact]

@@ -1,28 +1,15 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Db;
 
 /// Personal files (003): folders, files, sharing, comments, and turning a personal file into a document.
 [Collection("site")]
 public class PfileTests
 {
-    static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
-
-    static int Exec(string sql, params object[] nameValues)
-    {
-        using (SqlConnection con = LDBcon.getcon())
-        using (SqlCommand cmd = new SqlCommand(sql, con))
-        {
-            for (int i = 0; i < nameValues.Length; i += 2) cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-            con.Open();
-            return Convert.ToInt32(cmd.ExecuteScalar() ?? 0);
-        }
-    }
-
     static string Top(string owner) { return Str("select folderid from pFolder where tops=1 and ownerloginid='" + owner + "'", "folderid"); }
 
     /// <summary>The path on disk of a web path as the pages map it from web/pfile ("../users/admin/x").</summary>
@@ -160,9 +147,7 @@ public class PfileTests
     public void SharedFolderIsSeenFromTheColleaguesLoginUntilUnshared()
     {
         // A second user, inserted as addUser's SQL does it (addUser itself refuses: licence check).
-        if (Str("select loginid from vtUser where loginid='zhang'", "loginid") == "")
-            Exec("insert into vtUser (loginid,password,workno,roleid,roleName,uname,dept,udate,fpath,state,approverYes,pspace) values ('zhang',@p,'z1',1,'db_owner',N'张三',N'技术部',getdate(),'../users/zhang',1,0,100)",
-                "@p", DESHelper.EncryptDES("zhang1", LDBcon.crppwd));
+        AddUser("zhang", "zhang1", dept: "技术部", uname: "张三", approverYes: 0);
         var b = Browser.Login();
         string folder = NewFolder(b, "team");
         NewFile(folder, "roadmap", "q3");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -113,9 +114,7 @@ public class Browser
     /// WebForms prefixes names of controls inside containers).</summary>
     public Browser Post(string button, params string[] nameValues)
     {
-        var fields = Fields();
-        for (int i = 0; i < nameValues.Length; i += 2)
-            Set(fields, nameValues[i], nameValues[i + 1]);
+        var fields = Fields(nameValues);
         if (button != null)
             fields.Add(new KeyValuePair<string, string>(FullName(fields, button), Attr(Regex.Match(Html, "<input[^>]*name=\"[^\"]*" + Regex.Escape(button) + "\"[^>]*>").Value, "value") ?? ""));
         return PostFields(fields);
@@ -124,9 +123,7 @@ public class Browser
     /// <summary>Posts the form back as __doPostBack(target, argument) does.</summary>
     public Browser PostBack(string target, string argument = "", params string[] nameValues)
     {
-        var fields = Fields();
-        for (int i = 0; i < nameValues.Length; i += 2)
-            Set(fields, nameValues[i], nameValues[i + 1]);
+        var fields = Fields(nameValues);
         Set(fields, "__EVENTTARGET", target);
         Set(fields, "__EVENTARGUMENT", argument);
         return PostFields(fields);
@@ -152,12 +149,20 @@ public class Browser
     /// <summary>Posts the form with a file in its file input.</summary>
     public Browser Upload(string button, string fileField, string fileName, byte[] content, params string[] nameValues)
     {
-        var fields = Fields();
-        for (int i = 0; i < nameValues.Length; i += 2)
-            Set(fields, nameValues[i], nameValues[i + 1]);
+        var fields = Fields(nameValues);
         if (button != null)
             fields.Add(new KeyValuePair<string, string>(FullName(fields, button), "x"));
         return PostFields(fields, fileField, fileName, content);
+    }
+
+    /// <summary>Clicks the image button whose name ends with name (posts name.x and name.y as a browser does).</summary>
+    public Browser ClickImage(string name)
+    {
+        var fields = Fields();
+        string full = FullName(fields, name);
+        fields.Add(new KeyValuePair<string, string>(full + ".x", "1"));
+        fields.Add(new KeyValuePair<string, string>(full + ".y", "1"));
+        return PostFields(fields);
     }
 
     public byte[] Download(string path)
@@ -201,6 +206,15 @@ public class Browser
         return list;
     }
 
+    /// <summary>The form's fields with the name/value pairs set.</summary>
+    List<KeyValuePair<string, string>> Fields(string[] nameValues)
+    {
+        var fields = Fields();
+        for (int i = 0; i < nameValues.Length; i += 2)
+            Set(fields, nameValues[i], nameValues[i + 1]);
+        return fields;
+    }
+
     void Set(List<KeyValuePair<string, string>> fields, string name, string value)
     {
         string full = FullName(fields, name);
@@ -220,5 +234,35 @@ public class Browser
     {
         var m = Regex.Match(tag, "\\b" + name + "\\s*=\\s*(\"([^\"]*)\"|'([^']*)'|([^\\s>]+))", RegexOptions.IgnoreCase);
         return m.Success ? (m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value) : null;
+    }
+}
+
+/// <summary>Database helpers of the tests (new SQL takes its values as parameters).</summary>
+public static class Db
+{
+    public static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
+
+    /// <summary>Runs sql with @name/value pairs; returns the first column of the first row as a number (0 when there is none).</summary>
+    public static int Exec(string sql, params object[] nameValues)
+    {
+        using (SqlConnection con = LDBcon.getcon())
+        using (SqlCommand cmd = new SqlCommand(sql, con))
+        {
+            for (int i = 0; i < nameValues.Length; i += 2) cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+            con.Open();
+            return Convert.ToInt32(cmd.ExecuteScalar() ?? 0);
+        }
+    }
+
+    /// <summary>Adds a user with the insert of SystemManagement/addUser.aspx (its licence check refuses new users here),
+    /// unless loginid is taken; the role name is the role's, uname defaults to loginid + "名". Returns the uid.</summary>
+    public static int AddUser(string loginid, string password = "pw", int roleid = 1, string dept = "", string uname = null, int approverYes = 1)
+    {
+        if (Exec("select count(*) from vtUser where loginid=@l", "@l", loginid) == 0)
+            Exec("insert into vtUser (loginid, password,workno,roleid,roleName,uname,company,dept,duty,email,udate,fpath,phone,state,approverYes,pspace)"
+                + " select @loginid,@password,@loginid,roleid,rolename,@uname,'',@dept,'','',@udate,@fpath,'',1,@approverYes,100 from vtRole where roleid=@roleid",
+                "@loginid", loginid, "@password", DESHelper.EncryptDES(password, LDBcon.crppwd), "@roleid", roleid, "@uname", uname ?? loginid + "名",
+                "@dept", dept, "@udate", DateTime.Now, "@fpath", "../users/" + loginid, "@approverYes", approverYes);
+        return Exec("select uid from vtUser where loginid=@l", "@l", loginid);
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Db;
 
 /// <summary>System management, part 2 (005_part): FTP, settings, notices, log, sent and lent
 /// records, backup, initialise, file transfer.</summary>
@@ -12,7 +13,6 @@ public class SysSettingsTests
     readonly SiteFixture site;
     public SysSettingsTests(SiteFixture site) { this.site = site; }
 
-    static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
     static int Count(string sql) { return LDBcon.comClassRetInt(sql, "n"); }
 
     /// <summary>The full name of the first input whose name ends with idEnd, inside the

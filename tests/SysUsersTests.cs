@@ -1,9 +1,9 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Db;
 
 /// <summary>System management part 1: users, roles, rights, dictionaries, custom fields, file types.</summary>
 [Collection("site")]
@@ -11,27 +11,9 @@ public class SysUsersTests
 {
     const string Sys = "/SystemManagement/";
 
-    // A user put in the way addUser.aspx stores one (its licence check refuses new users here).
-    static int AddUser(string loginid, string password, int roleid, string dept)
-    {
-        using (var con = LDBcon.getcon())
-        {
-            con.Open();
-            var cmd = new SqlCommand("insert into vtUser (loginid, password,workno,roleid,roleName,uname,company,dept,duty,email,udate,fpath,phone,state,approverYes,pspace) values (@loginid,@password,@workno,@roleid,@roleName,@uname,@company,@dept,@duty,@email,@udate,@fpath,@phone,@state,@approverYes,@pspace)", con);
-            object[] v = { "@loginid", loginid, "@password", DESHelper.EncryptDES(password, LDBcon.crppwd), "@workno", "", "@roleid", roleid,
-                "@roleName", LDBcon.comClassRetStr("select rolename from vtrole where roleid=" + roleid, "rolename"), "@uname", loginid + "名",
-                "@company", "", "@dept", dept, "@duty", "", "@email", "", "@udate", DateTime.Now, "@fpath", "../users/" + loginid,
-                "@phone", "", "@state", 1, "@approverYes", 0, "@pspace", 100 };
-            for (int i = 0; i < v.Length; i += 2) cmd.Parameters.AddWithValue((string)v[i], v[i + 1]);
-            cmd.ExecuteNonQuery();
-        }
-        return UserId(loginid);
-    }
-
     static int UserId(string loginid) { return LDBcon.comClassRetInt("select uid from vtUser where loginid='" + loginid + "'", "uid"); }
     static int RoleId(string name) { return LDBcon.comClassRetInt("select roleid from vtRole where rolename='" + name + "'", "roleid"); }
     static int RootTree() { return LDBcon.comClassRetInt("select treeid from vttree where fathertreename='K0'", "treeid"); }
-    static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
 
     // Name of the first control named ...$control that follows marker in the page.
     static string NameAfter(Browser b, string marker, string control)
@@ -47,11 +29,6 @@ public class SysUsersTests
         var m = Regex.Match(b.Html, "<span id=\"[^\"]*" + control + "[^\"]*\">" + Regex.Escape(text) + "</span>");
         Assert.True(m.Success, control + " " + text + " not on the page");
         return m.Value;
-    }
-
-    static Browser ClickImage(Browser b, string name)
-    {
-        return b.Post(null, name + ".x", "3", name + ".y", "3");
     }
 
     // __doPostBack target of the first link after marker whose target ends with control.
@@ -72,7 +49,7 @@ public class SysUsersTests
         string tag = Regex.Match(b.Html, "<input[^>]*name=\"" + Regex.Escape(del) + "\"[^>]*>").Value;
         Assert.Contains("aspNetDisabled", tag);
         Assert.Contains("试用版不允许删除用户", tag);
-        ClickImage(b, NameAfter(b, "<form", "ImageButton3"));
+        b.ClickImage(NameAfter(b, "<form", "ImageButton3"));
         Assert.Contains("登陆名", b.Html);
         Assert.Contains("admin", b.Html);
     }
@@ -90,7 +67,7 @@ public class SysUsersTests
     [Fact]
     public void EditUserKeepsPasswordWhenLeftEmpty()
     {
-        int uid = AddUser("sys1edit", "old", RoleId("db_owner"), "");
+        int uid = AddUser("sys1edit", "old", RoleId("db_owner"), "", approverYes: 0);
         var b = Browser.Login().Get(Sys + "updateUsers.aspx?id=" + uid);
         Assert.Contains("value=\"sys1edit\"", b.Html);
         b.Post("Button1au", "txtuname", "改后姓名", "txtphone", "5551234", "txtpassword", "new1");
@@ -123,11 +100,11 @@ public class SysUsersTests
         Assert.Contains("sys1复核", b.Html);
         b.PostBack(LinkAfter(b, Span(b, "lbl_roleid", id.ToString()), "lb_edit"));
         Assert.Contains("updateRole.aspx?id=" + id, b.Html);
-        ClickImage(b.Get(Sys + "SettingRole.aspx"), "ImageButton3");
+        b.Get(Sys + "SettingRole.aspx").ClickImage("ImageButton3");
         Assert.Contains("角色名称", b.Html);
         Assert.Contains("sys1复核", b.Html);
         b.Get(Sys + "SettingRole.aspx");
-        ClickImage(b, NameAfter(b, "addRoleQX.aspx?id=" + id, "LinkButton2"));
+        b.ClickImage(NameAfter(b, "addRoleQX.aspx?id=" + id, "LinkButton2"));
         Assert.False(LDBcon.checkexit("select roleid from vtRole where roleid=" + id));
         Assert.False(LDBcon.checkexit("select id from vtfile_power where roleid=" + id));
     }
@@ -137,12 +114,12 @@ public class SysUsersTests
     {
         LDBcon.executeQry("insert into vtRole (rolename,roleType,sys,sysMgt,folderMgt,ftpMgt,userRoleMgt,othersMgt) values ('sys1在用','',0,0,0,0,0,0)");
         int used = RoleId("sys1在用");
-        AddUser("sys1user", "pw", used, "");
+        AddUser("sys1user", "pw", used, "", approverYes: 0);
         var b = Browser.Login().Get(Sys + "SettingRole.aspx");
         int owner = RoleId("db_owner");
-        ClickImage(b, NameAfter(b, "addRoleQX.aspx?id=" + owner, "LinkButton2"));
+        b.ClickImage(NameAfter(b, "addRoleQX.aspx?id=" + owner, "LinkButton2"));
         Assert.Contains("系统管理员角色不能删除!", b.Html);
-        ClickImage(b, NameAfter(b, "addRoleQX.aspx?id=" + used, "LinkButton2"));
+        b.ClickImage(NameAfter(b, "addRoleQX.aspx?id=" + used, "LinkButton2"));
         Assert.Contains("该角色已经分配给系统用户，不能删除!", b.Html);
         Assert.True(LDBcon.checkexit("select roleid from vtRole where roleid=" + owner));
         Assert.True(LDBcon.checkexit("select roleid from vtRole where roleid=" + used));
@@ -219,7 +196,7 @@ public class SysUsersTests
 
         b.Get(Sys + "DataDictionary.aspx");
         Assert.Contains("addDicValue.aspx?datadid=" + dataid, b.Html);
-        ClickImage(b, NameAfter(b, "addDicValue.aspx?datadid=" + dataid, "ImageButton6"));
+        b.ClickImage(NameAfter(b, "addDicValue.aspx?datadid=" + dataid, "ImageButton6"));
         Assert.False(LDBcon.checkexit("select dataid from dataDic where dataname='sys1颜色'"));
         Assert.False(LDBcon.checkexit("select id from dataDetails where dataname='sys1颜色'"));
     }
@@ -232,7 +209,7 @@ public class SysUsersTests
         string dataid = Str("select dataid from dataDic where dataname='部门'", "dataid");
         var b = Browser.Login().Get(Sys + "addDicValue.aspx?datadid=" + dataid);
         b.Post("Button3", "TextBox6", "sys1研发", "txtssss", "9");
-        int uid = AddUser("sys1dept", "pw", RoleId("db_owner"), "sys1研发");
+        int uid = AddUser("sys1dept", "pw", RoleId("db_owner"), "sys1研发", approverYes: 0);
 
         string valueId = Str("select id from dataDetails where dataname='部门' and nameValue='sys1研发'", "id");
         int row = Regex.Matches(b.Html.Substring(0, b.Html.IndexOf(">" + valueId + "</span>")), "Label1").Count - 1;
@@ -243,7 +220,7 @@ public class SysUsersTests
         Assert.Equal("sys1研究", Str("select dept from vtUser where uid=" + uid, "dept"));
 
         b.Get(Sys + "DataDictionary.aspx");
-        ClickImage(b, NameAfter(b, "addDicValue.aspx?datadid=" + dataid, "ImageButton6"));
+        b.ClickImage(NameAfter(b, "addDicValue.aspx?datadid=" + dataid, "ImageButton6"));
         Assert.True(LDBcon.checkexit("select dataid from dataDic where dataname='部门'"));
         Assert.True(LDBcon.checkexit("select id from dataDetails where id=" + valueId));
     }
@@ -275,7 +252,7 @@ public class SysUsersTests
         string id = Str("select id from user_adds where vtfile_name='nvarchar7'", "id");
         b.Get(Sys + "userAdds.aspx");
         Assert.Contains("sys1合同号", b.Html);
-        ClickImage(b, NameAfter(b, Span(b, "Label4", id), "ImageButton6"));
+        b.ClickImage(NameAfter(b, Span(b, "Label4", id), "ImageButton6"));
         Assert.False(LDBcon.checkexit("select id from user_adds where id=" + id));
     }
 

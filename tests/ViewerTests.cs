@@ -1,10 +1,10 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Db;
 
 /// <summary>Viewer pages (009 notOpen, 010 msDoc): the parameters each page hands its control, and saveInfo.</summary>
 [Collection("site")]
@@ -23,17 +23,6 @@ public class ViewerTests
 
     static string Web(string path) { return Path.Combine(SiteFixture.RepoRoot, "web", path); }
 
-    static void Exec(string sql, params object[] nameValues)
-    {
-        using (var con = LDBcon.getcon())
-        using (var cmd = new SqlCommand(sql, con))
-        {
-            for (int i = 0; i < nameValues.Length; i += 2) cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-            con.Open();
-            cmd.ExecuteNonQuery();
-        }
-    }
-
     /// <summary>
     /// A user whose own role has only the given rights on the top category: the role row as addRole stores it,
     /// the rights ticked on addRoleQX.aspx, the user as addUser.aspx inserts one (its licence check refuses here).
@@ -49,8 +38,7 @@ public class ViewerTests
         foreach (string r in rights) { ticks.Add("chk_" + r); ticks.Add("on"); }
         a.Post("Button1", ticks.ToArray());
         Assert.Contains("操作成功！", a.Html);
-        Exec("insert into vtUser (loginid,password,workno,roleid,roleName,uname,dept,fpath,state,approverYes,pspace) values (@l,@p,@l,@r,@n,@l,'',@f,1,0,100)",
-            "@l", loginid, "@p", DESHelper.EncryptDES("pw", LDBcon.crppwd), "@r", roleid, "@n", role, "@f", "../users/" + loginid);
+        AddUser(loginid, roleid: roleid, uname: loginid, approverYes: 0);
         return Browser.Login(loginid, "pw");
     }
 

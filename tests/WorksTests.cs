@@ -1,36 +1,14 @@
 using System;
-using System.Data.SqlClient;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Db;
 
 /// <summary>My works pages (006): waiting counts, review, approval, comment history, modification,
 /// destruction and borrow approvals, sending documents.</summary>
 [Collection("site")]
 public class WorksTests
 {
-    /// <summary>Adds a user (password pw) with the insert of SystemManagement/addUser.aspx, whose licence
-    /// check refuses new users here.</summary>
-    static void AddUser(string loginid)
-    {
-        if (LDBcon.checkexit("select loginid from vtUser where loginid='" + loginid + "'")) return;
-        Exec("insert into vtUser (loginid, password,workno,roleid,roleName,uname,company,dept,duty,email,udate,fpath,phone,state,approverYes,pspace) values (@loginid,@password,@workno,@roleid,@roleName,@uname,@company,@dept,@duty,@email,@udate,@fpath,@phone,@state,@approverYes,@pspace)",
-            "@loginid", loginid, "@password", DESHelper.EncryptDES("pw", LDBcon.crppwd), "@workno", loginid, "@roleid", 1, "@roleName", "db_owner",
-            "@uname", loginid + "名", "@company", "", "@dept", "", "@duty", "", "@email", "", "@udate", DateTime.Now, "@fpath", "../users/" + loginid,
-            "@phone", "", "@state", 1, "@approverYes", 1, "@pspace", 100);
-    }
-
-    static void Exec(string sql, params object[] nameValues)
-    {
-        using (SqlConnection con = LDBcon.getcon())
-        {
-            var cmd = new SqlCommand(sql, con);
-            for (int i = 0; i < nameValues.Length; i += 2) cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-            con.Open();
-            cmd.ExecuteNonQuery();
-        }
-    }
-
     /// <summary>A category of these tests under the root, administered by admin, with the root's role rights (no page adds categories),
     /// so their documents stay off the root category's list.</summary>
     static int Tree
@@ -48,7 +26,6 @@ public class WorksTests
         }
     }
 
-    static string Str(string sql, string col) { return LDBcon.comClassRetStr(sql, col); }
     static string FileState(string fileno) { return Str("select filestate from vtfile where fileno='" + fileno + "'", "filestate"); }
     static string Task(string fileno, string leader) { return Str("select state from toapproveFile where fileno='" + fileno + "' and leaderid='" + leader + "' order by id desc", "state"); }
     static Browser As(string loginid) { return Browser.Login(loginid, "pw"); }
