@@ -41,6 +41,10 @@ http {
     root $ROOT/web;
     client_max_body_size 100m;
     charset utf-8;
+    # the code links some folders in lower case, as IIS ignores case in URLs
+    rewrite ^/myapp/(.*)$ /myApp/\$1 last;
+    rewrite ^/document/(.*)$ /Document/\$1 last;
+    rewrite ^/systemmanagement/(.*)$ /SystemManagement/\$1 last;
     location / {
       fastcgi_pass 127.0.0.1:9000;
       include /etc/nginx/fastcgi_params;

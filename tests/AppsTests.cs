@@ -100,7 +100,7 @@ public class AppsTests
         Assert.Contains("df(" + doc + "," + lent + " )", b.Html);
         string href = Regex.Match(b.Html, "href='([^']*map=lentfile[^']*)'").Groups[1].Value.Replace("&amp;", "&");
         Assert.Equal("../document/openDoc.aspx?from=vtfile&id=" + doc + "&map=lentfile&mapid=" + lent, href);
-        b.Get("/Document/openDoc.aspx?from=vtfile&id=" + doc + "&map=lentfile&mapid=" + lent);
+        b.Get(href);
         Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());
         Assert.Contains("map=lentfile", b.Url.ToString());
         Assert.Equal("content of LD-001", File.ReadAllText(Path.Combine(SiteFixture.RepoRoot, "web/users/lendu/sysConfig.txt")));

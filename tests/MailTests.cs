@@ -180,6 +180,8 @@ public class MailTests
         string link = System.Net.WebUtility.HtmlDecode(Regex.Match(b.Html, "href='(QXSWJ[^']*)'>下载").Groups[1].Value);
         Assert.Contains("hz=txt", link);
         Assert.Equal(Attachment, b.Download(link));
+        b.PostBack(Regex.Match(System.Net.WebUtility.HtmlDecode(b.Html), "__doPostBack\\('([^']*LinkButton1)'").Groups[1].Value);
+        Assert.Equal(Attachment, b.Download(Regex.Match(b.Html, "window.open\\('([^']*downfile.aspx[^']*)'").Groups[1].Value));
     }
 
     [Fact]

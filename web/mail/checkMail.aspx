@@ -16,6 +16,7 @@
 <asp:TemplateField HeaderText="附件">
 <ItemTemplate>
 <a href='QXSWJ.aspx?file=<%# Eval("attId") %>&amp;hz=<%# System.IO.Path.GetExtension(Getattname(Eval("attId"))).TrimStart('.') %>'><%# Getattname2(Eval("attId")) %></a>
+<asp:LinkButton ID="LinkButton1" runat="server" Text="另存" OnClick="LinkButton1_Click" />
 <asp:LinkButton ID="LinkButton2" runat="server" Text="打开" OnClick="LinkButton2_Click" />
 <asp:Label ID="Label5" runat="server" Text="没有附件" Visible="false" />
 </ItemTemplate>
