@@ -78,6 +78,17 @@ public class DocsTests
     }
 
     [Fact]
+    public void AddCategoryFromTheDocumentList()
+    {
+        var b = Browser.Login().Get("/Document/docList.aspx?id=" + RootTree);
+        Assert.Contains("addtree('" + RootTree + "')", System.Net.WebUtility.HtmlDecode(b.Html));
+        b.Get("/SystemManagement/folderMgt.aspx?id=" + RootTree).Post("btn_save", "txt_treeName", "合同类");
+        string id = Str("select treeid from vttree where treeName='合同类'", "treeid");
+        Assert.Equal(RootTree.ToString(), Str("select fatherTreeid from vttree where treeid=" + id, "fatherTreeid"));
+        Assert.Contains("docList.aspx?id=" + id, b.Get("/Document/docListLeft.aspx").Html);
+    }
+
+    [Fact]
     public void AddDocumentWithCheckerDeniedUserAndNotification()
     {
         AddUser("dchk");
