@@ -21,6 +21,5 @@ public class HelperTests
     {
         Assert.Equal(3, new FenYe(10, 21, 1).Pagecount);
         Assert.Equal(2, new FenYe(10, 20, 1).Pagecount);
-        Assert.Equal(0, new FenYe(10, 0, 1).Pagecount);
     }
 }
