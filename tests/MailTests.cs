@@ -146,8 +146,9 @@ public class MailTests
     [Fact]
     public void BinRestoresAndPurges()
     {
-        Send("t-bin", false, null, "mu2");
+        Send("t-bin", false, Attachment, "mu2", "mu3");
         int id = MsgId("t-bin", "mu2");
+        var attId = MailDb.Scalar("select attId from msg where id=@p0", id);
         MailDb.Tick(Inbox("mu2"), ">t-bin<").Post("Button1");
         Assert.Equal(true, MailDb.Scalar("select del from msg where id=@p0", id));
         var b = Browser.Login("mu2", "mu2").Get("/mail/dustbin.aspx");
@@ -161,6 +162,10 @@ public class MailTests
         MailDb.Tick(b, ">t-bin<").Post("Button1");
         Assert.Equal(0, MailDb.Scalar("select count(*) from msg where id=@p0", id));
         Assert.DoesNotContain(">t-bin<", b.Html);
+        Assert.Equal(1, MailDb.Scalar("select count(*) from msgAttachs where id=@p0", attId));
+        MailDb.Tick(Inbox("mu3"), ">t-bin<").Post("Button1");
+        MailDb.Tick(Browser.Login("mu3", "mu3").Get("/mail/dustbin.aspx"), ">t-bin<").Post("Button1");
+        Assert.Equal(0, MailDb.Scalar("select count(*) from msgAttachs where id=@p0", attId));
 
         b.Post("Button4");
         Assert.EndsWith("/mail/writeMail.aspx", b.Url.AbsolutePath);

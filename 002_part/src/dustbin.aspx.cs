@@ -125,14 +125,16 @@ public partial class SystemManagement_dustbin : System.Web.UI.Page
             {
                 for (int i = 0; i < mids.Count; i++)
                 {
-                    string attId = LDBcon.comClassRetStr("select attid from id=" + mids[i], "attid");
+                    string attId = LDBcon.comClassRetStr("select attid from msg where id=" + mids[i], "attid");
                     cmd = new SqlCommand("delete from msg where id =@id", con, tran);
                     cmd.Parameters.AddWithValue("@id", mids[i]);
                     cmd.ExecuteNonQuery();
-                    if (attId != "" && LDBcon.GetIdentity("select count(*) from msg where addId="+attId)=="")
+                    cmd = new SqlCommand("select count(*) from msg where attId=@id", con, tran);
+                    cmd.Parameters.AddWithValue("@id", attId);
+                    if (attId != "" && Convert.ToString(cmd.ExecuteScalar()) == "0")
                     {
                         cmd = new SqlCommand("delete from msgAttachs where id =@id", con, tran);
-                        cmd.Parameters.AddWithValue("@id", mids[i]);
+                        cmd.Parameters.AddWithValue("@id", attId);
                         cmd.ExecuteNonQuery();
                     }
                 }
