@@ -259,6 +259,11 @@ public class SysSettingsTests
         Assert.Matches("<input[^>]*name=\"Button1\"[^>]*disabled", b.Html);
         Assert.Contains("试用版不允许进行初始化操作", b.Html);
         Assert.Contains("value=\"文件类别\"", b.Html);
+        int logs = Count("select count(*) as n from vtlog");
+        b.Post("Button1", "Checkbox25", "on", "Checkbox30", "on", "sys_treeName", "改名");
+        Assert.Equal("试用版不允许进行初始化操作", Label(b, "lbl1"));
+        Assert.Equal(logs, Count("select count(*) as n from vtlog"));
+        Assert.Equal("文件类别", Str("select treename from vttree where fatherTreeName='K0'", "treename"));
     }
 
     [Fact]

@@ -202,8 +202,7 @@ public class sysInitialDAL
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           // The key "sentfile" also empties lentfile.
-           if (lichekck.Contains("sentfile") == true)
+           if (lichekck.Contains("lentfile") == true)
            {
                //删除lentfile表
                sqlstr = "delete from lentfile";

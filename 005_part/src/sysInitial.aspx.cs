@@ -46,6 +46,7 @@ public partial class SystemManagement_sysInitial : System.Web.UI.Page
             //此为试用版，限制装载数据和初始化数据
             Button1.Enabled = false;
             lbl1.Text = "试用版不允许进行初始化操作";
+            return;
         }
         if (Session["loginid"] == null)
         {
