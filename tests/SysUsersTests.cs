@@ -65,7 +65,7 @@ public class SysUsersTests
     }
 
     [Fact]
-    public void EditUserKeepsPasswordWhenLeftEmpty()
+    public void EditUserKeepsPasswordWhenLeftEmptyAndPausedUserCannotLogIn()
     {
         int uid = AddUser("sys1edit", "old", RoleId("db_owner"), "", approverYes: 0);
         var b = Browser.Login().Get(Sys + "updateUsers.aspx?id=" + uid);
@@ -76,6 +76,9 @@ public class SysUsersTests
         Assert.Equal("5551234", Str("select phone from vtUser where uid=" + uid, "phone"));
         b.Get(Sys + "updateUsers.aspx?id=" + uid).Post("Button1au", "txtpassword", "");
         Assert.Equal("new1", DESHelper.DecryptDES(Str("select password from vtUser where uid=" + uid, "password"), LDBcon.crppwd));
+        Assert.Contains("home.aspx", Browser.Login("sys1edit", "new1").Html);
+        b.Get(Sys + "updateUsers.aspx?id=" + uid).Post("Button1au", "chkPause", "on");
+        Assert.Contains("用户已停用", Browser.Login("sys1edit", "new1").Html);
         Assert.Contains("系统管理员角色不能修改", Regex.Match(b.Get(Sys + "updateUsers.aspx?id=" + UserId("admin")).Html, "<select[^>]*dropdRole[^>]*>").Value);
     }
 

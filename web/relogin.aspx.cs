@@ -2,7 +2,7 @@ using System;
 using System.Data.SqlClient;
 
 /// <summary>
-/// 登录页: 检查 vtUser 中的登录名和密码(密码以 DESHelper 加密保存), 成功后打开主框架页.
+/// 登录页: 以 LDBcon.checkUser 检查 vtUser 中的登录名、密码(以 DESHelper 加密保存)和启用状态, 成功后打开主框架页.
 /// </summary>
 public partial class relogin : System.Web.UI.Page
 {
@@ -20,9 +20,9 @@ public partial class relogin : System.Web.UI.Page
             lblMsg.Text = "用户名不存在!";
             return;
         }
-        if (DESHelper.DecryptDES(stored.ToString().Trim(), LDBcon.crppwd) != txtPassword.Text.Trim())
+        if (!LDBcon.checkUser(loginId, DESHelper.EncryptDES(txtPassword.Text.Trim(), LDBcon.crppwd), "vtUser"))
         {
-            lblMsg.Text = "密码错误!";
+            lblMsg.Text = "密码错误或用户已停用!";
             return;
         }
         Session["loginid"] = loginId;
