@@ -194,6 +194,7 @@ public class AppsTests
         b.Get("/myApp/toDelete.aspx");
         b.PostBack(LinkInRow(b, "DS-001", "LinkButton2"));
         Assert.Contains("appleft.aspx?a=0", b.Html);
+        Assert.Contains("alert('销毁操作成功!')", b.Html);
         Assert.Equal("已销毁文件", Str("select filestate from vtfile where fileno='DS-001'", "filestate"));
         Assert.Equal("True", Str("select del from vtfile where fileno='DS-001'", "del"));
         Assert.Equal("完成", Str("select state from fileApp where id=" + app, "state"));

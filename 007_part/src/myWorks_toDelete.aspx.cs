@@ -236,7 +236,7 @@ public partial class myWorks_toDelete : System.Web.UI.Page
             myTrans.Commit();
             string tempJS = "<script>window.parent['homeLeft'].location='appleft.aspx?a=0'</script>";
             ScriptManager.RegisterClientScriptBlock(this, this.GetType(), " ", tempJS, false);
-            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), " ", "<script>alert('销毁操作成功!')</script>", false);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "ok", "<script>alert('销毁操作成功!')</script>", false);
 
         }
         catch
