@@ -173,11 +173,12 @@ public class DocsTests
         Assert.Equal("临时文件", Str("select filestate from vtfile where id=" + id, "filestate"));
 
         ChooseUser(b, "btn_checker", "echk");
-        b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿", "txbkeyword", "计划");
+        b.Post("Button1", "chk_goCheck", "on", "txt_note", "第二稿", "txbkeyword", "计划", "dpdDel", "admin");
         Assert.True(b.Html.Contains("文件属性修改成功"), Regex.Match(b.Html, "id=\"lbl_state\"[^>]*>([^<]*)").Groups[1].Value);
         Assert.Equal("待审核文件", Str("select filestate from vtfile where id=" + id, "filestate"));
         Assert.Equal("第二稿", Str("select note from vtfile where id=" + id, "note"));
         Assert.Equal("计划", Str("select keywords from vtfile where id=" + id, "keywords"));
+        Assert.Equal("admin", MailDb.Scalar("select delapprover from vtfile where id=@p0", id));
         Assert.Equal("待审", Str("select state from toapproveFile where fileno='ED-001' and leaderid='echk'", "state"));
         Assert.Equal("文件审核通知", Str("select topic from msg where receiverid='echk'", "topic"));
     }

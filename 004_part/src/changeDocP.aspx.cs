@@ -557,11 +557,11 @@ public partial class Document_changeDocP : System.Web.UI.Page
         if (goCheckProcess)
         {
             strsql += sqlSafe(dpdupdate.Text) + "',filestate='";
-            strsql += sqlSafe(fstate) + "',delapprover=' ";
+            strsql += sqlSafe(fstate) + "',delapprover='";
         }
         else
         {
-            strsql += sqlSafe(dpdupdate.Text) + "',delapprover=' ";
+            strsql += sqlSafe(dpdupdate.Text) + "',delapprover='";
         }
         strsql += sqlSafe(dpdDel.Text) + "',orderid='";
         strsql += sqlSafe(txt_orderid.Text.Trim()) + "'";
