@@ -281,8 +281,15 @@ public class WorksTests
         foreach (string u in new[] { "wku", "wkv", "wkw" }) AddUser(u);
         var b = Browser.Login().Get("/SystemManagement/addDicValue.aspx?datadid=" + Str("select dataid from dataDic where dataname='文件发送组别'", "dataid"));
         b.Post("Button3", "TextBox6", "WK组");
-        // no page adds group members (sendGroup)
-        Exec("insert into sendGroup (groupName, loginid) values (@g,@u)", "@g", "WK组", "@u", "wkv");
+        // members are added to the group and removed on sendGroup.aspx
+        b.Get("/SystemManagement/sendGroup.aspx");
+        b.PostBack("GridView1", Regex.Match(b.Html, "WK组</td><td><a [^>]*(Select\\$\\d+)").Groups[1].Value);
+        b.Post("Button1", "DropDownList1", "wkv");
+        b.Post("Button1", "DropDownList1", "wkw");
+        Assert.Contains("wkw名</td>", b.Html);
+        b.PostBack("GridView2", Regex.Match(b.Html, "wkw名</td>.*?(Delete\\$\\d+)", RegexOptions.Singleline).Groups[1].Value);
+        Assert.DoesNotContain("wkw名</td>", b.Html);
+        Assert.Contains("wkv名</td>", b.Html);
         Submit("WK-T1", "待发送文件", new string[0], true, null, "dpdsend", "admin");
         b.Get("/myWorks/MeToSend.aspx");
         Assert.Contains("WK-T1", b.Html);

@@ -35,5 +35,10 @@ public partial class SystemManagement_sendGroup : System.Web.UI.Page
         GridView1.DataBind();
     }
 
+    protected void Button1_Click(object sender, EventArgs e)
+    {
+        if (GridView1.SelectedIndex >= 0) SqlDataSource2.Insert();
+    }
+
 
 }
