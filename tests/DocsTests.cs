@@ -77,15 +77,69 @@ public class DocsTests
         Assert.Contains("<td STYLE='MSO-NUMBER-FORMAT:\\@'>BR-001</td>", b.Html);
     }
 
+    /// <summary>The FTP server registered as the default one, with the SQL of sysFtp.aspx, and the root category's
+    /// folder and FTP paths with their folders.</summary>
+    void UseFolderAndFtp()
+    {
+        if (!LDBcon.checkexit("select ftpname from ftplogin where ftpDefault=1"))
+        {
+            LDBcon.executeQry("insert into ftplogin (ftpname,ftppath,ftplogin,ftppwd,cdate,cloginid,ftpDefault) values ('local','ftp://127.0.0.1:2121','vtftp','vtftp','" + DateTime.Now.Date + "','admin',1)");
+            LDBcon.executeQry("update vttree set ftppath='ftp://127.0.0.1:2121/ftpFiles',fpath='../folderFiles' where fatherTreeName='K0'");
+        }
+        Directory.CreateDirectory(Path.Combine(site.FtpRoot, "ftpFiles"));
+        Directory.CreateDirectory(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles"));
+    }
+
+    static string Field(Browser b, string name) { return b.Fields().First(f => f.Key.EndsWith(name)).Value; }
+
+    /// <summary>The postback argument of the TreeView1 node showing text.</summary>
+    static string Node(Browser b, string text)
+    {
+        return Regex.Match(System.Net.WebUtility.HtmlDecode(b.Html), "__doPostBack\\('TreeView1','([^']*)'\\)[^>]*>" + text + "<").Groups[1].Value;
+    }
+
     [Fact]
     public void AddCategoryFromTheDocumentList()
     {
+        UseFolderAndFtp();
+        AddUser("cchk");
+        AddUser("capp");
+        string folder = "ht" + Guid.NewGuid().ToString("N").Substring(0, 6);
         var b = Browser.Login().Get("/Document/docList.aspx?id=" + RootTree);
         Assert.Contains("addtree('" + RootTree + "')", System.Net.WebUtility.HtmlDecode(b.Html));
         b.Get("/SystemManagement/folderMgt.aspx?id=" + RootTree).Post("btn_save", "txt_treeName", "合同类");
-        string id = Str("select treeid from vttree where treeName='合同类'", "treeid");
+        Assert.Contains("请输入文件夹名称", b.Html);
+        b.Post("btn_save", "txt_treeName", "合同类", "txt_folder", folder, "txt_fc", "HT-$getid(3)$", "txt_intnum", "007", "dpd_checker", "cchk",
+            "dpd_approver", "capp", "dpd_sender", "admin", "dpd_lendapprover", "capp", "dpd_updateapprover", "cchk", "dpd_delapprover", "capp");
+        int id = LDBcon.comClassRetInt("select treeid from vttree where treeName='合同类'", "treeid");
         Assert.Equal(RootTree.ToString(), Str("select fatherTreeid from vttree where treeid=" + id, "fatherTreeid"));
         Assert.Contains("docList.aspx?id=" + id, b.Get("/Document/docListLeft.aspx").Html);
+        b.Get("/SystemManagement/addRoleQX.aspx?id=" + Str("select roleid from vtRole where rolename='db_owner'", "roleid"));
+        b.PostBack("TreeView1", Node(b, "合同类"));
+        b.Post("Button1", "chk_adds", "on", "chk_reads", "on");
+
+        // its documents are stored in its own folder and FTP directory, under the root's
+        AddDocument(b, "HT-F", "f.txt", null, "folder", treeid: id);
+        AddDocument(b, "HT-P", "p.txt", null, "ftp", treeid: id);
+        Assert.True(File.Exists(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles", folder, "HT-F-f.txt")));
+        Assert.True(File.Exists(Path.Combine(site.FtpRoot, "ftpFiles", folder, "HT-P-p.txt")));
+        // numbered by its rule, and a personal file made a document there gets its people
+        Assert.Equal("HT-008", Field(b.Get("/Document/CreateFile.aspx?treeid=" + id), "TextBox9"));
+        b.Get("/Document/pfileToDoc.aspx?id=" + PfileTests.IdOf(PfileTests.NewFile(PfileTests.NewFolder(b, "合同草稿"), "draft", "d")));
+        b.PostBack("TreeView1", Node(b, "合同类"));
+        Assert.Equal("HT-008", Field(b, "TextBox9"));
+        Assert.Equal(new[] { "cchk", "capp", "admin", "capp", "cchk", "capp" },
+            new[] { "txt_checker", "txt_approver", "dpdsend", "dpdlend", "dpdupdate", "dpdDel" }.Select(n => Field(b, n)));
+
+        // an archived document of the root saved the folder way is moved into it
+        int moved = AddDocument(b, "HT-M", "m.txt", null, "folder");
+        LDBcon.executeQry("update vtFile set fileState='已归档文件' where id=" + moved);
+        b.Get("/SystemManagement/fileTransfer.aspx?treeid=" + RootTree);
+        string chk = Regex.Match(b.Html, "name=\"([^\"]*chk_id)\"[^>]*>\\s*</td><td>HT-M<").Groups[1].Value;
+        b.PostBack("TreeView1", Node(b, "合同类"));
+        b.Post("Button2", chk, "on");
+        Assert.Contains("转移至类别：合同类", b.Html);
+        Assert.True(File.Exists(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles", folder, "HT-M-m.txt")));
     }
 
     [Fact]
@@ -133,14 +187,7 @@ public class DocsTests
     [Fact]
     public void OpenDocumentSavedInFolderAndOnFtp()
     {
-        // the FTP server registered as the default one, with the SQL of sysFtp.aspx
-        if (!LDBcon.checkexit("select ftpname from ftplogin where ftpDefault=1"))
-        {
-            LDBcon.executeQry("insert into ftplogin (ftpname,ftppath,ftplogin,ftppwd,cdate,cloginid,ftpDefault) values ('local','ftp://127.0.0.1:2121','vtftp','vtftp','" + DateTime.Now.Date + "','admin',1)");
-            LDBcon.executeQry("update vttree set ftppath='ftp://127.0.0.1:2121/ftpFiles',fpath='../folderFiles' where fatherTreeName='K0'");
-        }
-        Directory.CreateDirectory(Path.Combine(site.FtpRoot, "ftpFiles"));
-        Directory.CreateDirectory(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles"));
+        UseFolderAndFtp();
         var b = Browser.Login();
         string copy = Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt");
         foreach (string way in new[] { "folder", "ftp" })

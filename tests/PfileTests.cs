@@ -16,7 +16,7 @@ public class PfileTests
     static string Disk(string webPath) { return Path.Combine(SiteFixture.RepoRoot, "web", webPath.Replace("../", "").TrimStart('/')); }
 
     /// <summary>A sub-folder of admin's top folder, made through pfolder.aspx as a user does.</summary>
-    static string NewFolder(Browser b, string name)
+    internal static string NewFolder(Browser b, string name)
     {
         b.Get("/pfile/pfolder.aspx?id=" + Top("admin"));
         b.Post(null, "imgAddPfolder.x", "1", "imgAddPfolder.y", "1");
@@ -25,7 +25,7 @@ public class PfileTests
     }
 
     /// <summary>Stores a personal file as the upload control does (row in pfile, file in the folder).</summary>
-    static string NewFile(string folderid, string fname, string content)
+    internal static string NewFile(string folderid, string fname, string content)
     {
         string fileno = "P-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         string dir = Disk(commons.getTotalPath_pfile(folderid, "folder"));
@@ -36,7 +36,7 @@ public class PfileTests
         return fileno;
     }
 
-    static string IdOf(string fileno) { return Str("select id from pfile where fileno='" + fileno + "'", "id"); }
+    internal static string IdOf(string fileno) { return Str("select id from pfile where fileno='" + fileno + "'", "id"); }
 
     /// <summary>The name of the control `control` in the grid row that shows `text`.</summary>
     static string InRow(Browser b, string text, string control)
