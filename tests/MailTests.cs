@@ -41,6 +41,7 @@ public static class MailDb
 public class MailTests
 {
     static readonly byte[] Attachment = Encoding.UTF8.GetBytes("minutes of the meeting\n");
+    const string ReloadMenu = "window.parent['homeLeft'].location='myMailleft.aspx?a=0'";
 
     public MailTests()
     {
@@ -120,6 +121,7 @@ public class MailTests
         var b = Inbox("mu2");
         Assert.Contains(">t-inbox<", b.Html);
         MailDb.Tick(b, ">t-inbox<").Post("Button3");
+        Assert.Contains(ReloadMenu, b.Html);
         Assert.Equal(true, MailDb.Scalar("select reads from msg where id=@p0", id));
         Assert.DoesNotContain(">t-inbox<", b.Html);
         b.PostBack("DropDownList1", "", "DropDownList1", "1");
@@ -139,6 +141,7 @@ public class MailTests
         var b = Browser.Login("mu2", "mu2").Get("/mail/toDo.aspx");
         Assert.Contains(">t-todo<", b.Html);
         MailDb.Tick(b, ">t-todo<").Post("Button6");
+        Assert.Contains(ReloadMenu, b.Html);
         Assert.Equal(false, MailDb.Scalar("select toDo from msg where id=@p0", id));
         Assert.DoesNotContain(">t-todo<", b.Html);
     }
@@ -153,6 +156,7 @@ public class MailTests
         var b = Browser.Login("mu2", "mu2").Get("/mail/dustbin.aspx");
         Assert.Contains(">t-bin<", b.Html);
         MailDb.Tick(b, ">t-bin<").Post("Button3");
+        Assert.Contains(ReloadMenu, b.Html);
         Assert.Equal(false, MailDb.Scalar("select del from msg where id=@p0", id));
         Assert.DoesNotContain(">t-bin<", b.Html);
 

@@ -29,6 +29,7 @@ public class WorksTests
     static string FileState(string fileno) { return Str("select filestate from vtfile where fileno='" + fileno + "'", "filestate"); }
     static string Task(string fileno, string leader) { return Str("select state from toapproveFile where fileno='" + fileno + "' and leaderid='" + leader + "' order by id desc", "state"); }
     static Browser As(string loginid) { return Browser.Login(loginid, "pw"); }
+    const string ReloadMenu = "window.parent['homeLeft'].location='left.aspx?a=1'";
 
     /// <summary>Submits a document through Document/CreateFile.aspx as admin: checkers chosen in order
     /// (serial, '>') or side by side (';'), one approver, then more form fields.</summary>
@@ -117,6 +118,7 @@ public class WorksTests
         Assert.Equal("待审核文件", FileState("WK-S1"));
         var last = Decide(As("wkb"), "toCheck.aspx", "WK-S1", "RadioButton1", "可以");
         Assert.Contains("1份文件审核成功", last.Html);
+        Assert.Contains(ReloadMenu, last.Html);
         Assert.Equal("待批准文件", FileState("WK-S1"));
         Assert.Equal("待批", Task("WK-S1", "wkc"));
 
@@ -124,6 +126,7 @@ public class WorksTests
         Assert.Matches("待我批准</a> 1<", c.Get("/myWorks/left.aspx").Html);
         Decide(c, "toApprove.aspx", "WK-S1", "RadioButton1", "批准发送");
         Assert.Contains("1份文件批准成功", c.Html);
+        Assert.Contains(ReloadMenu, c.Html);
         Assert.Equal("待发送文件", FileState("WK-S1"));
         Assert.Equal("批准同意", Task("WK-S1", "wkc"));
         Assert.Equal("文件批准通知", Str("select topic from msg where receiverid='admin' and contents like '%WK-S1%批准通过，请尽快发送%'", "topic"));
@@ -213,6 +216,7 @@ public class WorksTests
         b.Post("Button1");
         b.Post("Button2", "TextBox3", "准予修改");
         Assert.Contains("1份文件批准成功", b.Html);
+        Assert.Contains(ReloadMenu, b.Html);
         Assert.Equal("同意", Str("select state from fileapp where fileno='WK-U1'", "state"));
         Assert.Equal("待修改文件", FileState("WK-U1"));
         Assert.Contains("准予修改", Str("select contents from msg where receiverid='wkn' and topic='文件修改申请批准通知'", "contents"));
@@ -244,10 +248,31 @@ public class WorksTests
         var r = As("wkr").Get("/myWorks/toApproveDelete.aspx");
         Tick(r, "CheckBox1", "文件编号");
         r.Post("Button1");
-        r.Post("Button2");
+        Assert.Contains(ReloadMenu, r.Post("Button2").Html);
         Assert.Equal("同意", Str("select state from fileapp where fileno='WK-D1' and approverid='wkr'", "state"));
         Assert.Equal("待销毁文件", FileState("WK-D1"));
         Assert.Equal("文件销毁申请批准通知", Str("select topic from msg where receiverid='wkp'", "topic"));
+    }
+
+    [Fact]
+    public void MeToSendReachesUsersTickedOneByOne()
+    {
+        foreach (string u in new[] { "wkx", "wky" }) AddUser(u);
+        Submit("WK-T2", "待发送文件", new string[0], true, null, "dpdsend", "admin");
+        var b = Browser.Login().Get("/myWorks/MeToSend.aspx");
+        Tick(b, "CheckBox2", "WK-T2");
+        b.Post("Button5");
+        b.Post("Button3");
+        foreach (string u in new[] { "wkx", "wky" })
+        {
+            Tick(b, "chk_sysUser", u + "名");
+            b.Post("Button11");
+        }
+        b.Post("Button1");
+        Assert.Contains("1份文件发送成功", b.Html);
+        Assert.Contains("window.parent['homeLeft'].location='left.aspx?a=0'", b.Html);
+        foreach (string u in new[] { "wkx", "wky" })
+            Assert.Contains("未读 1 ", As(u).Get("/myWorks/left.aspx").Html);
     }
 
     [Fact]
@@ -270,6 +295,7 @@ public class WorksTests
         Assert.Equal("待批", Str("select state from lentfile where fileno='WK-L1'", "state"));
         b.Post("Button2", "Checkbox1", "on", "txtD1", "2031-05-06", "dropd_h", "17", "TextBox3", "准借");
         Assert.Contains("1份文件，批准成功", b.Html);
+        Assert.Contains(ReloadMenu, b.Html);
         Assert.Equal("同意", Str("select state from lentfile where fileno='WK-L1'", "state"));
         Assert.StartsWith("2031-05-06 17:00", Convert.ToDateTime(Str("select edate from lentfile where fileno='WK-L1'", "edate")).ToString("yyyy-MM-dd HH:mm"));
         Assert.Equal("文件借阅审批通知", Str("select topic from msg where receiverid='wks'", "topic"));

@@ -3,6 +3,7 @@
 <head><title>新建用户</title></head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <table>
 <tr><td>登陆名</td><td><asp:TextBox ID="txt_loginid" runat="server" /></td></tr>
 <tr><td>密码</td><td><asp:TextBox ID="txt_password" runat="server" TextMode="Password" /></td></tr>

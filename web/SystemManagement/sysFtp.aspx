@@ -3,6 +3,7 @@
 <head runat="server"><title>FTP服务器</title></head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:ImageButton ID="ImageButton2" runat="server" Enabled="false" AlternateText="创建ftp" OnClick="ImageButton2_Click" />
 <asp:ImageButton ID="img_refresh" runat="server" AlternateText="刷新" OnClick="img_refresh_Click" />
 <asp:Label ID="lblState" runat="server" />

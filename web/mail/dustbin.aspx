@@ -3,6 +3,7 @@
 <head><title>回收站</title></head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:Label ID="Label1" runat="server" Visible="false" /><asp:Label ID="Label2" runat="server" Visible="false" />
 回收站 <asp:Label ID="lbl_lj" runat="server" /> 封
 <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" AllowPaging="true"

@@ -3,6 +3,7 @@
 <head><title>收件箱</title></head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 共 <asp:Label ID="Label1" runat="server" /> 封，未读 <asp:Label ID="Label2" runat="server" /> 封
 <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList1_TextChanged">
 <asp:ListItem Value="0" Text="未读" />

@@ -3,6 +3,7 @@
 <head><title>待办邮件</title></head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 待办 <asp:Label ID="lbl_db" runat="server" /> 封
 <asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false" AllowPaging="true"
     OnDataBound="GridView1_DataBound" OnPageIndexChanging="GridView1_PageIndexChanging1">

@@ -7,6 +7,7 @@ function openw(u, w, h) { window.open(u, '', 'width=' + w + ',height=' + h + ',r
 </head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"><SelectParameters><asp:Parameter Name="sender" /></SelectParameters></asp:SqlDataSource>
 <asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false" AllowPaging="true" PageSize="15"
  OnDataBound="GridView1_DataBound" OnPageIndexChanging="GridView1_PageIndexChanging">
@@ -50,7 +51,7 @@ function openw(u, w, h) { window.open(u, '', 'width=' + w + ',height=' + h + ',r
 </Columns>
 </asp:GridView>
 <asp:Button ID="Button11" runat="server" Text="添加 &gt;&gt;" OnClick="Button11_Click" /> <asp:Button ID="Button22" runat="server" Text="&lt;&lt; 移除" OnClick="Button22_Click" />
-<asp:SqlDataSource ID="SqlDataSource11" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"><SelectParameters><asp:Parameter Name="groupName" /></SelectParameters></asp:SqlDataSource>
+<asp:SqlDataSource ID="SqlDataSource11" runat="server" CancelSelectOnNullParameter="false" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"><SelectParameters><asp:Parameter Name="groupName" /></SelectParameters></asp:SqlDataSource>
 <asp:GridView ID="GridView11" runat="server" AutoGenerateColumns="false">
 <Columns>
 <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="chk_11" runat="server" AutoPostBack="true" OnCheckedChanged="chk_11_CheckedChanged" /></HeaderTemplate>

@@ -7,6 +7,7 @@ function openw(u, w, h) { window.open(u, '', 'width=' + w + ',height=' + h + ',r
 </head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>" />
 <asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false" AllowPaging="true" PageSize="15"
  OnDataBound="GridView1_DataBound" OnPageIndexChanging="GridView1_PageIndexChanging">

@@ -7,6 +7,7 @@ function openw(u, w, h) { window.open(u, '', 'width=' + w + ',height=' + h + ',r
 </head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <%-- the empty grid of a user without the right binds this (Mono runs an empty SelectCommand instead of returning no rows) --%>
 <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>" SelectCommand="select id from vtFile where 1=0" />
 <asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false" AllowPaging="true" PageSize="15"

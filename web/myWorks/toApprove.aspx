@@ -8,6 +8,7 @@ function sx(id, t) { openw('checkLeaderWords.aspx?fileno=' + id + '&type=' + t, 
 </head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"><SelectParameters><asp:Parameter Name="leaderid" /></SelectParameters></asp:SqlDataSource>
 <asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false" AllowPaging="true" PageSize="15"
  OnDataBound="GridView1_DataBound" OnPageIndexChanging="GridView1_PageIndexChanging">

@@ -8,6 +8,7 @@ function ssx(id, t) { openw('../myApp/checkLeaderWords.aspx?id=' + id + '&type='
 </head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"><SelectParameters><asp:Parameter Name="approverId" /></SelectParameters></asp:SqlDataSource>
 <asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" AutoGenerateColumns="false" AllowPaging="true" PageSize="15"
  OnDataBound="GridView1_DataBound" OnPageIndexChanging="GridView1_PageIndexChanging">
