@@ -35,7 +35,6 @@
     <asp:TemplateField HeaderText="有效期"><ItemTemplate><asp:Label ID="lbl_expire" runat="server" Text='<%# ExpireOrNot(Eval("id")) %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
-</asp:UpdatePanel>
 </form>
 </body>
 </html>
