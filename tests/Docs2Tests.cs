@@ -79,6 +79,16 @@ public class Docs2Tests
         return b.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
     }
 
+    /// <summary>Follows docpage2's open link beside text to the viewer; returns the file the viewer is handed.</summary>
+    static byte[] OpenFromDetail(Browser b, string fileno, string text, string link)
+    {
+        b.Get("/Document/docpage2.aspx?id=" + LDBcon.comClassRetInt("select id from vtfile where fileno='" + fileno + "'", "id"));
+        var m = Regex.Match(b.Html, Regex.Escape(text) + "[^<]*<a href='(" + Regex.Escape(link) + "\\d*)'");
+        Assert.True(m.Success, "docpage2 has no " + link + " beside " + text);
+        b.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
+        return b.Download(HttpUtility.HtmlDecode(Regex.Match(b.Html, "<param name=\"URL\" value=\"([^\"]*)\"").Groups[1].Value));
+    }
+
     [Fact]
     public void LotAddHandsTheBatchControlItsParametersForNewFilesAndOldVersions()
     {
@@ -161,6 +171,7 @@ public class Docs2Tests
         Assert.Equal("manual", LDBcon.comClassRetStr("select attfname from attfile where fileno='" + fileno + "'", "attfname"));
         Assert.Equal("admin", LDBcon.comClassRetStr("select adder from attfile where fileno='" + fileno + "'", "adder"));
         Assert.Equal(content, Blob("select fcontents from attfile where fileno='" + fileno + "'"));
+        Assert.Equal(content, OpenFromDetail(b, fileno, "manual", "openDoc.aspx?from=attfile&amp;id="));
     }
 
     [Fact]
@@ -220,6 +231,7 @@ public class Docs2Tests
         Assert.Equal("matedrawing", LDBcon.comClassRetStr("select rfname from related where fileno='" + fileno + "' and rfileno='" + other + "'", "rfname"));
         b.Post("Button1");
         Assert.Equal(1, LDBcon.comClassRetInt("select count(*) as n from related where fileno='" + fileno + "'", "n"));
+        Assert.Equal(new byte[] { 2 }, OpenFromDetail(b, fileno, "matedrawing", "openDoc.aspx?from=vtfile&amp;id=" + LDBcon.comClassRetInt("select id from vtfile where fileno='" + other + "'", "id")));
     }
 
     [Fact]

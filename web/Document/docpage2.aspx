@@ -41,6 +41,24 @@
 <a href='checkMemo.aspx?id=<%# Eval("id") %>'>修改备忘</a> |
 <a href='verback.aspx?vid=<%# Eval("id") %>'>回退到此版本</a>
 </ItemTemplate></asp:Repeater>
+<asp:SqlDataSource ID="dsAtts" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"
+ SelectCommand="select attfile.id, attfile.attfname, attfile.ftype from attfile, vtfile where attfile.fileno=vtfile.fileno and vtfile.id=@id order by attfile.id">
+<SelectParameters><asp:QueryStringParameter Name="id" QueryStringField="id" Type="Int32" /></SelectParameters>
+</asp:SqlDataSource>
+<br />附件：
+<asp:Repeater ID="Atts" runat="server" DataSourceID="dsAtts"><ItemTemplate>
+<br /><%# Eval("attfname") %>.<%# Eval("ftype") %>
+<a href='openDoc.aspx?from=attfile&amp;id=<%# Eval("id") %>'>打开</a>
+</ItemTemplate></asp:Repeater>
+<asp:SqlDataSource ID="dsRelated" runat="server" ConnectionString="<%$ ConnectionStrings:vtPdmConnectionString %>"
+ SelectCommand="select r.id, related.rfileno, related.rfname from related, vtfile f, vtfile r where related.fileno=f.fileno and f.id=@id and r.fileno=related.rfileno order by related.id">
+<SelectParameters><asp:QueryStringParameter Name="id" QueryStringField="id" Type="Int32" /></SelectParameters>
+</asp:SqlDataSource>
+<br />相关文件：
+<asp:Repeater ID="Related" runat="server" DataSourceID="dsRelated"><ItemTemplate>
+<br /><%# Eval("rfileno") %> <%# Eval("rfname") %>
+<a href='openDoc.aspx?from=vtfile&amp;id=<%# Eval("id") %>'>打开</a>
+</ItemTemplate></asp:Repeater>
 </form>
 </body>
 </html>
