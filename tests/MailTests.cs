@@ -202,6 +202,19 @@ public class MailTests
     }
 
     [Fact]
+    public void StatusIconsAndListImagesAreServed()
+    {
+        Send("t-icons", false, null, "mu3");
+        var b = Inbox("mu3");
+        var admin = Browser.Login().Get("/Document/docList.aspx?id=" + DocsTests.RootTree);
+        foreach (var page in new[] { b, admin })
+            foreach (Match m in Regex.Matches(page.Html, "src=[\"']([^\"']+\\.gif)[\"']"))
+                Assert.NotEmpty(page.Download(m.Groups[1].Value));
+        Assert.Contains("src='wd.gif'", b.Html);
+        Assert.Contains("../Images/arrow_d.gif", admin.Html);
+    }
+
+    [Fact]
     public void MenuCountsUnreadReadToDoAndBin()
     {
         Send("t-count1", false, null, "mu4");
