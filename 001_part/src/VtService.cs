@@ -602,7 +602,7 @@ public class sysftp
     /// <returns></returns>
     public static string cutFtpHead(string ftppath)
     {
-        ftppath = ftppath.Trim().ToLower();
+        ftppath = ftppath.Trim();
         if (ftppath.Contains("ftp://"))
         {
             ftppath = ftppath.Replace("ftp://", "").Trim();

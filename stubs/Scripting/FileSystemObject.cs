@@ -23,6 +23,9 @@ namespace Scripting
 
         public Folder GetFolder(string folderPath)
         {
+            // a drive's root joined to a folder name with "/" ("/" + "/" + "tmp"): redundant separators are
+            // one, as for FileSystemObject on Windows; Mono would read "//tmp" as a network (UNC) path
+            if (folderPath.StartsWith("//")) folderPath = "/" + folderPath.TrimStart('/');
             if (!Directory.Exists(folderPath)) throw new DirectoryNotFoundException(folderPath);
             return new Folder(new DirectoryInfo(folderPath));
         }
