@@ -2,13 +2,16 @@
 # Starts the site in the foreground: the SQL Server stand-in, the FTP and SMTP sinks,
 # fastcgi-mono-server4 and nginx serving web/ at http://127.0.0.1:8080/.
 # Ctrl-C stops all that it started. Build first (see README.md).
-# RUN_DIR (default ./run) holds the database, the FTP folder, logs and nginx's files.
+# RUN_DIR (default ./run) holds the database, the mailbox, logs, nginx's files and the server's desktop
+# folder (the folder picker showLocal.aspx lists it). The FTP server serves the site folder web/, as the
+# code reaches FTP-stored files through ~/ftpFiles (the top category's FTP path) and ~/folderFiles.
 set -e
 cd "$(dirname "$0")"
 ROOT=$(pwd)
 RUN=${RUN_DIR:-$ROOT/run}
 PORT=${PORT:-8080}
-mkdir -p "$RUN/nginx" "$RUN/ftp" "$RUN/logs"
+mkdir -p "$RUN/nginx" "$RUN/logs" "$RUN/desktop" web/ftpFiles web/folderFiles
+export XDG_DESKTOP_DIR="$RUN/desktop"
 export MONO_IOMAP=all
 pids=()
 stop() { kill "${pids[@]}" 2>/dev/null; wait 2>/dev/null; }
@@ -17,7 +20,7 @@ trap 'exit 130' INT TERM
 
 dotnet stubs/SqlServer/bin/SqlServerStandIn.dll --port 14330 --db "$RUN/vtpdm.db" --schema db/vtpdm.sql --name vtonepdm >"$RUN/logs/sql.log" 2>&1 &
 pids+=($!)
-/usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -u vtftp -P vtftp -d "$RUN/ftp" -w >"$RUN/logs/ftp.log" 2>&1 &
+/usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -u vtftp -P vtftp -d "$ROOT/web" -w >"$RUN/logs/ftp.log" 2>&1 &
 pids+=($!)
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$RUN/mailbox" >"$RUN/logs/smtp.log" 2>&1 &
 pids+=($!)

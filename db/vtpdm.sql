@@ -494,8 +494,10 @@ CREATE TABLE sys (
 -- Fresh install.
 -- The db_owner role (roleid 1) with every system right.
 INSERT INTO vtrole (rolename, roleType, sys, sysMgt, folderMgt, ftpMgt, userRoleMgt, othersMgt, filemove) VALUES (N'db_owner', N'系统角色', 1, 1, 1, 1, 1, 1, 1);
--- The top category (treeid 1), father 'K0'. fPath is the folder save way's root as sysFtp sets it.
-INSERT INTO vttree (treeName, fatherTreeName, fatherTreeid, orderid, adder, fileAdministrator, ftpPath, fPath) VALUES (N'文件类别', N'K0', 0, 0, N'admin', N'admin', N'', N'../folderFiles');
+-- The default FTP server (start.sh's, serving the site folder web/) and the top category (treeid 1,
+-- father 'K0') with the FTP path and folder that sysFtp.aspx sets for a default server.
+INSERT INTO ftplogin (ftpname, ftppath, ftplogin, ftppwd, cloginid, ftpDefault) VALUES (N'local', N'ftp://127.0.0.1:2121', N'vtftp', N'vtftp', N'admin', 1);
+INSERT INTO vttree (treeName, fatherTreeName, fatherTreeid, orderid, adder, fileAdministrator, ftpPath, fPath) VALUES (N'文件类别', N'K0', 0, 0, N'admin', N'admin', N'ftp://127.0.0.1:2121/ftpFiles', N'../folderFiles');
 -- User admin, password admin: passWord = DESHelper.EncryptDES("admin", LDBcon.crppwd).
 INSERT INTO vtUser (loginId, passWord, workno, roleid, roleName, uname, fpath, state, approverYes, pspace) VALUES (N'admin', N'Ed0Q/ZO+9mM=', N'admin', 1, N'db_owner', N'admin', N'../users/admin', 1, 1, 100);
 -- admin's top personal folder, as addUser makes it for a new user.

@@ -133,14 +133,7 @@ public class DocsTests
     [Fact]
     public void OpenDocumentSavedInFolderAndOnFtp()
     {
-        // the FTP server registered as the default one, with the SQL of sysFtp.aspx
-        if (!LDBcon.checkexit("select ftpname from ftplogin where ftpDefault=1"))
-        {
-            LDBcon.executeQry("insert into ftplogin (ftpname,ftppath,ftplogin,ftppwd,cdate,cloginid,ftpDefault) values ('local','ftp://127.0.0.1:2121','vtftp','vtftp','" + DateTime.Now.Date + "','admin',1)");
-            LDBcon.executeQry("update vttree set ftppath='ftp://127.0.0.1:2121/ftpFiles',fpath='../folderFiles' where fatherTreeName='K0'");
-        }
-        Directory.CreateDirectory(Path.Combine(site.FtpRoot, "ftpFiles"));
-        Directory.CreateDirectory(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles"));
+        // the top category stores into web/folderFiles and the FTP server's ftpFiles, as the fresh install sets it
         var b = Browser.Login();
         string copy = Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt");
         foreach (string way in new[] { "folder", "ftp" })
@@ -187,7 +180,9 @@ public class DocsTests
     {
         AddUser("xchk");
         var b = Browser.Login();
-        int temp = AddDocument(b, "DL-001");
+        int temp = AddDocument(b, "DL-001", saveWay: "folder");
+        string stored = Path.Combine(SiteFixture.RepoRoot, "web/folderFiles/DL-001-doc.txt");
+        Assert.True(File.Exists(stored));
         int archived = AddDocument(b, "DL-002");
         LDBcon.executeQry("update vtFile set fileState='已归档文件' where id=" + archived);
         int pending = AddDocument(b, "DL-003", state: "待批准文件", approver: "xchk");
@@ -200,6 +195,7 @@ public class DocsTests
         }
         Assert.True(LDBcon.checkexit("select id from vtfile where id=" + pending));
         Assert.True(LDBcon.checkexit("select logid from vtLog where logContent like '%DL-002%'"));
+        Assert.False(File.Exists(stored));
     }
 
     [Fact]

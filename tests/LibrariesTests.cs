@@ -18,7 +18,8 @@ using Syro = SyroRa.LDBcon;
 [Collection("site")]
 public class LibrariesTests
 {
-    const string Ftp = "ftp://127.0.0.1:2121";
+    // the FTP folder of the fresh install's default FTP server
+    const string Ftp = "ftp://127.0.0.1:2121/ftpFiles";
     readonly SiteFixture site;
 
     public LibrariesTests(SiteFixture site)
@@ -74,29 +75,23 @@ public class LibrariesTests
     public void BriledorStoresAFileEncryptedOnFtpAndFetchesItBack()
     {
         byte[] content = Enumerable.Range(0, 300000).Select(i => (byte)(i * 31)).ToArray();
-        WithFtpServer(() =>
-        {
-            bri::CryptoHelp.uploadfile(Ftp + "/lib-bri.bin", new MemoryStream(content), "pw-1");
-            byte[] stored = File.ReadAllBytes(Path.Combine(site.FtpRoot, "lib-bri.bin"));
-            Assert.True(stored.Length > content.Length);
-            Assert.NotEqual(content.Take(1000), stored.Skip(32).Take(1000));
-            string local = Path.GetTempFileName();
-            bri::CryptoHelp.downloadfile("vtftp", "vtftp", Ftp + "/lib-bri.bin", local, "pw-1");
-            Assert.Equal(content, File.ReadAllBytes(local));
-        });
+        bri::CryptoHelp.uploadfile(Ftp + "/lib-bri.bin", new MemoryStream(content), "pw-1");
+        byte[] stored = File.ReadAllBytes(Path.Combine(site.FtpRoot, "ftpFiles/lib-bri.bin"));
+        Assert.True(stored.Length > content.Length);
+        Assert.NotEqual(content.Take(1000), stored.Skip(32).Take(1000));
+        string local = Path.GetTempFileName();
+        bri::CryptoHelp.downloadfile("vtftp", "vtftp", Ftp + "/lib-bri.bin", local, "pw-1");
+        Assert.Equal(content, File.ReadAllBytes(local));
     }
 
     [Fact]
     public void BriledorRefusesAWrongPasswordAndAnUnregisteredServer()
     {
-        WithFtpServer(() =>
-        {
-            bri::CryptoHelp.uploadfile(Ftp + "/lib-bri2.bin", new MemoryStream(new byte[] { 1, 2, 3 }), "pw-1");
-            // the wrong key fails the header check (or the padding, as the stream is closed)
-            string local = Path.GetTempFileName();
-            Assert.ThrowsAny<Exception>(() => bri::CryptoHelp.downloadfile("vtftp", "vtftp", Ftp + "/lib-bri2.bin", local, "pw-2"));
-            Assert.Equal(0, new FileInfo(local).Length);
-        });
+        bri::CryptoHelp.uploadfile(Ftp + "/lib-bri2.bin", new MemoryStream(new byte[] { 1, 2, 3 }), "pw-1");
+        // the wrong key fails the header check (or the padding, as the stream is closed)
+        string local = Path.GetTempFileName();
+        Assert.ThrowsAny<Exception>(() => bri::CryptoHelp.downloadfile("vtftp", "vtftp", Ftp + "/lib-bri2.bin", local, "pw-2"));
+        Assert.Equal(0, new FileInfo(local).Length);
         // no ftplogin row holds this server, so no login is found for it
         Assert.Throws<WebException>(() => bri::CryptoHelp.uploadfile("ftp://localhost:2121/lib-bri3.bin", new MemoryStream(new byte[1]), "pw-1"));
     }
@@ -132,8 +127,6 @@ public class LibrariesTests
     public void EltenorControlDownloadsAStoredDocumentIntoAFolder()
     {
         string folder = Path.Combine(site.RunDir, "eltenor-download");
-        string rootFtp = LDBcon.comClassRetStr("select ftpPath from vttree where fatherTreeName='K0'", "ftpPath");
-        int lastFtp = LDBcon.comClassRetInt("select isnull(max(id), 0) as id from ftplogin", "id");
         int lastFile = LDBcon.comClassRetInt("select isnull(max(id), 0) as id from vtFile", "id");
         try
         {
@@ -152,8 +145,6 @@ public class LibrariesTests
         }
         finally
         {
-            LDBcon.executeQry("update vttree set ftpPath='" + rootFtp.Replace("'", "''") + "' where fatherTreeName='K0'");
-            LDBcon.executeQry("delete from ftplogin where id>" + lastFtp);
             LDBcon.executeQry("delete from vtFile where id>" + lastFile);
         }
     }
@@ -187,13 +178,5 @@ public class LibrariesTests
             BriDocument.addToApproveFile(fileno, reviewers, "待审", con, tra);
             if (commit) tra.Commit(); else tra.Rollback();
         }
-    }
-
-    // the FTP server registered as the system's FTP settings page stores it, for the time of the call
-    static void WithFtpServer(Action call)
-    {
-        int id = BriDb.executeQry_returnid("insert into ftplogin (ftpname, ftppath, ftplogin, ftppwd, ftpDefault) values ('lib-test', '" + Ftp + "', 'vtftp', 'vtftp', 0)");
-        try { call(); }
-        finally { BriDb.executeQry("delete from ftplogin where id=" + id); }
     }
 }

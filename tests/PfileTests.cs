@@ -112,7 +112,7 @@ public class PfileTests
         string fileno = NewFile(folder, "onftp", "kept on ftp");
         string local = Path.GetTempFileName();
         File.WriteAllText(local, "kept on ftp");
-        string url = "ftp://127.0.0.1:2121/" + fileno + ".txt";
+        string url = "ftp://127.0.0.1:2121/ftpFiles/" + fileno + ".txt";
         CryptoHelp.uploadfile2("vtftp", "vtftp", url, new FileStream(local, FileMode.Open));
         Exec("update pfile set ftpPath=@u where fileno=@n", "@u", url, "@n", fileno);
 

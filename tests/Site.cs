@@ -62,7 +62,8 @@ public class SiteFixture : IDisposable
     }
 
     public string Mailbox { get { return Path.Combine(RunDir, "mailbox"); } }
-    public string FtpRoot { get { return Path.Combine(RunDir, "ftp"); } }
+    /// <summary>The FTP server's folder: the site folder web/, as start.sh serves it.</summary>
+    public string FtpRoot { get { return Path.Combine(RepoRoot, "web"); } }
 
     static string FindRoot()
     {

@@ -37,15 +37,6 @@ public class SysSettingsTests
         return b.Post(null, nameValues.Concat(new[] { fullName + ".x", "1", fullName + ".y", "1" }).ToArray());
     }
 
-    static void RegisterPlanFtp(Browser b)
-    {
-        if (Count("select count(*) as n from ftplogin where ftppath='ftp://127.0.0.1:2121'") > 0) return;
-        b.Get("/SystemManagement/sysFtp.aspx");
-        Click(b, "ImageButton2");
-        b.Post("Button1", "txtftpname", "planftp", "txtftppath", "127.0.0.1:2121", "txtlogin", "vtftp", "txtpwd", "vtftp", "radioDefault", "on");
-        Assert.Contains("成功添加ftp记录", b.Html);
-    }
-
     [Fact]
     public void FtpServersAreRegisteredAndTheDefaultChosen()
     {
@@ -54,31 +45,26 @@ public class SysSettingsTests
         Click(b, "ImageButton2");
         b.Post("Button1", "txtftpname", "", "txtftppath", "127.0.0.9", "txtlogin", "u", "txtpwd", "p");
         Assert.Contains("ftp服务器名称不能为空", b.Html);
-        RegisterPlanFtp(b);
-        Assert.Equal("ftp://127.0.0.1:2121/ftpFiles", Str("select ftppath from vttree where fatherTreeName='K0'", "ftppath"));
-
-        b.Get("/SystemManagement/sysFtp.aspx");
-        Click(b, "ImageButton2");
+        // the fresh install's default server is start.sh's
         b.Post("Button1", "txtftpname", "other", "txtftppath", "127.0.0.1:2121/", "txtlogin", "u", "txtpwd", "p");
         Assert.Contains("该ftp名称或路径已经存在", b.Html);
-        b.Post("Button1", "txtftpname", "other", "txtftppath", "127.0.0.9:21", "txtlogin", "u", "txtpwd", "p");
-        Assert.Equal("False", Str("select ftpDefault from ftplogin where ftpname='other'", "ftpDefault"));
-
-        b.Post(Name(b, "Button3", "127.0.0.9"));
+        b.Post("Button1", "txtftpname", "other", "txtftppath", "127.0.0.9:21", "txtlogin", "u", "txtpwd", "p", "radioDefault", "on");
+        Assert.Contains("成功添加ftp记录", b.Html);
         Assert.Equal("other", Str("select ftpname from ftplogin where ftpDefault=1", "ftpname"));
         Assert.Equal("ftp://127.0.0.9:21/ftpFiles", Str("select ftppath from vttree where fatherTreeName='K0'", "ftppath"));
+
         b.Post(Name(b, "Button3", "127.0.0.1:2121"));
+        Assert.Equal("local", Str("select ftpname from ftplogin where ftpDefault=1", "ftpname"));
+        Assert.Equal("ftp://127.0.0.1:2121/ftpFiles", Str("select ftppath from vttree where fatherTreeName='K0'", "ftppath"));
         Click(b, Name(b, "delImage", "127.0.0.9"));
         Assert.Equal(0, Count("select count(*) as n from ftplogin where ftpname='other'"));
         Assert.Contains("删除ftp记录：ftp名称： other", Str("select top 1 logContent from vtLog order by logid desc", "logContent"));
-        Assert.Equal("planftp", Str("select ftpname from ftplogin where ftpDefault=1", "ftpname"));
     }
 
     [Fact]
     public void FtpFoldersAreCreatedAndOnlyEmptyOnesDeleted()
     {
         var b = Browser.Login();
-        RegisterPlanFtp(b);
         b.Get("/sysLeft.aspx");
         string link = WebUtility(Regex.Match(b.Html, "href=\"(systemmanagement/creatFtpDir.aspx\\?id=\\d+)\"").Groups[1].Value);
         b.Get("/" + link);
@@ -112,13 +98,15 @@ public class SysSettingsTests
         {
             var b = Browser.Login().Get("/SystemManagement/SystemSettings.aspx");
             Assert.Contains("value=\"127.0.0.1:2525\"", b.Html);
-            b.Post("Button1", "txt_pspace", "", "chk_singleFile", "on", "DropDownList3", "待审核文件");
+            b.Post("Button1", "txt_pspace", "", "chk_singleFile", "on", "DropDownList3", "待审核文件", "TxtPop3", "pop.example:110");
             Assert.Contains("成功更新数据", b.Html);
             Assert.Equal("0", vtconfig.GetElement(file, "pspace"));
             Assert.Equal("true", vtconfig.GetElement(file, "singleFileRight"));
             Assert.Equal("待审核文件", vtconfig.GetElement(file, "defaultFileState"));
             Assert.Equal("mailpass", vtconfig.GetElement(file, "techPass"));   // an empty password keeps the old one
+            Assert.Equal("pop.example:110", vtconfig.GetElement(file, "pop3"));
             b.Get("/SystemManagement/SystemSettings.aspx");
+            Assert.Contains("value=\"pop.example:110\"", b.Html);
             Assert.Matches("<option selected=\"selected\" value=\"待审核文件\"", b.Html);
         }
         finally { File.WriteAllBytes(file, original); }
@@ -230,11 +218,11 @@ public class SysSettingsTests
     [Fact]
     public void BackupIsConfiguredAndCopiesTheDatabaseAndFileFolders()
     {
-        string web = Path.Combine(SiteFixture.RepoRoot, "web");
-        Directory.CreateDirectory(Path.Combine(web, "ftpFiles"));
-        Directory.CreateDirectory(Path.Combine(web, "folderFiles"));
         string target = Path.Combine(site.RunDir, "backup");
-        var b = Browser.Login().Get("/SystemManagement/data_backup.aspx");
+        var b = Browser.Login();
+        DocsTests.AddDocument(b, "BK-1", "kept.txt", saveWay: "folder");
+        DocsTests.AddDocument(b, "BK-2", "kept.txt", saveWay: "ftp");
+        b.Get("/SystemManagement/data_backup.aspx");
         Assert.Contains("备份保存根目录还没有设置", b.Html);
         b.Post("btn_save", "txt_goalPath", target);
         Assert.Contains("备份文件根目录不存在", b.Html);
@@ -248,8 +236,43 @@ public class SysSettingsTests
         string day = Path.Combine(target, DateTime.Now.ToString("yyyyMMdd"));
         var copy = Directory.GetFiles(Path.Combine(day, "database")).Single();
         Assert.StartsWith("SQLite format 3", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(copy), 0, 15));
-        Assert.True(Directory.Exists(Path.Combine(day, "folderfiles")));
-        Assert.True(Directory.Exists(Path.Combine(day, "ftpfiles")));
+        Assert.True(File.Exists(Path.Combine(day, "folderfiles", "BK-1-kept.txt")), string.Join(" ", Directory.GetFileSystemEntries(day, "*", SearchOption.AllDirectories)));
+        Assert.True(File.Exists(Path.Combine(day, "ftpfiles", "BK-2-kept.txt")));
+    }
+
+    [Fact]
+    public void FtpStoredDocumentMovesIntoAnotherCategorysFolderAndOpensThere()
+    {
+        // a category with its own FTP folder under the top category's
+        LDBcon.executeQry("insert into vttree (treeName, fatherTreeName, fatherTreeid, saveWay, ftpPath) values ('t9类丙', '文件类别', 1, 'ftp', '/t9丙')");
+        Directory.CreateDirectory(Path.Combine(site.FtpRoot, "ftpFiles/t9丙"));
+        string fileno = "T9-F" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        byte[] body = System.Text.Encoding.UTF8.GetBytes("moved on ftp");
+        var b = Browser.Login();
+        int id = DocsTests.AddDocument(b, fileno, "m.txt", body, "ftp");
+        LDBcon.executeQry("update vtFile set fileState='已归档文件' where id=" + id);
+
+        b.Get("/SystemManagement/fileTransfer.aspx?treeid=" + DocsTests.RootTree);
+        b.PostBack("TreeView1", WebUtility(Regex.Match(b.Html, "__doPostBack\\(&#39;TreeView1&#39;,&#39;([^&]*)&#39;\\)[^>]*>t9类丙").Groups[1].Value));
+        b.Post("Button2", Name(b, "chk_id", fileno), "on");
+        Assert.Contains("1份文件从", b.Html);
+        Assert.False(File.Exists(Path.Combine(site.FtpRoot, "ftpFiles", fileno + "-m.txt")));
+        Assert.True(File.Exists(Path.Combine(site.FtpRoot, "ftpFiles/t9丙", fileno + "-m.txt")));
+        b.Get("/Document/openDoc.aspx?from=vtfile&id=" + id);
+        Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());
+        Assert.Equal(body, File.ReadAllBytes(Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt")));
+    }
+
+    [Fact]
+    public void ServerFolderPickerListsTheDesktopAndExpandsAFolderOfTheRootDrive()
+    {
+        var b = Browser.Login().Get("/showLocal.aspx");
+        Assert.Contains(">桌面</a>", b.Html);
+        string Toggle(string text) => "ec|" + Regex.Match(b.Html, "sel\\|([\\d_]+)&#39;\\)\"[^>]*>" + Regex.Escape(text) + "</a>").Groups[1].Value;
+        b.PostBack("TreeView1", Toggle("我的电脑"));
+        b.PostBack("TreeView1", Toggle("/"));
+        b.PostBack("TreeView1", Toggle("tmp"));
+        Assert.Contains(">" + Path.GetFileName(site.RunDir) + "</a>", b.Html);
     }
 
     [Fact]

@@ -46,7 +46,6 @@ public class ViewerTests
     static void DocOpensInOfficeControl()
     {
         Browser.Login().Get("/SystemManagement/setFtype.aspx").Post("Button1", "Text1", "doc", "DropDownList1", "1-Office控件打开");
-        Directory.CreateDirectory(Web("folderFiles"));
     }
 
     [Fact]
@@ -81,7 +80,7 @@ public class ViewerTests
     public void PersonalFileOpensFromFtpInTheViewerWithFullRights()
     {
         string folder = LDBcon.comClassRetStr("select folderid from pFolder where tops=1 and ownerloginid='admin'", "folderid");
-        string local = Path.GetTempFileName(), url = "ftp://127.0.0.1:2121/VW-P1.txt";
+        string local = Path.GetTempFileName(), url = "ftp://127.0.0.1:2121/ftpFiles/VW-P1.txt";
         File.WriteAllText(local, "personal text");
         CryptoHelp.uploadfile2("vtftp", "vtftp", url, new FileStream(local, FileMode.Open));
         Exec("insert into pfile (fileno,fname,folderno,ftype,bytes,version,saveWay,ftpPath) values ('VW-P1','notes',@d,'txt',13,'1.0','ftp',@u)", "@d", int.Parse(folder), "@u", url);

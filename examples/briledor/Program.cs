@@ -38,12 +38,10 @@ class Program
         }
         Console.WriteLine("approval queue of " + fileno + ": " + Exec("select count(*) from toapproveFile where fileno=@p0 and state='待审'", fileno) + " reviewers waiting");
 
-        // the FTP server registered as the system's FTP settings page does, then the document
-        // stored there encrypted and fetched back
-        if (!LDBcon.checkexit("select id from ftplogin where ftppath='" + Ftp + "'"))
-            Exec("insert into ftplogin (ftpname, ftppath, ftplogin, ftppwd, ftpDefault) values ('local', @p0, 'vtftp', 'vtftp', 1)", Ftp);
+        // the document stored encrypted in the FTP server's ftpFiles folder (the fresh install's
+        // default FTP server) and fetched back
         byte[] content = Encoding.UTF8.GetBytes("合同 " + fileno + ", " + DateTime.Now + "\n");
-        string stored = Ftp + "/" + fileno + ".txt";
+        string stored = Ftp + "/ftpFiles/" + fileno + ".txt";
         CryptoHelp.uploadfile(stored, new MemoryStream(content), "example-password");
         string local = Path.Combine(folder, fileno + ".txt");
         CryptoHelp.downloadfile("vtftp", "vtftp", stored, local, "example-password");

@@ -15,7 +15,6 @@ using eltenor;
 class Program
 {
     const string ConStr = "Data Source=127.0.0.1,14330;Initial Catalog=vtonepdm;User ID=sa;Password=vtpdm";
-    const string Ftp = "ftp://127.0.0.1:2121";
     const string Key = "eltenor1";
     const string FilePassword = "example-password";
 
@@ -26,14 +25,8 @@ class Program
         Directory.CreateDirectory(folder);
         LDBcon.conStr = ConStr;
 
-        // the default FTP server, registered as the system's FTP settings page does
-        if (!LDBcon.checkexit("select id from ftplogin where ftpDefault=1"))
-            Exec("insert into ftplogin (ftpname, ftppath, ftplogin, ftppwd, ftpDefault) values ('local', @p0, 'vtftp', 'vtftp', 1)", Ftp);
+        // the top category's FTP folder (the fresh install's default FTP server)
         string root = LDBcon.getTotalPath("1", "ftp");
-        if (root == "")
-            Exec("update vttree set ftpPath=@p0 where fatherTreeName='K0'", root = Ftp + "/ftpFiles");
-        try { sysftp.FtpManager(root, "vtftp", "vtftp", "MakeDirectory"); }
-        catch (System.Net.WebException) { } // the folder is there already
 
         // a document of the top category, stored encrypted on the FTP server
         string name = "report" + DateTime.Now.Ticks;
