@@ -257,10 +257,12 @@ public class SysSettingsTests
         b.Post("Button2", Name(b, "chk_id", fileno), "on");
         Assert.Contains("1份文件从", b.Html);
         Assert.False(File.Exists(Path.Combine(site.FtpRoot, "ftpFiles", fileno + "-m.txt")));
-        Assert.True(File.Exists(Path.Combine(site.FtpRoot, "ftpFiles/t9丙", fileno + "-m.txt")));
+        string moved = Path.Combine(site.FtpRoot, "ftpFiles/t9丙", fileno + "-m.txt");
+        Assert.True(File.Exists(moved));
         b.Get("/Document/openDoc.aspx?from=vtfile&id=" + id);
         Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());
         Assert.Equal(body, File.ReadAllBytes(Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt")));
+        File.Delete(moved);
     }
 
     [Fact]
