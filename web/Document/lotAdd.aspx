@@ -10,7 +10,12 @@
 <input type="hidden" id="Hidden5" runat="server" />
 <input type="hidden" id="Hidden6" runat="server" />
 <input type="hidden" id="Hidden7" runat="server" />
+<object id="lotAddCtrl" classid="../bin/briledor.dll#briledor.UserControl1" width="680" height="240"></object>
 <asp:Button ID="Button1" runat="server" Text="完成" OnClick="Button1_Click" />
 </form>
+<script type="text/javascript">
+function v(id) { return document.getElementById(id).value; }
+document.getElementById("lotAddCtrl").Cstc(v("Hidden1"), v("Hidden2"), v("Hidden3"), v("Hidden4"), v("Hidden5"), v("Hidden6"), v("Hidden7"));
+</script>
 </body>
 </html>
