@@ -77,8 +77,8 @@ namespace briledor
         {
             OpenFileDialog mydialog = new OpenFileDialog();
             mydialog.Multiselect = true;
-            if (mydialog.ShowDialog() != DialogResult.OK)
-                return;
+            mydialog.ShowDialog();
+            //未选择文件时 FileNames 为空
             foreach (string f in mydialog.FileNames)
             {
                 if (f.Trim() == "" || !File.Exists(f))
@@ -235,7 +235,7 @@ namespace briledor
             string url = folderUrl(document.getTotalPath_pfile(tblId, "folder")) + name;
             string fileno = "P" + document.getFileno_rule("nows", loginid, "") + "-" + getRow("select isnull(max(id),0)+1 as n from pfile")["n"];
             if (saveway == "ftp")
-                CryptoHelp.uploadfile(url, new MemoryStream(content), key);
+                CryptoHelp.uploadfile(ftpMkdirs(url), new MemoryStream(content), key);
             else if (saveway == "folder")
                 ftpPut(url, content);
 
@@ -269,7 +269,7 @@ namespace briledor
         protected void store(string saveway, string ftpDir, string folderDir, string ffname, byte[] content)
         {
             if (saveway == "ftp")
-                CryptoHelp.uploadfile(sysFtp.addftpTail(ftpDir) + ffname, new MemoryStream(content), key);
+                CryptoHelp.uploadfile(ftpMkdirs(sysFtp.addftpTail(ftpDir) + ffname), new MemoryStream(content), key);
             else if (saveway == "folder")
                 ftpPut(folderUrl(folderDir) + ffname, content);
         }
@@ -286,13 +286,31 @@ namespace briledor
         //不加密上传到ftp
         protected void ftpPut(string url, byte[] content)
         {
-            FtpWebRequest req = (FtpWebRequest)WebRequest.Create(new Uri(url));
+            FtpWebRequest req = (FtpWebRequest)WebRequest.Create(new Uri(ftpMkdirs(url)));
             req.Method = WebRequestMethods.Ftp.UploadFile;
             req.UseBinary = true;
             req.Credentials = new NetworkCredential(sysFtp.getFtpUserPwd(url, "ftplogin"), sysFtp.getFtpUserPwd(url, "ftppwd"));
             using (Stream s = req.GetRequestStream())
                 s.Write(content, 0, content.Length);
             req.GetResponse().Close();
+        }
+
+        //建立文件所在的各级ftp目录(如新用户的个人文件夹尚未建立)，已存在的目录不变；返回url
+        protected string ftpMkdirs(string url)
+        {
+            Uri uri = new Uri(url);
+            string[] parts = uri.AbsolutePath.Trim('/').Split('/');
+            string dir = uri.GetLeftPart(UriPartial.Authority);
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                dir += "/" + parts[i];
+                FtpWebRequest req = (FtpWebRequest)WebRequest.Create(new Uri(dir));
+                req.Method = WebRequestMethods.Ftp.MakeDirectory;
+                req.Credentials = new NetworkCredential(sysFtp.getFtpUserPwd(url, "ftplogin"), sysFtp.getFtpUserPwd(url, "ftppwd"));
+                try { req.GetResponse().Close(); }
+                catch (WebException) { } // 目录已存在
+            }
+            return url;
         }
 
         protected static DataRow getRow(string sql, params object[] nameValues)
