@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -79,30 +80,55 @@ public class Docs2Tests
         return b.Get(HttpUtility.HtmlDecode(m.Groups[1].Value));
     }
 
+    static string Opened { get { return File.ReadAllText(Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt")); } }
+
     [Fact]
-    public void LotAddHandsTheBatchControlItsParametersForNewFilesAndOldVersions()
+    public void BatchAddedDocumentsAreNumberedByTheCategorysRuleAndListedWithTheDefaultState()
     {
         int tree = Category(Unique("批量"));
+        // the category's numbering rule, save way and checker (no page sets them)
+        Exec("update vttree set fc='LT', intnum='0007', saveWay='folder', checker='admin' where treeid=@t", "@t", tree);
         var b = Browser.Login();
+        SysSettingsTests.RegisterPlanFtp(b);
         b.Get("/Document/lotAdd.aspx?treeid=" + tree);
-        Assert.Equal(LDBcon.getSqlConstr(), DESHelper.DecryptDES(Hidden(b, "Hidden1"), LDBcon.crppwd));
-        Assert.Equal("admin", Hidden(b, "Hidden2"));
-        Assert.Equal(LDBcon.crppwd, Hidden(b, "Hidden3"));
-        Assert.Equal(tree.ToString(), Hidden(b, "Hidden4"));
+        Assert.Equal(LDBcon.getSqlConstr(), DESHelper.DecryptDES(Hidden(b, "Hidden1"), Hidden(b, "Hidden3")));
         Assert.Equal("notDel", Hidden(b, "Hidden5"));
-        Assert.Equal(vtconfig.GetElement(Path.Combine(SiteFixture.RepoRoot, "web", "vtConfig.xml"), "defaultFileState"), Hidden(b, "Hidden6"));
-        Assert.Equal("vtfile", Hidden(b, "Hidden7"));
-        b.Post("Button1");
-        Assert.Contains("opener.document.location='./docList.aspx?id=" + tree + "'", b.Html);
+        string state = vtconfig.GetElement(Path.Combine(SiteFixture.RepoRoot, "web", "vtConfig.xml"), "defaultFileState");
+        Assert.Equal(state, Hidden(b, "Hidden6"));
+        Assert.Equal(new[] { "OK LT0007", "OK LT0008" }, BatchControl.FromLotAdd(b, "plan-a.txt", "first plan", "plan-b.txt", "second plan"));
+        Assert.Equal("0009", Str("select intnum from vttree where treeid=" + tree, "intnum"));
+        Assert.Equal(1, Exec("select count(*) from toapproveFile where fileno='LT0008' and leaderid='admin' and state='待审'"));
+        Assert.Contains("opener.document.location='./docList.aspx?id=" + tree + "'", b.Post("Button1").Html);
 
-        string fileno = Document(tree, "oldver", new byte[] { 1 });
+        string list = b.Get("/Document/docList.aspx?id=" + tree).Html;
+        Assert.Matches("LT0007\\s+admin\\s+" + state, list);
+        Assert.Matches("LT0008\\s+admin\\s+" + state, list);
+        b.Get("/Document/openDoc.aspx?from=vtfile&id=" + Str("select id from vtfile where fileno='LT0008'", "id"));
+        Assert.Equal("second plan", Opened);
+
+        // a category without a numbering rule adds nothing
+        b.Get("/Document/lotAdd.aspx?treeid=1");
+        Assert.Contains("编号规则", BatchControl.FromLotAdd(b, "norule.txt", "x").Single());
+        Assert.Equal(0, Exec("select count(*) from vtfile where fname='norule'"));
+    }
+
+    [Fact]
+    public void BatchAddedOldVersionIsListedOnTheDetailPageAndOpens()
+    {
+        string fileno = Document(Category(Unique("批量")), "current", new byte[] { 1 });
+        var b = Browser.Login();
         FromDetail(b, fileno, "lotAdd.aspx?fileno=");
         Assert.Equal(fileno, Hidden(b, "Hidden4"));
-        Assert.Equal("notDel", Hidden(b, "Hidden5"));
         Assert.Equal("oldversion", Hidden(b, "Hidden7"));
+        Assert.Equal(new[] { "OK " + fileno }, BatchControl.FromLotAdd(b, "draft.txt", "the first draft"));
         b.Post("Button1");
         Assert.Contains("window.close();", b.Html);
         Assert.DoesNotContain("opener", b.Html);
+
+        b.Get("/Document/docpage2.aspx?id=" + Str("select id from vtfile where fileno='" + fileno + "'", "id"));
+        Assert.Contains("0.1 draft", b.Html);
+        b.Get("/Document/" + HttpUtility.HtmlDecode(Regex.Match(b.Html, "openDoc.aspx\\?from=oldversion&amp;id=\\d+").Value));
+        Assert.Equal("the first draft", Opened);
     }
 
     [Fact]

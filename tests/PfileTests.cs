@@ -10,6 +10,9 @@ using static Db;
 [Collection("site")]
 public class PfileTests
 {
+    readonly SiteFixture site;
+    public PfileTests(SiteFixture site) { this.site = site; }
+
     static string Top(string owner) { return Str("select folderid from pFolder where tops=1 and ownerloginid='" + owner + "'", "folderid"); }
 
     /// <summary>The path on disk of a web path as the pages map it from web/pfile ("../users/admin/x").</summary>
@@ -24,16 +27,16 @@ public class PfileTests
         return Str("select folderid from pFolder where folderName='" + name + "' and fatherFolderId=" + Top("admin"), "folderid");
     }
 
-    /// <summary>Stores a personal file as the upload control does (row in pfile, file in the folder).</summary>
+    /// <summary>Adds a personal file through the folder's 新增文件 (lotAdd.aspx) and briledor's batch-add control.</summary>
     static string NewFile(string folderid, string fname, string content)
     {
-        string fileno = "P-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        string dir = Disk(commons.getTotalPath_pfile(folderid, "folder"));
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, fname + ".txt"), content);
-        Exec("insert into pfile (fileno,fname,folderno,ftype,bytes,version,saveWay,fPath) values (@n,@f,@d,'txt',@b,'1.0','folder',@p)",
-            "@n", fileno, "@f", fname, "@d", Convert.ToInt32(folderid), "@b", content.Length, "@p", "/" + fname + ".txt");
-        return fileno;
+        var b = Browser.Login();
+        SysSettingsTests.RegisterPlanFtp(b);
+        b.Get("/Document/lotAdd.aspx?pfile_treeid=" + folderid);
+        string state = BatchControl.FromLotAdd(b, fname + ".txt", content).Single();
+        Assert.StartsWith("OK ", state);
+        Assert.Contains("pfiles.aspx?pg=0&id=" + folderid, b.Post("Button1").Html);
+        return state.Substring(3);
     }
 
     static string IdOf(string fileno) { return Str("select id from pfile where fileno='" + fileno + "'", "id"); }
@@ -87,21 +90,30 @@ public class PfileTests
     }
 
     [Fact]
-    public void UploadPageGetsItsSettingsAndAStoredFileIsListed()
+    public void FilesAddedOnTheUploadPageAreListedAndOpen()
     {
         var b = Browser.Login();
+        SysSettingsTests.RegisterPlanFtp(b);
         string folder = NewFolder(b, "inbox");
         b.Get("/pfile/createpfile.aspx?id=" + folder);
         var f = b.Fields().ToDictionary(k => k.Key, k => k.Value);
         Assert.Equal("admin", f["log"]);
-        Assert.Equal(folder, f["treeid"]);
         Assert.Equal(LDBcon.getSqlConstr(), DESHelper.DecryptDES(f["sqlcon"], f["pwd"]));
+        Assert.Contains(".Cstc(v(\"sqlcon\"), v(\"log\"), v(\"pwd\"), v(\"treeid\"), \"notDel\", \"\", \"pfile\")", b.Html);
+        var states = BatchControl.Add(new[] { f["sqlcon"], f["log"], f["pwd"], f["treeid"], "notDel", "", "pfile" }, "minutes.txt", "meeting minutes", "agenda.txt", "items");
+        Assert.All(states, s => Assert.StartsWith("OK ", s));
 
-        NewFile(folder, "minutes", "meeting minutes");
-        b.Get("/pfile/pfiles.aspx?id=" + folder);
-        Assert.Contains("minutes", b.Html);
-        Assert.Contains("lotAdd.aspx?pfile_treeid=" + folder, b.Html);
-        Assert.Contains("openDoc.aspx?from=pfile&amp;shared=no&amp;id=" + IdOf(Str("select fileno from pfile where folderno=" + folder, "fileno")), b.Html);
+        string list = b.Get("/pfile/pfiles.aspx?id=" + folder).Html;
+        Assert.Contains("lotAdd.aspx?pfile_treeid=" + folder, list);
+        foreach (var file in new[] { new[] { "minutes", "meeting minutes" }, new[] { "agenda", "items" } })
+        {
+            string id = Str("select id from pfile where fname='" + file[0] + "' and folderno=" + folder, "id");
+            Assert.Contains(">" + file[0] + "<", list);
+            Assert.Contains("openDoc.aspx?from=pfile&amp;shared=no&amp;id=" + id + "\"", list);
+            b.Get("/Document/openDoc.aspx?from=pfile&shared=no&id=" + id);
+            Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());
+            Assert.Equal(file[1], File.ReadAllText(Disk("../users/admin/sysConfig.txt")));
+        }
     }
 
     [Fact]
@@ -109,12 +121,11 @@ public class PfileTests
     {
         var b = Browser.Login();
         string folder = NewFolder(b, "ftpfiles");
+        // a folder kept on the FTP server (no page offers this save way; new folders are 'folder')
+        Exec("update pFolder set saveWay='ftp' where folderid=@f", "@f", Convert.ToInt32(folder));
         string fileno = NewFile(folder, "onftp", "kept on ftp");
-        string local = Path.GetTempFileName();
-        File.WriteAllText(local, "kept on ftp");
-        string url = "ftp://127.0.0.1:2121/" + fileno + ".txt";
-        CryptoHelp.uploadfile2("vtftp", "vtftp", url, new FileStream(local, FileMode.Open));
-        Exec("update pfile set ftpPath=@u where fileno=@n", "@u", url, "@n", fileno);
+        Assert.Equal("ftp://127.0.0.1:2121/users/admin/ftpfiles/onftp.txt", Str("select ftpPath from pfile where fileno='" + fileno + "'", "ftpPath"));
+        Assert.DoesNotContain("kept on ftp", File.ReadAllText(Path.Combine(site.FtpRoot, "users/admin/ftpfiles/onftp.txt")));
 
         b.Get("/pfile/openPfile.aspx?fileno=" + fileno);
         Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());

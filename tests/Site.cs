@@ -23,6 +23,7 @@ public class SiteFixture : IDisposable
 
     public SiteFixture()
     {
+        BatchControl.EnsureDisplay();
         var psi = new ProcessStartInfo("setsid", "bash start.sh")
         {
             WorkingDirectory = RepoRoot,

@@ -37,7 +37,7 @@ public class SysSettingsTests
         return b.Post(null, nameValues.Concat(new[] { fullName + ".x", "1", fullName + ".y", "1" }).ToArray());
     }
 
-    static void RegisterPlanFtp(Browser b)
+    internal static void RegisterPlanFtp(Browser b)
     {
         if (Count("select count(*) as n from ftplogin where ftppath='ftp://127.0.0.1:2121'") > 0) return;
         b.Get("/SystemManagement/sysFtp.aspx");
