@@ -146,12 +146,10 @@ namespace briledor
                     if (s.Trim() != "")
                         fileno += document.getFileno_rule(s, loginid, tblId);
             }
-            else
-                fileno = document.getFrule(treeid);
+            else if (intnum != "")
+                fileno = document.CheckNext(document.getFrule(treeid), treeid);
             if (fileno == "")
                 throw new Exception("该类别没有设置编号规则 (No numbering rule)");
-            if (intnum != "")
-                fileno = document.CheckNext(fileno, treeid);
             if (getRow("select id from vtfile where fileno=@fileno", "@fileno", fileno) != null)
                 throw new Exception("文件编号已存在 (File No. exists): " + fileno);
 
