@@ -230,6 +230,8 @@ namespace briledor
             if (folder == null)
                 throw new Exception("个人文件夹不存在 (No such folder)");
             string saveway = Convert.ToString(folder["saveWay"]).Trim().ToLower();
+            if (saveway == "")
+                saveway = "folder";
             string url = folderUrl(document.getTotalPath_pfile(tblId, "folder")) + name;
             string fileno = "P" + document.getFileno_rule("nows", loginid, "") + "-" + getRow("select isnull(max(id),0)+1 as n from pfile")["n"];
             if (saveway == "ftp")
