@@ -95,10 +95,8 @@ public class Docs2Tests
     [Fact]
     public void BatchAddedDocumentsAreNumberedByTheCategorysRuleAndListedWithTheDefaultState()
     {
-        int tree = Category(Unique("批量"));
-        // the category's numbering rule, save way and checker (no page sets them)
-        Exec("update vttree set fc='LT', intnum='0007', saveWay='folder', checker='admin' where treeid=@t", "@t", tree);
         var b = Browser.Login();
+        int tree = DocsTests.NewCategory(b, Unique("批量"), Unique("lt"), "txt_fc", "LT", "txt_intnum", "0007", "dpd_checker", "admin");
         b.Get("/Document/lotAdd.aspx?treeid=" + tree);
         Assert.Equal(LDBcon.getSqlConstr(), DESHelper.DecryptDES(Hidden(b, "Hidden1"), Hidden(b, "Hidden3")));
         Assert.Equal("notDel", Hidden(b, "Hidden5"));

@@ -87,6 +87,17 @@ public class DocsTests
         return Regex.Match(System.Net.WebUtility.HtmlDecode(b.Html), "__doPostBack\\('TreeView1','([^']*)'\\)[^>]*>" + text + "<").Groups[1].Value;
     }
 
+    /// <summary>A category added under the root on folderMgt.aspx (settings: its field/value pairs), given the
+    /// add and read rights of db_owner on addRoleQX.aspx; returns its treeid.</summary>
+    internal static int NewCategory(Browser b, string name, string folder, params string[] settings)
+    {
+        b.Get("/SystemManagement/folderMgt.aspx?id=" + RootTree).Post("btn_save", new[] { "txt_treeName", name, "txt_folder", folder }.Concat(settings).ToArray());
+        b.Get("/SystemManagement/addRoleQX.aspx?id=" + Str("select roleid from vtRole where rolename='db_owner'", "roleid"));
+        b.PostBack("TreeView1", Node(b, name));
+        b.Post("Button1", "chk_adds", "on", "chk_reads", "on");
+        return LDBcon.comClassRetInt("select treeid from vttree where treeName='" + name + "'", "treeid");
+    }
+
     [Fact]
     public void AddCategoryFromTheDocumentList()
     {
@@ -97,14 +108,10 @@ public class DocsTests
         Assert.Contains("addtree('" + RootTree + "')", System.Net.WebUtility.HtmlDecode(b.Html));
         b.Get("/SystemManagement/folderMgt.aspx?id=" + RootTree).Post("btn_save", "txt_treeName", "合同类");
         Assert.Contains("请输入文件夹名称", b.Html);
-        b.Post("btn_save", "txt_treeName", "合同类", "txt_folder", folder, "txt_fc", "HT-$getid(3)$", "txt_intnum", "007", "dpd_checker", "cchk",
+        int id = NewCategory(b, "合同类", folder, "txt_fc", "HT-$getid(3)$", "txt_intnum", "007", "dpd_checker", "cchk",
             "dpd_approver", "capp", "dpd_sender", "admin", "dpd_lendapprover", "capp", "dpd_updateapprover", "cchk", "dpd_delapprover", "capp");
-        int id = LDBcon.comClassRetInt("select treeid from vttree where treeName='合同类'", "treeid");
         Assert.Equal(RootTree.ToString(), Str("select fatherTreeid from vttree where treeid=" + id, "fatherTreeid"));
         Assert.Contains("docList.aspx?id=" + id, b.Get("/Document/docListLeft.aspx").Html);
-        b.Get("/SystemManagement/addRoleQX.aspx?id=" + Str("select roleid from vtRole where rolename='db_owner'", "roleid"));
-        b.PostBack("TreeView1", Node(b, "合同类"));
-        b.Post("Button1", "chk_adds", "on", "chk_reads", "on");
 
         // its documents are stored in its own folder and FTP directory, under the root's
         AddDocument(b, "HT-F", "f.txt", null, "folder", treeid: id);

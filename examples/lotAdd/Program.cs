@@ -6,7 +6,6 @@
 //   xvfb-run -a mono lotAdd-example.exe [http://127.0.0.1:8080/]
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -33,12 +32,6 @@ class Program
 
         Get("relogin.aspx");
         Post("btnLogin", "txtLoginId", "admin", "txtPassword", "admin");
-        // the FTP server, registered once on the system's FTP settings page, reaches the site's folders
-        if (!Get("SystemManagement/sysFtp.aspx").Contains("127.0.0.1:2121"))
-        {
-            Post(null, "ImageButton2.x", "1", "ImageButton2.y", "1");
-            Post("Button1", "txtftpname", "local", "txtftppath", "127.0.0.1:2121", "txtlogin", "vtftp", "txtpwd", "vtftp", "radioDefault", "on");
-        }
 
         // personal files: my files -> a folder -> 新增文件 (lotAdd.aspx?pfile_treeid=)
         string folder = Regex.Match(Get("pfile/myfileLeft.aspx"), "pfiles.aspx\\?id=(\\d+)").Groups[1].Value;
@@ -47,9 +40,9 @@ class Program
         Console.WriteLine("完成: " + Regex.Match(Post("Button1"), "<script>.*?</script>").Value);
         Console.WriteLine("pfiles.aspx lists: " + string.Join(", ", Listed(Get("pfile/pfiles.aspx?id=" + folder), ">(plan|notes)<")));
 
-        // documents: a category whose documents are numbered HT0001, HT0002, ... (no page sets a
-        // numbering rule, so it is written here) -> 批量添加 (lotAdd.aspx?treeid=)
-        int tree = Category();
+        // documents: a category whose documents are numbered HT0001, HT0002, ..., added from the
+        // document list (folderMgt.aspx) with db_owner's add right (addRoleQX.aspx) -> 批量添加 (lotAdd.aspx?treeid=)
+        string tree = Category("合同" + DateTime.Now.Ticks);
         Host(Fields(Get("Document/lotAdd.aspx?treeid=" + tree)), local("contract-a.txt"), local("contract-b.txt"));
         Console.WriteLine("完成: " + Regex.Match(Post("Button1"), "<script>.*?</script>").Value);
         string list = Get("Document/docList.aspx?id=" + tree);
@@ -120,16 +113,16 @@ class Program
         }
     }
 
-    static int Category()
+    static string Category(string name)
     {
-        using (SqlConnection con = new SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=vtonepdm;User ID=sa;Password=vtpdm"))
-        {
-            con.Open();
-            SqlCommand cmd = new SqlCommand("insert into vttree (treeName, fatherTreeName, fatherTreeid, adder, fileAdministrator, fc, intnum, saveWay) values (@n, N'文件类别', 1, 'admin', 'admin', 'HT', '0001', 'folder');" +
-                "insert into vtfile_power (roleid, treeid, adds, reads) values (1, @@identity, 1, 1);select treeid from vtfile_power where id=@@identity", con);
-            cmd.Parameters.AddWithValue("@n", "合同" + DateTime.Now.Ticks);
-            return Convert.ToInt32(cmd.ExecuteScalar());
-        }
+        string top = Regex.Match(Get("Document/docListLeft.aspx"), "docList.aspx\\?id=(\\d+)").Groups[1].Value;
+        Get("SystemManagement/folderMgt.aspx?id=" + top);
+        Post("btn_save", "txt_treeName", name, "txt_folder", "ht" + DateTime.Now.Ticks, "txt_fc", "HT", "txt_intnum", "0001");
+        Get("SystemManagement/addRoleQX.aspx?id=1");
+        Post(null, "__EVENTTARGET", "TreeView1", "__EVENTARGUMENT",
+            Regex.Match(WebUtility.HtmlDecode(html), "__doPostBack\\('TreeView1','([^']*)'\\)[^>]*>" + name + "<").Groups[1].Value);
+        Post("Button1", "chk_adds", "on", "chk_reads", "on");
+        return Regex.Match(Get("Document/docListLeft.aspx"), "docList.aspx\\?id=(\\d+)[^>]*>" + name + "<").Groups[1].Value;
     }
 
     static IEnumerable<string> Listed(string page, string pattern)
