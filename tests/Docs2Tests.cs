@@ -18,14 +18,8 @@ public class Docs2Tests
 
     static string Q(string s) { return s.Replace("'", "''"); }
 
-    /// <summary>A category under the root with all rights for db_owner (no page creates categories).</summary>
-    static int Category(string name)
-    {
-        Exec("insert into vttree (treeName, fatherTreeName, fatherTreeid, orderid, adder) values (@n, N'文件类别', 1, 0, N'admin')", "@n", name);
-        int treeid = LDBcon.comClassRetInt("select treeid from vttree where treeName='" + Q(name) + "'", "treeid");
-        Exec("insert into vtfile_power (roleid, treeid, adds, reads, attAdds, relatedAdds, mapAdds) values (1, @t, 1, 1, 1, 1, 1)", "@t", treeid);
-        return treeid;
-    }
+    /// <summary>A category under the root with all rights for db_owner, added on folderMgt.aspx.</summary>
+    static int Category(string name) { return DocsTests.NewCategory(Browser.Login(), name, Unique("c")); }
 
     /// <summary>A document added through CreateFile.aspx (database save way); an archived one is then marked
     /// so as the approval on the my-works pages leaves it.</summary>

@@ -77,8 +77,6 @@ public class DocsTests
         Assert.Contains("<td STYLE='MSO-NUMBER-FORMAT:\\@'>BR-001</td>", b.Html);
     }
 
-    /// <summary>The FTP server registered as the default one, with the SQL of sysFtp.aspx, and the root category's
-    /// folder and FTP paths with their folders.</summary>
     static string Field(Browser b, string name) { return b.Fields().First(f => f.Key.EndsWith(name)).Value; }
 
     /// <summary>The postback argument of the TreeView1 node showing text.</summary>
@@ -87,14 +85,14 @@ public class DocsTests
         return Regex.Match(System.Net.WebUtility.HtmlDecode(b.Html), "__doPostBack\\('TreeView1','([^']*)'\\)[^>]*>" + text + "<").Groups[1].Value;
     }
 
-    /// <summary>A category added under the root on folderMgt.aspx (settings: its field/value pairs), given the
-    /// add and read rights of db_owner on addRoleQX.aspx; returns its treeid.</summary>
+    /// <summary>A category added under the root on folderMgt.aspx (settings: its field/value pairs), given
+    /// every right of db_owner on addRoleQX.aspx; returns its treeid.</summary>
     internal static int NewCategory(Browser b, string name, string folder, params string[] settings)
     {
         b.Get("/SystemManagement/folderMgt.aspx?id=" + RootTree).Post("btn_save", new[] { "txt_treeName", name, "txt_folder", folder }.Concat(settings).ToArray());
         b.Get("/SystemManagement/addRoleQX.aspx?id=" + Str("select roleid from vtRole where rolename='db_owner'", "roleid"));
         b.PostBack("TreeView1", Node(b, name));
-        b.Post("Button1", "chk_adds", "on", "chk_reads", "on");
+        b.Post("Button1", Regex.Matches(b.Html, "name=\"(chk_(?!allXX)\\w+)\"").Cast<Match>().SelectMany(m => new[] { m.Groups[1].Value, "on" }).ToArray());
         return LDBcon.comClassRetInt("select treeid from vttree where treeName='" + name + "'", "treeid");
     }
 

@@ -9,19 +9,14 @@ using static Db;
 [Collection("site")]
 public class WorksTests
 {
-    /// <summary>A category of these tests under the root, administered by admin, with the root's role rights (no page adds categories),
+    /// <summary>A category of these tests under the root with every right of db_owner, added on folderMgt.aspx,
     /// so their documents stay off the root category's list.</summary>
     static int Tree
     {
         get
         {
             if (!LDBcon.checkexit("select treeid from vttree where treeName='我的工作测试'"))
-            {
-                Exec("insert into vttree (treeName, fatherTreeName, fatherTreeid, adder, fileAdministrator, saveWay, fPath) values ('我的工作测试', '文件类别', @root, 'admin', 'admin', 'database', '../folderFiles')", "@root", DocsTests.RootTree);
-                int id = LDBcon.comClassRetInt("select treeid from vttree where treeName='我的工作测试'", "treeid");
-                string rights = "adds, reads, lends, download, prints, deletes, attris, attAdds, attReads, attdownload, attPrints, attDels, verAdds, verReads, verdownload, verPrints, verDels, relatedAdds, relatedDels, mapAdds, mapDels, editOffice";
-                Exec("insert into vtfile_power (roleid, treeid, " + rights + ") select roleid, @id, " + rights + " from vtfile_power where treeid=@root", "@id", id, "@root", DocsTests.RootTree);
-            }
+                return DocsTests.NewCategory(Browser.Login(), "我的工作测试", "works" + Guid.NewGuid().ToString("N").Substring(0, 6));
             return LDBcon.comClassRetInt("select treeid from vttree where treeName='我的工作测试'", "treeid");
         }
     }
