@@ -289,7 +289,7 @@ namespace briledor
             FtpWebRequest req = (FtpWebRequest)WebRequest.Create(new Uri(ftpMkdirs(url)));
             req.Method = WebRequestMethods.Ftp.UploadFile;
             req.UseBinary = true;
-            req.Credentials = new NetworkCredential(sysFtp.getFtpUserPwd(url, "ftplogin"), sysFtp.getFtpUserPwd(url, "ftppwd"));
+            req.Credentials = ftpCredential(url);
             using (Stream s = req.GetRequestStream())
                 s.Write(content, 0, content.Length);
             req.GetResponse().Close();
@@ -301,16 +301,23 @@ namespace briledor
             Uri uri = new Uri(url);
             string[] parts = uri.AbsolutePath.Trim('/').Split('/');
             string dir = uri.GetLeftPart(UriPartial.Authority);
+            NetworkCredential credential = ftpCredential(url);
             for (int i = 0; i < parts.Length - 1; i++)
             {
                 dir += "/" + parts[i];
                 FtpWebRequest req = (FtpWebRequest)WebRequest.Create(new Uri(dir));
                 req.Method = WebRequestMethods.Ftp.MakeDirectory;
-                req.Credentials = new NetworkCredential(sysFtp.getFtpUserPwd(url, "ftplogin"), sysFtp.getFtpUserPwd(url, "ftppwd"));
+                req.Credentials = credential;
                 try { req.GetResponse().Close(); }
                 catch (WebException) { } // 目录已存在
             }
             return url;
+        }
+
+        //ftplogin中登记的该ftp服务器的账户和密码
+        protected static NetworkCredential ftpCredential(string url)
+        {
+            return new NetworkCredential(sysFtp.getFtpUserPwd(url, "ftplogin"), sysFtp.getFtpUserPwd(url, "ftppwd"));
         }
 
         protected static DataRow getRow(string sql, params object[] nameValues)
