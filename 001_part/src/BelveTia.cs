@@ -173,7 +173,7 @@ public class BelveTia
                         return false;
                     }
                     file_name = file_name.Substring(number + 1);
-                    i = number;
+                    i = -1;
                 }
             }
             if (txbox.Equals(file_name))
@@ -366,7 +366,7 @@ public class BelveTia
         }
         catch
         {
-
+            throw;
         }
         finally
         {
