@@ -141,7 +141,7 @@ public class Fileupload
             cmd.Parameters.Add(parafile);
             cmd.ExecuteNonQuery();
         }
-        catch { }
+        catch { throw; }
         finally
         {
             cn.Close();
@@ -220,6 +220,7 @@ public class Fileupload
         finally
         {
             cn.Close();
+            fs.Close();
         }
         return returnResult;
     }
