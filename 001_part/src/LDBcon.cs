@@ -39,7 +39,7 @@ public class LDBcon
 
     public static void modifyWebConfig(string key, string strvalue)
     {
-        string p = @"/configuration/appsettings/add[@key=?]";
+        string p = @"/configuration/appSettings/add[@key='?']";
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
         doc.Load(HttpContext.Current.Server.MapPath("/web.config"));
