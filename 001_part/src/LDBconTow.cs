@@ -156,7 +156,7 @@ public class LDBconTow
             adapter.SelectCommand.CommandType = CommandType.Text;
             adapter.Fill(ds, "table");
         }
-        catch { }
+        catch { throw; }
         finally
         {
             con.Close();
@@ -182,7 +182,7 @@ public class LDBconTow
             adapter.SelectCommand.Parameters.Add(iPageSize);
             adapter.Fill(ds, "table");
         }
-        catch { }
+        catch { throw; }
         finally
         {
             con.Close();
