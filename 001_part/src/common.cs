@@ -705,7 +705,7 @@ public class common
     {
         int l = currentIntnum.Length;
         int i = Convert.ToInt32(currentIntnum);
-        int j=i.ToString().Length;
+        int j=(i + 1).ToString().Length;
         string prix = "";
         for (int k = 0; k < l - j; k++)
         {
