@@ -220,6 +220,7 @@ public class commons
             //获取上一层的文件夹路径
             tempstr = LDBcon.comClassRetStr("select fpath from pfolder where folderid=" + sqlNum(currentFolderid), "fpath") + tempstr;
             currentFolderid = fatherfolder;
+            if (string.IsNullOrEmpty(currentFolderid)) break;
             if (LDBcon.checkexit("select folderid from pfolder where folderid='" + sqlQuote(currentFolderid) + "' and tops=1"))
             {
                 totaltop = LDBcon.comClassRetStr("select fpath from pfolder where folderid='" + sqlQuote(currentFolderid) + "'", "fpath");
@@ -260,7 +261,7 @@ public class commons
         {
             while (flag)
             {
-                if (fatherTreeid == k0_treeid) flag = false;
+                if (fatherTreeid == k0_treeid || string.IsNullOrEmpty(fatherTreeid)) flag = false;
                 tempstr = LDBcon.comClassRetStr("select ftppath from vttree where treeid=" + sqlNum(currentTreeid), "ftppath") + tempstr;
                 currentTreeid = fatherTreeid;
                 fatherTreeid = LDBcon.comClassRetStr("select fathertreeid from vttree where treeid=" + sqlNum(currentTreeid), "fathertreeid");
@@ -271,7 +272,7 @@ public class commons
         {
             while (flag)
             {
-                if (fatherTreeid == k0_treeid) flag = false;
+                if (fatherTreeid == k0_treeid || string.IsNullOrEmpty(fatherTreeid)) flag = false;
                 tempstr = LDBcon.comClassRetStr("select fpath from vttree where treeid=" + sqlNum(currentTreeid), "fpath") + tempstr;
                 currentTreeid = fatherTreeid;
                 fatherTreeid = LDBcon.comClassRetStr("select fathertreeid from vttree where treeid=" + sqlNum(currentTreeid), "fathertreeid");
