@@ -80,6 +80,10 @@ public partial class SystemManagement_Default : System.Web.UI.Page
                     }
                 }
             }
+                else
+                {
+                    throw new Exception();
+                }
             }
             else
             {
