@@ -705,7 +705,7 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
         }
         SqlCommand dataCommand = null;
         SqlTransaction dataTransaction = cn.BeginTransaction();
-        FileStream fs;
+        FileStream fs = null;
         if (saveway == "database")
         {
             try
@@ -756,6 +756,8 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
             if (checkexitParam("select id from vtfile where treeid=" + treid + " and ffname=@ffname", new SqlParameter("@ffname", FFname)))
             {
                 lblState.Text = "状态提示：此文件夹下的文件名称已存在!";
+                dataTransaction.Rollback();
+                cn.Close();
                 return;
             }
 
@@ -774,6 +776,8 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
 
             if (!boolvalue)
             {
+                dataTransaction.Rollback();
+                cn.Close();
                 return;
             }
             try
@@ -827,6 +831,8 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
             if (checkexitParam("select * from vtfile where treeid=" + treid + " and ffname=@ffname", new SqlParameter("@ffname", FFname)))
             {
                 lblState.Text = "状态提示：此文件夹下的文件名称已存在!";
+                dataTransaction.Rollback();
+                cn.Close();
                 return;
             }
             ftppath = sysftp.addftpTail(ftppath) + FFname;
@@ -845,11 +851,18 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
             }
             catch
             {
-
+                if (fs != null)
+                {
+                    fs.Close();
+                    fs = null;
+                }
+                lblState.Text = "状态提示：文件创建失败!";
                 boolvalue = false;
             }
             if (!boolvalue)
             {
+                dataTransaction.Rollback();
+                cn.Close();
                 return;
             }
 
@@ -892,6 +905,11 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
             {
                 cn.Close();
             }
+        }
+        else
+        {
+            dataTransaction.Rollback();
+            cn.Close();
         }
         if (boolvalue)
         {
@@ -1483,11 +1501,14 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
         
         try
         {
-            TextBox9.Text = common.getFileno(loginid, TextBox12.Text.Trim(), txt_newIntnum);
+            TextBox9.Text = common.getFileno(loginid, Label2.Text.Trim(), txt_newIntnum);
             mytext.Value = "";
             txtkeyword.Text = "";
         }
-        catch { }
+        catch
+        {
+            lblState.Text = "状态提示: 重新编号失败！";
+        }
     }
 
     //联动部门 人员 selectedchanged事件
@@ -1500,11 +1521,12 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
 
         string deptname = LDBcon.comClassRetStr("select dept from vtuser where loginid='" + dpdpeople.SelectedValue + "'", "dept");
         
-        for (int i = 0; i < dpdpeople.Items.Count; i++)
+        for (int i = 0; i < DropDownList1.Items.Count; i++)
         {
-            if (dpdpeople.Items[i].Text == deptname)
+            if (DropDownList1.Items[i].Text == deptname)
             {
-                dpdpeople.Items[i].Selected = true;
+                DropDownList1.ClearSelection();
+                DropDownList1.Items[i].Selected = true;
                 break;
             }
         }
