@@ -63,6 +63,7 @@ public partial class pfile_openPfile : System.Web.UI.Page
         catch (Exception ex)
         {
             commons.MsgBox(ex.Message);
+            return;
         }
         openfile(fpth + "/" + localfpth ,fileno);
        
@@ -74,7 +75,15 @@ public partial class pfile_openPfile : System.Web.UI.Page
         
         try
         {
-            Process.Start(Server.MapPath(fpth));
+            Response.Clear();
+            Response.ContentType = "application/octet-stream";
+            Response.AppendHeader("Content-Disposition", "attachment; filename=" + System.IO.Path.GetFileName(Server.MapPath(fpth)));
+            Response.TransmitFile(Server.MapPath(fpth));
+            Response.End();
+        }
+        catch (System.Threading.ThreadAbortException)
+        {
+            throw;
         }
         catch
         {
@@ -111,10 +120,10 @@ public partial class pfile_openPfile : System.Web.UI.Page
 
          if (System.IO.File.Exists(Server.MapPath(fpath)))
          {
-             sql = "select ftype.openWay from ftype and vtfile where vtfile.ftype=ftype.ftype and fileno='" + fno.Replace("'", "''") + "'";
+             sql = "select ftype.openWay from ftype, pfile where pfile.ftype=ftype.ftype and pfile.fileno='" + fno.Replace("'", "''") + "'";
 
              sql =LDBcon.comClassRetStr(sql, "openWay");
-             if (sql.Trim() == "直接打开")
+             if (sql.Trim() == "0-直接打开")
              {
                  openDirect(fpath);
              }
