@@ -96,6 +96,12 @@ public partial class pfile_shared : System.Web.UI.Page
     /// <param name="e"></param>
     protected void LinkButton2_Click(object sender, EventArgs e)
     {
+        if (Session["loginID"] == null)
+        {
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), " ", "<script>alert('您的会话已经过期！');</script>", false);
+            return;
+        }
+        string ologinid = Session["loginID"].ToString();
         Label3.Text = "";
         string loginid = "";
         LinkButton lbn = sender as LinkButton;
@@ -104,7 +110,7 @@ public partial class pfile_shared : System.Web.UI.Page
         {
             fs.Remove(lbn.CommandName);
             loginid = GetLoginidByUid(lbn.CommandName);
-            LDBcon.executeQry("delete from pFolderPower where folderid='" + Convert.ToString(Request.QueryString["id"]).Replace("'", "''") + "' and loginid='" + loginid.Replace("'", "''") + "'");
+            LDBcon.executeQry("delete from pFolderPower where folderid='" + Convert.ToString(Request.QueryString["id"]).Replace("'", "''") + "' and ownerloginid='" + ologinid.Replace("'", "''") + "' and loginid='" + loginid.Replace("'", "''") + "'");
         }
         this.ViewState["fs"] = fs;
         Dr2Fy(fs);
@@ -155,6 +161,12 @@ public partial class pfile_shared : System.Web.UI.Page
 
                 }
             }
+        }
+        if (sql == "")
+        {
+            GridView4.DataSource = null;
+            GridView4.DataBind();
+            return;
         }
         SqlDataSource2.SelectCommand = string.Format("select Uname,Uid,dept,loginid,duty,mobile,phone,email from vtUser where uid in ({0}) order by dept", sql);
         SqlDataSource2.ConnectionString =LDBcon.getSqlConstr();
