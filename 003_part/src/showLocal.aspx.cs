@@ -85,7 +85,7 @@ public partial class showLocal : System.Web.UI.Page
             drvs = fso.Drives;
             foreach (Drive d in drvs)
             {
-                if (d.DriveType != DriveTypeConst.Removable && d.IsReady == true)
+                if (d.DriveType != DriveTypeConst.Removable && d.IsReady == true && TreeView1.Nodes[0].ChildNodes[0].ChildNodes[i].ChildNodes.Count == 0)
                 {
                     fldrs = d.RootFolder.SubFolders;
                     int j = 0;
