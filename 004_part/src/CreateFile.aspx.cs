@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -138,6 +139,12 @@ public partial class Document_CreateFile : System.Web.UI.Page
             Response.Write("opener.document.location='../relogin.aspx';");
             Response.Write("window.close();");
             Response.Write("</script>");
+            return;
+        }
+        int addTreeId;
+        if (!int.TryParse(Request.QueryString["treeid"], out addTreeId) || document.checkFileRight(logid, addTreeId, "adds") == false)
+        {
+            lblState.Text = "状态提示: 您没有添加文件的权限，操作终止!";
             return;
         }
         string savway = "";
@@ -992,7 +999,7 @@ public partial class Document_CreateFile : System.Web.UI.Page
     protected void Button4_Click(object sender, EventArgs e)
     {
         Response.Write("<script>");
-        Response.Write("opener.document.location='docList.aspx?id=" + Request.QueryString["treeid"].Trim() + "';");
+        Response.Write("opener.document.location='docList.aspx?id=" + HttpUtility.JavaScriptStringEncode(Request.QueryString["treeid"].Trim()) + "';");
         Response.Write("window.close();");
         Response.Write("</script>");
     }
@@ -1021,11 +1028,12 @@ public partial class Document_CreateFile : System.Web.UI.Page
         if (this.dpdpeople.SelectedItem.Text.Trim() == "")
             return;
         string dept = LDBcon.comClassRetStr("select dept from vtuser where loginid='" + sqlStr(this.dpdpeople.SelectedValue) + "'", "dept");
-        for (int i = 0; i < this.dpdpeople.Items.Count; i++)
+        for (int i = 0; i < this.DropDownList1.Items.Count; i++)
         {
-            if (this.dpdpeople.Items[i].Text == dept)
+            if (this.DropDownList1.Items[i].Text == dept)
             {
-                this.dpdpeople.Items[i].Selected = true;
+                this.DropDownList1.ClearSelection();
+                this.DropDownList1.Items[i].Selected = true;
                 break;
             }
         }
