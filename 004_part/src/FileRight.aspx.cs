@@ -347,7 +347,7 @@ public partial class SystemManagement_FileRight : System.Web.UI.Page
         {
             CheckBox ck = (CheckBox)e.Item.FindControl("CheckBox1");
             string uloginid=ck.ToolTip.Trim();
-            string conloginlist = LDBcon.comClassRetStr("select forbidLoginid from noRightFile where fileno='"+fileno.Replace("'", "''")+"'","forbidLoginid").Trim();
+            string conloginlist = getLoginList(fileno).Trim();
 
             try
             {
