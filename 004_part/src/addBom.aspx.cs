@@ -97,6 +97,13 @@ public class Document_addBom : System.Web.UI.Page
         }
 
         int treeidd = LDBcon.comClassRetInt("select treeid from vtfile where fileno='" + sqlText(fileno) + "'", "treeid");
+        int roleid = LDBcon.comClassRetInt("select roleid from vtuser where loginid='" + sqlText(loginid.Trim()) + "'", "roleid");
+        if (!LDBcon.comClassRetBool("select Adds from vtfile_power where treeid=" + treeidd + " and roleid=" + roleid, "Adds"))
+        {
+            Label3.Text = "您没有添加BOM表文件的权限 ！";
+            Label3.Visible = true;
+            return;
+        }
 
 
         string bname = common.getFilenameFromPath(File1.PostedFile.FileName);
