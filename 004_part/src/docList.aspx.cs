@@ -319,11 +319,21 @@ public partial class docList : System.Web.UI.Page
         sqlstr = sqlstr.Replace("fileno,", "fileno as 文件编号,");
         sqlstr = sqlstr.Replace("fname,", "fname as 文件名称,");
         sqlstr = sqlstr.Replace("treeid,", "treeid as 类别id,");
-        sqlstr = sqlstr.Replace("version", "version as 版本号");
-        sqlstr = sqlstr.Replace("people", "people as 编制人");
+        sqlstr = replaceFirst(sqlstr, "version", "version as 版本号");
+        sqlstr = replaceFirst(sqlstr, "people", "people as 编制人");
         sqlstr = sqlstr.Replace("filestate,", "filestate as 文件状态,");
-        sqlstr = sqlstr.Replace("cdate", "cdate as 创建日期");
+        sqlstr = replaceFirst(sqlstr, "cdate", "cdate as 创建日期");
         return sqlstr;
+    }
+    //只替换第一次出现的内容（即select列表中的字段）
+    private static string replaceFirst(string text, string oldValue, string newValue)
+    {
+        int pos = text.IndexOf(oldValue, StringComparison.Ordinal);
+        if (pos < 0)
+        {
+            return text;
+        }
+        return text.Substring(0, pos) + newValue + text.Substring(pos + oldValue.Length);
     }
     #endregion
     #region 获取文件列表数据源
@@ -370,7 +380,7 @@ public partial class docList : System.Web.UI.Page
         pds.DataSource = dt.DefaultView;
         Label9.Text = dt.Rows.Count.ToString();
         pds.AllowPaging = true;
-        pds.PageSize = 15;//每页15行
+        pds.PageSize = 20;//每页20行
         pds.CurrentPageIndex = currentpage - 1;
         lblTotal.Visible = false;
         linkbPrev.Visible = false;
