@@ -35,11 +35,13 @@ public partial class Document_lotAdd : System.Web.UI.Page
             {
                 commons.MsgBox("请首先选择文件类别");
                 commons.closeWindow();
+                return;
             }
             else if (!document.checkFileRight(loginid, Convert.ToInt32(treeid),"adds"))
             {
                 commons.MsgBox("您没有添加文件的权限，操作终止!");
                 commons.closeWindow();
+                return;
             }
 
             string isdelLocal = "";
@@ -77,6 +79,7 @@ public partial class Document_lotAdd : System.Web.UI.Page
             {
                 commons.MsgBox("您的个人空间已满，不能继续添加文件!");
                 commons.closeWindow();
+                return;
             }
             Hidden1.Value = DESHelper.EncryptDES(conStr, datakeypws);
             Hidden2.Value = loginid;
