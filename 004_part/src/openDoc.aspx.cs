@@ -21,6 +21,7 @@ public class Document_openDoc : System.Web.UI.Page
         {
             commons.MsgBox("您的会话已经过期,请重新登录!");
             commons.closeWindow();
+            return;
         }
         else
         {
