@@ -142,7 +142,7 @@ public partial class Document_verback : System.Web.UI.Page
                     ofbytes = myrd["bytes"].ToString().Trim();
                     oftppath = myrd["ftppath"].ToString().Trim();
                     ofpath = myrd["fpath"].ToString().Trim();
-                    if (saveway.ToLower() == "database")
+                    if (osaveway.ToLower() == "database")
                     {
                         ofcontents = (byte[])myrd["fcontents"];
                     }
@@ -154,11 +154,11 @@ public partial class Document_verback : System.Web.UI.Page
                 //-------------并且把编辑的版本文件数据回写VtFile表
                 if (saveway.ToLower() == "database")
                 {
-                    commstr = "update vtfile set fname=@fname, people=@people, version=@version, cdate=@cdate,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes,fcontents=@fcontents where fileno=@fileno";
+                    commstr = "update vtfile set fname=@fname, people=@people, version=@version, cdate=@cdate,saveway=@saveway,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes,fcontents=@fcontents where fileno=@fileno";
                 }
                 else
                 {
-                    commstr = "update vtfile set fname=@fname, people=@people, version=@version, cdate=@cdate,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes where fileno=@fileno";
+                    commstr = "update vtfile set fname=@fname, people=@people, version=@version, cdate=@cdate,saveway=@saveway,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes where fileno=@fileno";
                 }
                 mycmd = new SqlCommand(commstr, con, tran);
                 mycmd.Parameters.Add("@fname", SqlDbType.NVarChar);
@@ -191,17 +191,18 @@ public partial class Document_verback : System.Web.UI.Page
                     mycmd.Parameters[8].Value = fcontents;
                 }
                 mycmd.Parameters.AddWithValue("@fileno", fileno ?? "");
+                mycmd.Parameters.AddWithValue("@saveway", saveway);
                 mycmd.ExecuteNonQuery();
 
 
                 //-----------------把原文件的数据保存到历史记录表中
-                if (saveway.ToLower() == "database")
+                if (osaveway.ToLower() == "database")
                 {
-                    commstr = "update oldversion set fname=@fname, people=@people, version=@version, cdate=@cdate,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes,memo=@memo,fcontents=@fcontents where id=" + vid;
+                    commstr = "update oldversion set fname=@fname, people=@people, version=@version, cdate=@cdate,saveway=@saveway,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes,memo=@memo,fcontents=@fcontents where id=" + vid;
                 }
                 else
                 {
-                    commstr = "update oldversion set fname=@fname, people=@people, version=@version, cdate=@cdate,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes,memo=@memo where id=" + vid;
+                    commstr = "update oldversion set fname=@fname, people=@people, version=@version, cdate=@cdate,saveway=@saveway,ftppath=@ftppath,fpath=@fpath,ftype=@ftype,bytes=@bytes,memo=@memo where id=" + vid;
                 }
 
                 mycmd = new SqlCommand(commstr, con, tran);
@@ -232,11 +233,12 @@ public partial class Document_verback : System.Web.UI.Page
                 mycmd.Parameters.Add("@memo", SqlDbType.NVarChar);
                 mycmd.Parameters[8].Value = txt_note.Text.Trim();
 
-                if (saveway.ToLower() == "database")
+                if (osaveway.ToLower() == "database")
                 {
                     mycmd.Parameters.Add("@fcontents", SqlDbType.Image);
                     mycmd.Parameters[9].Value = ofcontents;
                 }
+                mycmd.Parameters.AddWithValue("@saveway", osaveway);
                 mycmd.ExecuteNonQuery();
 
 
