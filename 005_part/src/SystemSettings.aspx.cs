@@ -142,6 +142,7 @@ public partial class SystemManagement_SystemSettings : System.Web.UI.Page
         }
         catch (Exception ex)
         {
+            throw;
         }
 
     }
