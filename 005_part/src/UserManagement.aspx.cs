@@ -108,6 +108,7 @@ public partial class SystemManagement_UserManagement : System.Web.UI.Page
         catch
         {
             tran.Rollback();
+            throw;
         }
         finally
         {
@@ -190,13 +191,22 @@ public partial class SystemManagement_UserManagement : System.Web.UI.Page
     {
         SqlConnection conn = LDBcon.getcon();
         conn.Open();
-        SqlCommand cmdd = new SqlCommand(str, conn);
-        cmdd.CommandType = CommandType.Text;
-        SqlDataReader myData = cmdd.ExecuteReader();
-        dv.DataTextField = "RoleName";
-        dv.DataValueField = "RoleID";
-        dv.DataSource = myData;
-        dv.DataBind();
+        try
+        {
+            SqlCommand cmdd = new SqlCommand(str, conn);
+            cmdd.CommandType = CommandType.Text;
+            using (SqlDataReader myData = cmdd.ExecuteReader())
+            {
+                dv.DataTextField = "RoleName";
+                dv.DataValueField = "RoleID";
+                dv.DataSource = myData;
+                dv.DataBind();
+            }
+        }
+        finally
+        {
+            conn.Close();
+        }
     }
     protected void ImageButton1_Click1(object sender, ImageClickEventArgs e)
     {
