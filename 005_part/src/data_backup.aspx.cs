@@ -178,6 +178,18 @@ public partial class SystemManagement_data_backup : System.Web.UI.Page
 
     protected void btn_backup_Click(object sender, EventArgs e)
     {
+        if (Session["loginID"] == null)
+        {
+            Response.Redirect("../relogin.aspx");
+            return;
+        }
+        string loginID = Session["loginID"].ToString().Trim();
+        string strb_rolename = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginID.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
+        if (strb_rolename != "db_owner")
+        {
+            lbl_state.Text = "只有系统管理员才能备份系统数据！";
+            return;
+        }
 
         string gPath = "";
         string ftp_path = "";
