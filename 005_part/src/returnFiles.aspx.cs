@@ -466,7 +466,7 @@ public partial class SystemManagement_returnFiles : System.Web.UI.Page , System.
                     }
                     else if (keyword == "不是" || keyword == "不过期" || keyword == "否" || keyword == "没有" || keyword == "没有过期" || keyword == "未过期")
                     {
-                        sqlstr = "select vtfile.id as fid,sentfile.id as id,sentfile.fileno as fileno,sentfile.fname as fname,sentfile.withDrawal,sentfile.sendername as sendername,sentfile.cdate as cdate,sentfile.receiver as receiver,senderword,sentfile.reads,vtfile.people,vtfile.version  from sentFile,vtfile where (sentfile.fileno=vtfile.fileno) and sentfile." + dpdkeyword + " > '" + DateTime.Now.Date + "' and sentfile.cdate between '" + startDate + " 0:0:0' and '" + endDate + " 23:59:59'";
+                        sqlstr = "select vtfile.id as fid,sentfile.id as id,sentfile.fileno as fileno,sentfile.fname as fname,sentfile.withDrawal,sentfile.sendername as sendername,sentfile.cdate as cdate,sentfile.receiver as receiver,senderword,sentfile.reads,vtfile.people,vtfile.version  from sentFile,vtfile where (sentfile.fileno=vtfile.fileno) and (sentfile.edate is null or sentfile." + dpdkeyword + " > '" + DateTime.Now.Date + "') and sentfile.cdate between '" + startDate + " 0:0:0' and '" + endDate + " 23:59:59'";
                     }
                     else
                     {
@@ -563,7 +563,7 @@ public partial class SystemManagement_returnFiles : System.Web.UI.Page , System.
             BelveTia.insertvtLog(LDBcon.comClassRetStr("select uname from vtUser where loginid='" + loginid + "'", "uname"), "发文回收记录删除:" + fnames, "发文回收管理操作", System.DateTime.Now,ip);
         }
 
-        gridBind("select vtfile.id as fid, sentfile.id as id ,sentfile.fileno as fileno,sentfile.fname as fname,sentfile.withDrawal,sentfile.senderName as sendername,sentfile.cdate as cdate ,sentfile.receiver as receiver,senderword,sentfile.reads,vtfile.people,vtfile.version from sentfile,vtfile where (sentfile.fileno=vtfile.fileno)  order by id desc");
+        gridBind("select vtfile.id as fid, sentfile.id as id,sentfile.fileno as fileno,sentfile.fname as fname,sentfile.withDrawal,sentfile.senderName as sendername,sentfile.cdate as cdate ,sentfile.receiver as receiver,senderword,sentfile.reads,vtfile.people,vtfile.version from sentfile,vtfile where (sentfile.fileno=vtfile.fileno)  order by id desc");
 
 
     }
