@@ -426,7 +426,7 @@ public partial class SystemManagement_returnLentFile : System.Web.UI.Page
                 }
                 else if (keyword == "不是" || keyword == "不过期" || keyword == "否" || keyword == "没有" || keyword == "没有过期" || keyword == "未过期")
                 {
-                    sqlstr = "select vtfile.id as fid,lentfile.id as id,lentfile.fileno as fileno,lentfile.fname as fname,lentfile.approverid as approverid,lentfile.adate as adate,lentfile.lenderid as lenderid,lentfile.state,vtfile.version  from lentfile,vtfile where  (lentfile.fileno=vtfile.fileno) and lentfile.edate >'" + DateTime.Now.Date + "' and lentfile.cdate between '" + startDate + " 0:0:0' and '" + endDate + " 23:59:59'";
+                    sqlstr = "select vtfile.id as fid,lentfile.id as id,lentfile.fileno as fileno,lentfile.fname as fname,lentfile.approverid as approverid,lentfile.adate as adate,lentfile.lenderid as lenderid,lentfile.state,vtfile.version  from lentfile,vtfile where  (lentfile.fileno=vtfile.fileno) and (lentfile.edate is null or lentfile.edate >'" + DateTime.Now.Date + "') and lentfile.cdate between '" + startDate + " 0:0:0' and '" + endDate + " 23:59:59'";
                 }
                 else
                 {
@@ -477,7 +477,7 @@ public partial class SystemManagement_returnLentFile : System.Web.UI.Page
                 }
                 else if (keyword == "不是" || keyword == "不过期" || keyword == "否" || keyword == "没有" || keyword == "没有过期" || keyword == "未过期")
                 {
-                    sqlstr = "select vtfile.id as fid,lentfile.id as id,lentfile.fileno as fileno,lentfile.fname as fname,lentfile.approverid as approverid,lentfile.adate as adate,lentfile.lenderid as lenderid,lentfile.state,vtfile.version  from lentfile,vtfile where  (lentfile.fileno=vtfile.fileno) and lentfile.edate >'" + DateTime.Now.Date + "'  and lentfile.cdate between '" + startDate + " 0:0:0' and '" + endDate + " 23:59:59'";
+                    sqlstr = "select vtfile.id as fid,lentfile.id as id,lentfile.fileno as fileno,lentfile.fname as fname,lentfile.approverid as approverid,lentfile.adate as adate,lentfile.lenderid as lenderid,lentfile.state,vtfile.version  from lentfile,vtfile where  (lentfile.fileno=vtfile.fileno) and (lentfile.edate is null or lentfile.edate >'" + DateTime.Now.Date + "')  and lentfile.cdate between '" + startDate + " 0:0:0' and '" + endDate + " 23:59:59'";
                 }
                 else
                 {
