@@ -89,6 +89,7 @@ public partial class showLocal : System.Web.UI.Page
             //如果能访问磁盘路径
             if (d.DriveType != DriveTypeConst.Removable && d.IsReady)
             {
+                this.TreeView1.Nodes[0].ChildNodes[0].ChildNodes[j].ChildNodes.Clear();
                 fldrs = d.RootFolder.SubFolders;//获取当前节点所有的子节点
                 foreach (Folder fldr in fldrs)//遍历子节点
                 {
