@@ -19,15 +19,17 @@ public partial class SystemManagement_sysInitial : System.Web.UI.Page
             return;
         }
 
+        //权限管理
+        string loginid = Session["loginID"].ToString();
+        string rolename = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginid.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
+        if (document.checkRight(loginid, "vtRole", "sysMgt") == false && rolename != "db_owner")
+        {
+            Response.Redirect("../NoAuthority.aspx");
+            return;
+        }
+
         if (!IsPostBack)
         {
-            //权限管理
-            string loginid = Session["loginID"].ToString();
-            string rolename = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginid.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
-            if (document.checkRight(loginid, "vtRole", "sysMgt") == false && rolename != "db_owner")
-            {
-                Response.Redirect("../NoAuthority.aspx");
-            }      
             sys_treeName.Text = LDBcon.comClassRetStr("select treename from vttree where fatherTreeName='K0'", "treename");
 
             if (LDBcon.ver_flag == "trial")
