@@ -82,6 +82,19 @@ public partial class SystemManagement_updateUsers : System.Web.UI.Page
     }
     protected void Button1au_Click(object sender, EventArgs e)
     {
+        if (Session["loginid"] == null)
+        {
+            Label2.Text = "  状态提示：您的会话已经过期 ！";
+            Label2.Visible = true;
+            return;
+        }
+        string loginid = Session["loginid"].ToString();
+        string role_name = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginid.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
+        if (document.checkRight(loginid, "vtRole", "userRoleMgt") == false && role_name != "db_owner")
+        {
+            Response.Redirect("../NoAuthority.aspx");
+            return;
+        }
         int rid=0;
         int aus = this.chkPause.Checked ? 0 : 1;
         int appYe = this.approverYes.Checked ? 1 : 0;
