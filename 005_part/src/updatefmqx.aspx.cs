@@ -24,8 +24,8 @@ public partial class SystemManagement_updatefmqx : System.Web.UI.Page
             {
                 Response.Redirect("../NoAuthority.aspx");
             }
-            Label9.Text = Request.QueryString["id"].ToString();
-            Label3.Text = LDBcon.comClassRetStr("select treename from vttree where treeid='" + Label9.Text.Trim().Replace("'", "''") + "'", "treename");
+            Label9.Text = HttpUtility.HtmlEncode(Request.QueryString["id"].ToString());
+            Label3.Text = LDBcon.comClassRetStr("select treename from vttree where treeid='" + Request.QueryString["id"].ToString().Trim().Replace("'", "''") + "'", "treename");
             grid4Bind();
         }
     }
@@ -87,6 +87,17 @@ public partial class SystemManagement_updatefmqx : System.Web.UI.Page
 
     protected void Button5_Click(object sender, EventArgs e)
     {
+        if (Session["loginid"] == null)
+        {
+            return;
+        }
+        string loginid = Session["loginID"].ToString();
+        string rolename = LDBcon.comClassRetStr(@"select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginid.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
+        if (!document.checkRight(loginid, "vtRole", "userRoleMgt") && rolename != "db_owner")
+        {
+            Response.Redirect("../NoAuthority.aspx");
+            return;
+        }
         if (GridView4.Rows.Count != 0)
         {
             for (int i = 0; i < GridView4.Rows.Count; i++)
@@ -254,6 +265,6 @@ public partial class SystemManagement_updatefmqx : System.Web.UI.Page
     protected void chk1_editOffice_CheckedChanged(object sender, EventArgs e)
     {
         CheckBox c25 = sender as CheckBox;
-        this.CheckBox_selectAll(this.GridView4, c25, 25, "editOffice");
+        this.CheckBox_selectAll(this.GridView4, c25, 25, "chk_editOffice");
     }
 }
