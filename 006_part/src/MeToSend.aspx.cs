@@ -248,10 +248,13 @@ public partial class myWorks_MeToSend : System.Web.UI.Page
 
             System.Data.SqlClient.SqlConnection con = LDBcon.getcon();
             System.Data.SqlClient.SqlCommand cmd = null;
+            System.Data.SqlClient.SqlTransaction tran = null;
             try
             {
                 con.Open();
                 cmd = con.CreateCommand();
+                tran = con.BeginTransaction();
+                cmd.Transaction = tran;
 
                 for (i = 0; i < L.Count; i++)//以文件为单位  遍历文件
                 {
@@ -314,6 +317,7 @@ public partial class myWorks_MeToSend : System.Web.UI.Page
                     cmd.ExecuteNonQuery();
                 }
 
+                tran.Commit();
                 flag = true;
                 Label7.Text = "提示：" + L.Count.ToString() + "份文件发送成功！";
                 Label7.Visible = true;
@@ -321,6 +325,7 @@ public partial class myWorks_MeToSend : System.Web.UI.Page
             }
             catch
             {
+                try { if (tran != null) tran.Rollback(); } catch { }
                 ScriptManager.RegisterClientScriptBlock(this, this.GetType(), " ", "<script>alert('文件发送失败!')</script>", false);
 
             }
