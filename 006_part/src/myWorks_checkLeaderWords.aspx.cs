@@ -65,21 +65,21 @@ public partial class myWorks_checkLeaderWords : System.Web.UI.Page
             while (_sqlData.Read())
             {
                 str = str + " <table  cellpadding='0' cellspacing='0' style='width: 600px'><tr><td style='width: 86px;'>" + temstr1 + "</td><td >";
-                str = str + queryValue("select uname from vtuser where loginid=@loginid", "uname", "@loginid", _sqlData["leaderid"].ToString().Trim());
+                str = str + HttpUtility.HtmlEncode(queryValue("select uname from vtuser where loginid=@loginid", "uname", "@loginid", _sqlData["leaderid"].ToString().Trim()));
                 str = str + "</td></tr><tr><td style='width: 86px; '>" + uperson + "</td><td> ";
-                str = str + _sqlData["udate"].ToString();
+                str = str + HttpUtility.HtmlEncode(_sqlData["udate"].ToString());
                 str = str + " </td></tr><tr><td style='width: 86px; '>" + upstate + "</td><td>";
 
-                str = str + _sqlData["state"].ToString().Trim();
+                str = str + HttpUtility.HtmlEncode(_sqlData["state"].ToString().Trim());
                 if (_sqlData["state"].ToString().Trim() == "审核转他人" || _sqlData["state"].ToString().Trim() == "批准转他人")
                 {
                     id = _sqlData["id"].ToString().Trim();
                     _nextloginid =queryValue("select leaderid from toapprovefile where from_id=@id","leaderid", "@id", id);
-                    str = str + "( " + queryValue("select uname from vtuser where loginid=@loginid", "uname", "@loginid", _sqlData["leaderid"].ToString().Trim()) + " -> " + queryValue("select uname from vtuser where loginid=@loginid", "uname", "@loginid", _nextloginid) + " ) ";
+                    str = str + "( " + HttpUtility.HtmlEncode(queryValue("select uname from vtuser where loginid=@loginid", "uname", "@loginid", _sqlData["leaderid"].ToString().Trim())) + " -> " + HttpUtility.HtmlEncode(queryValue("select uname from vtuser where loginid=@loginid", "uname", "@loginid", _nextloginid)) + " ) ";
                 
                 }
                 str = str + "</td></tr><tr><td style='width: 86px;   border-bottom: black 1px dashed;'>" + upword + "</td><td  style=' border-bottom: black 1px dashed;'>&nbsp;";
-                str = str + _sqlData["leaderword"].ToString();
+                str = str + HttpUtility.HtmlEncode(_sqlData["leaderword"].ToString());
                 str = str + "</td></tr></table>";
             }
             _sqlData.Close();
