@@ -511,7 +511,7 @@ public partial class myWorks_toApprove : System.Web.UI.Page
                                 emailword = string.Format("文件：{0} 请你批准，望尽快办理。", fname);
                                 common.sendApproverMsgEmail(emailword, "文件批准通知", newleaderid, leaderid, Server.MapPath(LDBcon.xmlPath), bkbdyid);
                             }
-                            emailword = string.Format("文件：{0} 已经:" + uname + "批准通过。领导意见：" + TextBox3.Text.Trim(), fname);
+                            emailword = string.Format("文件：{0} 已经:{1}批准通过。领导意见：{2}", fname, uname, TextBox3.Text.Trim());
                             if (loginid != "")//发给编制人
                             {
                                 email.sendSystemMsg(loginid, leaderid, "文件批准通知", emailword, System.DateTime.Now, 0);
@@ -549,7 +549,7 @@ public partial class myWorks_toApprove : System.Web.UI.Page
                             comand.Parameters.AddWithValue("@leaderword", TextBox3.Text.Trim());
                             comand.Parameters.AddWithValue("@id", toapproveId);
                             comand.ExecuteNonQuery();
-                            emailword = string.Format("文件：{0}已经:" + uname + "批准通过。领导意见：" + TextBox3.Text.Trim(), fname);
+                            emailword = string.Format("文件：{0}已经:{1}批准通过。领导意见：{2}", fname, uname, TextBox3.Text.Trim());
                             if (loginid != "") //发给编制人
                             {
                                 email.sendSystemMsg(loginid, leaderid, "文件批准通知", emailword, System.DateTime.Now, 0);
@@ -578,7 +578,7 @@ public partial class myWorks_toApprove : System.Web.UI.Page
                                 emailword = string.Format("文件：{0}已经批准通过，请尽快发送.", fname);
                                 common.sendApproverMsgEmail(emailword, "文件批准通知", sender, leaderid, Server.MapPath(LDBcon.xmlPath), bkbdyid);
                             }
-                            emailword = string.Format("文件：{0}已经:" + uname + "批准通过。领导意见：" + TextBox3.Text.Trim(), fname);
+                            emailword = string.Format("文件：{0}已经:{1}批准通过。领导意见：{2}", fname, uname, TextBox3.Text.Trim());
                             if (loginid != "")//发给编制人
                             {
                                 email.sendSystemMsg(loginid, leaderid, "文件批准通知", emailword, System.DateTime.Now, 0);
@@ -607,7 +607,7 @@ public partial class myWorks_toApprove : System.Web.UI.Page
                         comand = new SqlCommand("update toapprovefile set state='中止',udate='" + System.DateTime.Now + "' where fileno=@fileno and ( state='待批')", con); //中止未审批人的流程
                         comand.Parameters.AddWithValue("@fileno", fileno);
                         comand.ExecuteNonQuery();
-                        emailword = string.Format("文件：{0}已经:" + uname + "批准,结果未通过。批准意见：" + TextBox3.Text.Trim(), fname);
+                        emailword = string.Format("文件：{0}已经:{1}批准,结果未通过。批准意见：{2}", fname, uname, TextBox3.Text.Trim());
                         if (loginid != "") //发给编制人
                         {
                             email.sendSystemMsg(loginid, leaderid, "文件批准通知", emailword, System.DateTime.Now, 0);
@@ -632,12 +632,12 @@ public partial class myWorks_toApprove : System.Web.UI.Page
                         comand.Parameters.AddWithValue("@leaderid", lbl_loginid.Text.Trim());
                         comand.Parameters.AddWithValue("@fromid", toapproveId);
                         comand.ExecuteNonQuery();
-                        emailword = string.Format("文件：{0}已经转给:"+ TextBox5.Text.Trim() + "批准。意见：" + TextBox3.Text.Trim(), fname);
+                        emailword = string.Format("文件：{0}已经转给:{1}批准。意见：{2}", fname, TextBox5.Text.Trim(), TextBox3.Text.Trim());
                         if (loginid != "")//发给编制人
                         {
                             email.sendSystemMsg(loginid, leaderid, "文件批准通知", emailword, System.DateTime.Now, 0);
                         }
-                        emailword = string.Format("文件：{0}已经由:"+ uname + " 转给您批准。意见：" + TextBox3.Text.Trim(), fname);
+                        emailword = string.Format("文件：{0}已经由:{1} 转给您批准。意见：{2}", fname, uname, TextBox3.Text.Trim());
                         // The new approver is told directly. The file administrator is not
                         // notified for a pass-on.
                         email.sendSystemMsg(lbl_loginid.Text.Trim(), leaderid, "文件批准通知", emailword, System.DateTime.Now, 0);
