@@ -507,7 +507,7 @@ public partial class myWorks_toCheck : System.Web.UI.Page
                      // This message goes to the creator and the folder administrator; the
                      // administrator is skipped when empty or the same login as the creator,
                      // compared without case.
-                     msg = string.Format("文件：{0} 已经:"+uname+"审核通过。审核意见："+TextBox3.Text.Trim(), fname);
+                     msg = string.Format("文件：{0} 已经:{1}审核通过。审核意见：{2}", fname, uname, TextBox3.Text.Trim());
                      if (creator != "")
                      {
                          email.sendSystemMsg(creator, lgid, "文件审核通知", msg, DateTime.Now, 0);//直接发消息
@@ -546,7 +546,7 @@ public partial class myWorks_toCheck : System.Web.UI.Page
                      comm.Parameters.AddWithValue("@id", mid);
                      comm.ExecuteNonQuery();
 
-                     msg = string.Format("文件：{0}已经:"+uname+"审核通过。审核意见："+TextBox3.Text.Trim(), fname);
+                     msg = string.Format("文件：{0}已经:{1}审核通过。审核意见：{2}", fname, uname, TextBox3.Text.Trim());
                      if (creator != "")
                      {
                          email.sendSystemMsg(creator, lgid, "文件审核通知", msg, DateTime.Now, 0);//直接发消息
@@ -578,7 +578,7 @@ public partial class myWorks_toCheck : System.Web.UI.Page
                          common.sendApproverMsgEmail(msg, "文件审核通知", approver,lgid, Server.MapPath(LDBcon.xmlPath), asonSendEmail2File);  //配置文件控制是否发email
                          
                      }
-                     msg = string.Format("文件：{0}已经:"+uname+"审核通过。审核意见："+TextBox3.Text.Trim(), fname);
+                     msg = string.Format("文件：{0}已经:{1}审核通过。审核意见：{2}", fname, uname, TextBox3.Text.Trim());
                      if (creator != "")
                      {
                          email.sendSystemMsg(creator, lgid, "文件审核通知", msg, DateTime.Now, 0);//直接发消息
@@ -608,7 +608,7 @@ public partial class myWorks_toCheck : System.Web.UI.Page
                  comm = new SqlCommand("update toapprovefile set state='中止',udate='"+DateTime.Now+"' where fileno=@fileno and ( state='待审')", _conn);
                  comm.Parameters.AddWithValue("@fileno", fileno);
                  comm.ExecuteNonQuery();
-                 msg = string.Format("文件：{0}已经:"+uname+"审核,结果未通过。审核意见："+TextBox3.Text.Trim(), fname);
+                 msg = string.Format("文件：{0}已经:{1}审核,结果未通过。审核意见：{2}", fname, uname, TextBox3.Text.Trim());
                
                  if (creator != "")
                  {
@@ -636,12 +636,12 @@ public partial class myWorks_toCheck : System.Web.UI.Page
 
                  comm.ExecuteNonQuery();
 
-                 msg = string.Format("文件：{0}已经转给:"+TextBox5.Text.Trim()+"审核。意见："+TextBox3.Text.Trim(), fname);
+                 msg = string.Format("文件：{0}已经转给:{1}审核。意见：{2}", fname, TextBox5.Text.Trim(), TextBox3.Text.Trim());
                  if (creator != "")
                  {
                      email.sendSystemMsg(creator, lgid, "文件审核通知", msg, DateTime.Now, 0);//直接发消息
                  }
-                 msg = string.Format("文件：{0}已经由:"+uname+" 转给您审核。意见："+TextBox3.Text.Trim(), fname);
+                 msg = string.Format("文件：{0}已经由:{1} 转给您审核。意见：{2}", fname, uname, TextBox3.Text.Trim());
                  // The new reviewer is always notified; the creator only when one is set.
                  email.sendSystemMsg(lbl_loginid.Text.Trim(), lgid, "文件审核通知", msg, DateTime.Now, 0);//直接发消息
              }
