@@ -228,13 +228,13 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
         SqlTransaction tran = conn.BeginTransaction(IsolationLevel.Serializable);
         bool scuess = false;
         string keyword = "", sector = "", updateapprover = "", checker = "", approver = "", nvarchar11 = "", nvarchar22 = "", nvarchar33 = "", nvarchar44 = "", nvarchar55 = "", nvarchar66 = "", nvarchar77 = "", nvarchar88 = "", date11 = "", date22 = "";
-        string fpath = "", strsql = "", delapprover = "", lendapprover = "", treePath = "";
+        string fpath = "", strsql = "", delapprover = "", lendapprover = "", treePath = "", oldFtpFile = "", oldLocalFile = "";
         int filesize = 0;
         try
         {
-            savetype = LDBcon.comClassRetStr("select saveWay from vtfile where fileno='" + sqlText(mytext.Value.Trim()) + "'", "saveWay").Trim().ToLower();
-            people = LDBcon.comClassRetStr("select treeid from vtfile where fileno='" + sqlText(mytext.Value.Trim()) + "'", "treeid");
-            FtpPath = LDBcon.comClassRetStr("select ftppath from vtfile where fileno='" + sqlText(mytext.Value.Trim()) + "'", "ftppath");
+            savetype = LDBcon.comClassRetStr("select saveWay from vtfile where fileno='" + sqlText(selectedfno) + "'", "saveWay").Trim().ToLower();
+            people = LDBcon.comClassRetStr("select treeid from vtfile where fileno='" + sqlText(selectedfno) + "'", "treeid");
+            FtpPath = LDBcon.comClassRetStr("select ftppath from vtfile where fileno='" + sqlText(selectedfno) + "'", "ftppath");
 
             reloadState = dpdfilestate.SelectedItem.Text;
             strsql = "delete from toApproveFile where fileno='" + sqlText(selectedfno) + "'";
@@ -330,10 +330,13 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
                     //存放到FTP路径
                     ftplogin = sysftp.getFtpUserPwd("ftplogin");
                     ftppwd = sysftp.getFtpUserPwd("ftppwd");
-                    //删除旧的FTP目录
-                    sysftp.FtpManager(treePath + filepath, ftplogin, ftppwd, "DeleteFile", lblState, "");
-                    FName = common.conFFname(mytext.Value, versionn, FName);
+                    FName = common.conFFname(selectedfno, versionn, FName);
                     fpath = treePath + "/" + FName;//path
+                    //同名时先删除旧的FTP文件，否则提交后再删除
+                    if (string.Equals(treePath + filepath, fpath, StringComparison.OrdinalIgnoreCase))
+                        sysftp.FtpManager(treePath + filepath, ftplogin, ftppwd, "DeleteFile", lblState, "");
+                    else
+                        oldFtpFile = treePath + filepath;
                     FtpPath = "/" + FName;
 
                     Stream FileStream1 = File1.PostedFile.InputStream;
@@ -459,10 +462,12 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
 
                 if (hasfile)
                 {
-                    System.IO.File.Delete(Server.MapPath(sysftp.cutftpTail(FtpPath) + filepath));
-                    FName = common.conFFname(mytext.Value, versionn, FName);
+                    oldLocalFile = Server.MapPath(sysftp.cutftpTail(FtpPath) + filepath);
+                    FName = common.conFFname(selectedfno, versionn, FName);
                     FtpPath = sysftp.addftpTail(FtpPath) + FName;
                     File1.PostedFile.SaveAs(Server.MapPath(FtpPath));
+                    if (string.Equals(oldLocalFile, Server.MapPath(FtpPath), StringComparison.OrdinalIgnoreCase))
+                        oldLocalFile = "";
                     filesize = File1.PostedFile.ContentLength;//获取文件大小
                     FtpPath = "/" + FName;
 
@@ -554,6 +559,15 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
         }
         if (scuess)
         {
+            //删除旧文件
+            try
+            {
+                if (oldFtpFile != "")
+                    sysftp.FtpManager(oldFtpFile, ftplogin, ftppwd, "DeleteFile", lblState, "");
+                if (oldLocalFile != "")
+                    System.IO.File.Delete(oldLocalFile);
+            }
+            catch { }
             //插入消息
             sendMsgToChecker(userlogin, reloadState);
             Response.Write("<script>");
