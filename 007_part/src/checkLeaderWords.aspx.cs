@@ -96,7 +96,7 @@ public partial class myApp_checkLeaderWords : System.Web.UI.Page
                     str += "( " + LDBcon.comClassRetStr("select uname from vtuser where loginid='" + reader["approverid"].ToString().Trim() + "'", "uname") + " -> " + LDBcon.comClassRetStr("select uname from vtuser where loginid='" + tmp_from_id + "'", "uname") + " ) ";
                 }
                 str += "</td></tr><tr><td style='width: 86px;   border-bottom: black 1px dashed;'>" + leaderReason_name + "</td><td  style=' border-bottom: black 1px dashed;'>&nbsp;";
-                str += reader["leaderReason"].ToString();
+                str += HttpUtility.HtmlEncode(reader["leaderReason"].ToString());
                 str += "</td></tr></table>";
             }
             reader.Close();
