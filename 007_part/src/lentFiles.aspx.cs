@@ -139,26 +139,26 @@ public partial class myWorks_lentFiles : System.Web.UI.Page
         string myid = Session["loginid"].ToString();
         if (DropDownList1.SelectedValue == "全部")
         {
-            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and lenderId='" + myid + "' and (state != '转他人') order by id desc";
+            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and del=0 and lenderId='" + myid + "' and (state != '转他人') order by id desc";
             SqlDataSource1.ConnectionString = LDBcon.getSqlConstr();
             GridView1.DataBind();
         }
 
         if (DropDownList1.SelectedValue == "同意")
         {
-            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and state='同意'  and lenderId='" + myid + "' order by id desc";
+            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and del=0 and state='同意'  and lenderId='" + myid + "' order by id desc";
             SqlDataSource1.ConnectionString = LDBcon.getSqlConstr();
             GridView1.DataBind();
         }
         if (DropDownList1.SelectedValue == "待批")
         {
-            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and (state='待批' )  and lenderId='" + myid + "' order by id desc";
+            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and del=0 and (state='待批' )  and lenderId='" + myid + "' order by id desc";
             SqlDataSource1.ConnectionString = LDBcon.getSqlConstr();
             GridView1.DataBind();
         }
         if (DropDownList1.SelectedValue == "不同意")
         {
-            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and state='不同意'  and lenderId='" + myid + "' order by id desc";
+            SqlDataSource1.SelectCommand = "select id,fileno,fname,state,adate,edate,leaderReason,approverid from lentFile where (edate is null or edate >'" + DateTime.Now + "') and del=0 and state='不同意'  and lenderId='" + myid + "' order by id desc";
             SqlDataSource1.ConnectionString = LDBcon.getSqlConstr();
             GridView1.DataBind();
         }
@@ -166,7 +166,10 @@ public partial class myWorks_lentFiles : System.Web.UI.Page
     protected void GridView1_PageIndexChanging(object sender, GridViewPageEventArgs e)
     {
         GridView1.PageIndex = e.NewPageIndex;
-        grid1Bind();
+        if (DropDownList1.SelectedValue == "全部")
+            grid1Bind();
+        else
+            NewMethod();
     }
 
     protected void ImageButton2_Click(object sender, ImageClickEventArgs e)
