@@ -51,6 +51,10 @@ public partial class myApp_toLend : System.Web.UI.Page
 
     protected void gridBind()
     {
+        if (!CanLend())
+        {
+            return;
+        }
         string selectsql = "SELECT [fileno], [fname], [id], [version], [filestate],[people],[cdate],lendapprover FROM [vtFile] "
                  + "WHERE (([fileState] = '已归档文件') AND ([treeid] = " + Convert.ToInt32(Request.QueryString["id"].ToString().Trim()) + "))  order by [id] desc";
         SqlDataSource1.ConnectionString = LDBcon.getSqlConstr();
@@ -64,6 +68,22 @@ public partial class myApp_toLend : System.Web.UI.Page
         uName = LDBcon.comClassRetStr("select Uname from vtUser where loginId='" + SqlText(o) + "'", "Uname");
 
         return uName;
+    }
+
+    private bool CanLend()
+    {
+        if (Session["loginid"] == null || Request.QueryString["id"] == null || Request.QueryString["id"].ToString() == "")
+        {
+            return false;
+        }
+        string loginid = Session["loginid"].ToString().Trim();
+        int roleid = LDBcon.comClassRetInt("select roleid from vtUser where loginid='" + SqlText(loginid) + "'", "roleid");
+        int treeId = Convert.ToInt32(Request.QueryString["id"].ToString().Trim());
+        if (LDBcon.comClassRetInt("select reads from vtfile_power  where roleid=" + roleid + " and treeId=" + treeId, "reads") == 1)
+        {
+            return false;
+        }
+        return LDBcon.comClassRetInt("select lends from vtfile_power  where roleid=" + roleid + " and treeId=" + treeId, "lends") == 1;
     }
 
     private static string SqlText(object value)
@@ -196,6 +216,10 @@ public partial class myApp_toLend : System.Web.UI.Page
     protected void Button3_Click(object sender, EventArgs e)
     {
         if (Session["loginid"] == null)
+        {
+            return;
+        }
+        if (!CanLend())
         {
             return;
         }
