@@ -311,6 +311,19 @@ public partial class Document_updateVer : System.Web.UI.Page
             thecon = null; ;
         }
 
+        if (oldsaveway != "database" && (TextBox3.Text.Trim().IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || TextBox3.Text.IndexOf('\\') >= 0 || filename.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0) || (oldsaveway == "folder" && isScriptTail(filename)))
+        {
+            Label1.Text = "错误：版本号或文件名称不合法!";
+            Label1.Visible = true;
+            return;
+        }
+        if (!((oldsaveway == "ftp" && ftpDir != "") || oldsaveway == "database" || (oldsaveway == "folder" && folderDir != "")))
+        {
+            Label1.Text = "提示：文件存储路径错误!";
+            Label1.Visible = true;
+            return;
+        }
+
         SqlConnection con = LDBcon.getcon();
         SqlTransaction tran = null;
         bool isUpdateSuccess = false;
@@ -422,32 +435,6 @@ public partial class Document_updateVer : System.Web.UI.Page
                 }
 
             }
-            else
-            {
-                if (oldsaveway == "ftp")
-                {
-                    try
-                    {
-
-                        remoteFileName = commons.getTotalPath(oldTreeid, "ftp") +oldftppath;
-                        CryptoHelp.deleteFtpFile(remoteFileName);
-                    }
-                    catch
-                    {
-
-                    }
-                }
-                else if (oldsaveway == "folder")
-                {
-                    try
-                    {
-                        System.IO.File.Delete(Server.MapPath(commons.getTotalPath(oldTreeid, "folder") + oldfpath));
-                    }
-                    catch
-                    {
-                    }
-                }
-            }
 
             oldsavefile = "/" + savefile;
 
@@ -511,6 +498,33 @@ public partial class Document_updateVer : System.Web.UI.Page
             isUpdateSuccess = true;
             
             tran.Commit();
+
+            if (chk_saveOld.Checked)
+            {
+                if (oldsaveway == "ftp")
+                {
+                    try
+                    {
+
+                        remoteFileName = commons.getTotalPath(oldTreeid, "ftp") +oldftppath;
+                        CryptoHelp.deleteFtpFile(remoteFileName);
+                    }
+                    catch
+                    {
+
+                    }
+                }
+                else if (oldsaveway == "folder")
+                {
+                    try
+                    {
+                        System.IO.File.Delete(Server.MapPath(commons.getTotalPath(oldTreeid, "folder") + oldfpath));
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
         }
         catch (Exception ex)
         {
@@ -746,6 +760,12 @@ public partial class Document_updateVer : System.Web.UI.Page
     private static string sqlQuote(string value)
     {
         return value == null ? "" : value.Replace("'", "''");
+    }
+
+    private static bool isScriptTail(string name)
+    {
+        string t = Path.GetExtension((name ?? "").TrimEnd('.', ' ')).TrimStart('.').ToLower();
+        return t == "aspx" || t == "asp" || t == "ashx" || t == "asmx" || t == "cshtml" || t == "vbhtml" || t == "svc" || t == "axd" || t == "asa" || t == "shtml";
     }
 
     private static void addParam(SqlCommand command, string name, object value)
