@@ -52,6 +52,11 @@ public partial class pInfo_findPwd : System.Web.UI.Page
             TextBox2.Focus();
             return;
         }
+        if (Session["loginid"] == null)
+        {
+            Label1.Text = "您的会话已经过期！";
+            return;
+        }
         string sql = "update vtuser set password_question='" + safeSql(TextBox1.Text.Trim()) + "', " +
          "password_answer='" + safeSql(TextBox2.Text.Trim()) + "' where loginid='" + Session["loginid"].ToString().Trim() + "'";
         try
