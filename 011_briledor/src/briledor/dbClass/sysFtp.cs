@@ -15,12 +15,13 @@ namespace briledor.dbClass
             ftpid = getfid(ftppath);
             // Returns the column named by retVal from the first matching row, or an empty string
             // when no row matches.
-            return LDBcon.comClassRetStr("select * from ftplogin where ftpPath='" + ftpid.Replace("'", "''") + "'", retVal);
+            string key = ftpid.Replace("'", "''");
+            return LDBcon.comClassRetStr("select * from ftplogin where LTRIM(RTRIM(ftpPath)) in ('" + key + "','" + key + "/','" + key + "\\')", retVal);
         }
 
         /// <summary>
         /// Picks the configured ftpPath that is a prefix of the given path; if several match, the
-        /// last one read wins, not the longest.
+        /// longest one wins.
         /// </summary>
         public static string getfid(string ftpid)
         {
@@ -40,7 +41,7 @@ namespace briledor.dbClass
             for (int i = 0; i < ftplist.Count; i++)
             {
                 // Ordinal comparison, so case differences in host or folder names prevent a match.
-                if (ftpid.Trim().StartsWith(ftplist[i], StringComparison.Ordinal))
+                if (ftpid.Trim().StartsWith(ftplist[i], StringComparison.Ordinal) && ftplist[i].Trim().Length > root.Length)
                     root = ftplist[i].Trim();
             }
             // Empty string when no configured root is a prefix of the path.
