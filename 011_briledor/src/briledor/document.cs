@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Data.Common;
 using System.Runtime.CompilerServices;
@@ -36,11 +37,12 @@ namespace briledor
             {
                 String tempfatherid = "";
                 returnPath = briledor.dbClass.LDBcon.comClassRetStr("select fpath from pfolder where folderid='" + sqlText(currentFolderid) + "'", "fpath");
+                HashSet<string> visited = new HashSet<string> { currentFolderid };
                 while (mybool)
                 {
                     // This walks up fatherfolderid until a row with tops=1 is reached. Each
                     // parent's fpath is put in front as stored, and no separator is added between
-                    // parts. A chain that never reaches tops=1 keeps the loop going.
+                    // parts. A chain that never reaches tops=1 stops at a missing or repeated parent.
                     if (briledor.dbClass.LDBcon.checkexit("select folderid from pfolder where folderid='" + sqlText(currentFolderid) + "' and tops=1"))
                     {
                         mybool = false;
@@ -48,8 +50,15 @@ namespace briledor
                     else
                     {
                         tempfatherid = briledor.dbClass.LDBcon.comClassRetStr("select fatherfolderid from pfolder where folderid='" + sqlText(currentFolderid) + "'", "fatherfolderid");
-                        currentFolderid = tempfatherid;
-                        returnPath = briledor.dbClass.LDBcon.comClassRetStr("select fpath from pfolder where folderid='" + sqlText(currentFolderid) + "'", "fpath") + returnPath;
+                        if (!visited.Add(tempfatherid) || !briledor.dbClass.LDBcon.checkexit("select folderid from pfolder where folderid='" + sqlText(tempfatherid) + "'"))
+                        {
+                            mybool = false;
+                        }
+                        else
+                        {
+                            currentFolderid = tempfatherid;
+                            returnPath = briledor.dbClass.LDBcon.comClassRetStr("select fpath from pfolder where folderid='" + sqlText(currentFolderid) + "'", "fpath") + returnPath;
+                        }
                     }
                 }
 
@@ -88,7 +97,7 @@ namespace briledor
                         // top node is still added on that final pass. For B under A under the top
                         // node, this builds "A/B/", and the top node's own path is put in front at
                         // the return.
-                        if (tempfatherid == topfatherid)
+                        if (tempfatherid == topfatherid || tempfatherid == "")
                         {
                             mybool = false;
                         }
@@ -102,7 +111,7 @@ namespace briledor
                 {
                     while (mybool)
                     {
-                        if (tempfatherid == topfatherid)
+                        if (tempfatherid == topfatherid || tempfatherid == "")
                         {
                             mybool = false;
                         }
