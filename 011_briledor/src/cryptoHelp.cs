@@ -265,7 +265,6 @@ public class CryptoHelp
 
         stream.Flush();
         stream.Close();
-        fs.Flush();
         fs.Close();
         if (ftpRes != null)
             ftpRes.Close();
