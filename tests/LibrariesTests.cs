@@ -115,7 +115,7 @@ public class LibrariesTests
     [Fact]
     public void SyroRaSwallowsOrRaisesErrorsAsEachHelperDoes()
     {
-        Syro.executeQry("insert into noSuchTable (a) values (1)");
+        Assert.Equal(208, Assert.Throws<SqlException>(() => Syro.executeQry("insert into noSuchTable (a) values (1)")).Number);
         Assert.Equal("", Syro.comClassRetStr("select x from noSuchTable", "x"));
         Assert.False(Syro.comClassRetBool("select x from noSuchTable", "x"));
         Assert.Equal(0, Syro.SelectVfile("select x from noSuchTable").Tables.Count);

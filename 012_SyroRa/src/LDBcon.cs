@@ -152,6 +152,7 @@ namespace SyroRa
 			catch(Exception)
 			{
 				tran.Rollback();
+				throw;
 			}
 			finally
 			{
