@@ -54,6 +54,7 @@ public class sysftp
 
         // 操作方法
         System.Net.FtpWebResponse ftpFileResponse = (System.Net.FtpWebResponse)sendFtp.GetResponse();
+        ftpFileResponse.Close();
 
     }
     public static void FtpManager(string fatherftp, string ftpUser, string ftpPassWord, string method)
@@ -92,6 +93,7 @@ public class sysftp
 
         // 操作方法
         System.Net.FtpWebResponse ftpFileResponse = (System.Net.FtpWebResponse)sendFtp.GetResponse();
+        ftpFileResponse.Close();
 
     }
     public static void FtpManager2(string fatherftp, string method, Label error, string sucess)
@@ -140,6 +142,7 @@ public class sysftp
 
 
         System.Net.FtpWebResponse ftpFileResponse = (System.Net.FtpWebResponse)sendFtp.GetResponse();
+        ftpFileResponse.Close();
 
 
     }
@@ -179,6 +182,7 @@ public class sysftp
 
 
         System.Net.FtpWebResponse ftpFileResponse = (System.Net.FtpWebResponse)sendFtp.GetResponse();
+        ftpFileResponse.Close();
 
 
     }
@@ -231,6 +235,7 @@ public class sysftp
         }
         catch
         {
+            fileExit = false;
         }
 
         finally
@@ -262,6 +267,8 @@ public class sysftp
         int ftphostlength = catstr.IndexOf("/");
         if (ftphostlength != -1)
             ftppathRoot = catstr.Substring(0, ftphostlength);
+        else
+            ftppathRoot = catstr;
 
         return "ftp://" + ftppathRoot;
 
@@ -292,7 +299,7 @@ public class sysftp
         string ftppath = "";
         for (int i = 0; i < ftppathlist.Count; i++)
         {
-            if (ftpid.Trim().Length >= ftppathlist[i].Length && ftppathlist[i] == ftpid.Trim().Substring(0, ftppathlist[i].Length))
+            if (ftpid.Trim().Length >= ftppathlist[i].Length && ftppathlist[i] == ftpid.Trim().Substring(0, ftppathlist[i].Length) && ftppathlist[i].Length > ftppath.Length)
             {
                 ftppath = ftppathlist[i].Trim();
 
@@ -427,7 +434,8 @@ public class CryptoHelp
         stmt.Flush(); // 写缓存中的数据
         stmt.Close(); // 一定关闭请求流
 
-        fs.Flush();
+        if (fs.CanWrite)
+            fs.Flush();
         fs.Close();
         if (uploadResponse != null)
             uploadResponse.Close();
@@ -609,7 +617,6 @@ public class CryptoHelp
                     csEncrypt.Close();
                     sr.Flush();
                     sr.Close();
-                    fs.Flush();
                     fs.Close();
                 }
             }
@@ -715,6 +722,7 @@ public class CryptoHelp
         ftpRequest.Credentials = new System.Net.NetworkCredential(ftpPassWord, ftpUser);
 
          FtpWebResponse ftpresponse = (FtpWebResponse)ftpRequest.GetResponse();
+         ftpresponse.Close();
           
         
     }
@@ -735,6 +743,7 @@ public class CryptoHelp
             ftpRequest.Credentials = new System.Net.NetworkCredential(ftpPassWord, ftpUser);
 
             FtpWebResponse ftpresponse = (FtpWebResponse)ftpRequest.GetResponse();
+            ftpresponse.Close();
         }
         catch
         {
@@ -757,17 +766,19 @@ public class CryptoHelp
 
         string ftpPassWord = sysftp.getFtpUserPwd("ftppwd"); // ftp 密码  
         FtpWebRequest request;
+        FileStream outputStream = null;
+        FtpWebResponse response = null;
 
         // Download the file in 2 KB chunks
         try
         {
-              FileStream outputStream = new FileStream(filePath, FileMode.Create);
+              outputStream = new FileStream(filePath, FileMode.Create);
 
         request = (FtpWebRequest)WebRequest.Create(new Uri(ftpURI));
         request.Method = WebRequestMethods.Ftp.DownloadFile;
         request.UseBinary = true;
         request.Credentials = new NetworkCredential(ftpUser, ftpPassWord);
-        FtpWebResponse response = (FtpWebResponse)request.GetResponse();
+        response = (FtpWebResponse)request.GetResponse();
         Stream ftpStream = response.GetResponseStream();
         long cl = response.ContentLength;
         int bufferSize = 2048;
@@ -790,6 +801,13 @@ public class CryptoHelp
         catch (Exception)
         {
             return false;
+        }
+        finally
+        {
+            if (outputStream != null)
+                outputStream.Close();
+            if (response != null)
+                response.Close();
         }
     }
     // 从ftp下载文件方法，用于遍历所得的文件ftp路经
@@ -1137,6 +1155,7 @@ public class CryptoHelp
             request.Credentials = new NetworkCredential(ftpUser, ftpPassWord);
             FtpWebResponse response = (FtpWebResponse)request.GetResponse();
             fileLength = response.ContentLength;
+            response.Close();
 
         }
         catch
