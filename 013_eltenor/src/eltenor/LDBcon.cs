@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 namespace eltenor
@@ -148,6 +149,7 @@ namespace eltenor
             string fatherTreeid;
             string path="";
             string topPath="";
+            HashSet<string> seen = new HashSet<string>();
             while (istop)
             {
                 fatherTreeid = LDBcon.comClassRetStr("select fatherfolderid from pfolder where folderid=@id", "fatherfolderid", currentFolderid);
@@ -156,6 +158,8 @@ namespace eltenor
                
                 path = LDBcon.comClassRetStr("select fpath from pfolder where folderid=@id", "fpath", currentFolderid) + "/" + path;
                 currentFolderid = fatherTreeid;
+                if (currentFolderid == "" || !seen.Add(currentFolderid))
+                    break;
                 if (checkexit("select folderid from pfolder where folderid=@id and tops=1", currentFolderid))
                 {
 
@@ -191,6 +195,7 @@ namespace eltenor
            
             string tid = LDBcon.comClassRetStr("select treeid from vttree where fatherTreeName='K0'", "treeid");
              string path="";
+            HashSet<string> seen = new HashSet<string>();
             if (pathType == "ftp")
             {
                
@@ -204,6 +209,8 @@ namespace eltenor
                     path = LDBcon.comClassRetStr("select ftppath from vttree where treeid=@id", "ftppath", currentTreeid) + path;
                     currentTreeid = fatherTreeid;
                     fatherTreeid = LDBcon.comClassRetStr("select fathertreeid from vttree where treeid=@id", "fathertreeid", currentTreeid);
+                    if (fatherTreeid == "" || !seen.Add(currentTreeid))
+                        break;
                 }
                 return LDBcon.comClassRetStr("select ftpPath from vttree where fathertreename ='K0'", "ftppath") + path;
             }
@@ -218,6 +225,8 @@ namespace eltenor
                     path = LDBcon.comClassRetStr("select fpath from vttree where treeid=@id", "fpath", currentTreeid) + path;
                     currentTreeid = fatherTreeid;
                     fatherTreeid = LDBcon.comClassRetStr("select fathertreeid from vttree where treeid=@id", "fathertreeid", currentTreeid);
+                    if (fatherTreeid == "" || !seen.Add(currentTreeid))
+                        break;
                 }
 
                 return LDBcon.comClassRetStr("select fPath from vttree where fathertreename ='K0'", "fpath") + path;
