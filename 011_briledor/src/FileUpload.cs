@@ -192,6 +192,10 @@ public class Fileupload
         {
             flag = false;
         }
+        finally
+        {
+            fs.Close();
+        }
         return flag;
     }
 }
