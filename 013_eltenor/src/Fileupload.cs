@@ -43,6 +43,10 @@ public class Fileupload
         {
             ret = false;
         }
+        finally
+        {
+            fs.Close();
+        }
 
         return ret;
     }
