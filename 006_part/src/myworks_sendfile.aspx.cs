@@ -245,10 +245,13 @@ public partial class myWorks_sendFile : System.Web.UI.Page
 
             SqlConnection cn = LDBcon.getcon();
             SqlCommand cmd = null;
+            SqlTransaction tran = null;
             try
             {
                 cn.Open();
                 cmd = cn.CreateCommand();
+                tran = cn.BeginTransaction();
+                cmd.Transaction = tran;
 
                 for (i = 0; i < mid.Count; i++)
                 {
@@ -298,12 +301,14 @@ public partial class myWorks_sendFile : System.Web.UI.Page
                     cmd.CommandText = string.Format("update vtFile set fileState='已归档文件' where id={0}", mid[i]);
                     cmd.ExecuteNonQuery();
                 }
+                tran.Commit();
                 isSent = true;
                 Label7.Text = "操作结果：文件发送成功！";
                 Label7.Visible = true;
             }
             catch
             { 
+               try { if (tran != null) tran.Rollback(); } catch { }
                ScriptManager.RegisterClientScriptBlock(this,this.GetType()," ","<script>alert('文件发送失败!')</script>",false);
             }
             finally
