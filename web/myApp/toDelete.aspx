@@ -19,7 +19,7 @@ function ssx(id, type) { window.open('checkLeaderWords.aspx?id=' + id + '&type='
     <asp:TemplateField HeaderText="状态"><ItemTemplate><asp:Label ID="Label2" runat="server" Text='<%# Eval("state") %>' /></ItemTemplate></asp:TemplateField>
     <asp:BoundField DataField="adate" HeaderText="批准日期" />
     <asp:TemplateField HeaderText="批准人"><ItemTemplate><%# GetDelEAer(Eval("approverid")) %></ItemTemplate></asp:TemplateField>
-    <asp:TemplateField HeaderText="批准意见"><ItemTemplate><%# Eval("leaderReason") %> <asp:LinkButton ID="linkb_checkleaderwords" runat="server" Text="审批意见" ValidationGroup='<%# Eval("id") %>' /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="批准意见"><ItemTemplate><%# HttpUtility.HtmlEncode(Convert.ToString(Eval("leaderReason"))) %> <asp:LinkButton ID="linkb_checkleaderwords" runat="server" Text="审批意见" ValidationGroup='<%# Eval("id") %>' /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField><ItemTemplate><asp:ImageButton ID="ImageButton2" runat="server" AlternateText="放弃" Visible="false" CommandName='<%# Eval("id") %>' OnClick="ImageButton2_Click" /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>
