@@ -124,6 +124,17 @@ public partial class SystemManagement_addRoleQX : System.Web.UI.Page
     }
     protected void Button1_Click(object sender, EventArgs e)
     {
+        if (Session["loginID"] == null)
+        {
+            return;
+        }
+        string loginID = Session["loginID"].ToString();
+        string roleName = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginID.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
+        if (!VTDLL.clsAdoDB.document.checkRight(loginID, "vtRole", "userRoleMgt") && roleName != "db_owner")
+        {
+            Response.Redirect("../NoAuthority.aspx");
+            return;
+        }
 
         if (this.TextBox1.Text.Trim()=="")
         {
