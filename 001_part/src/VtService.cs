@@ -161,6 +161,7 @@ public class sysftp
         ftp.Credentials = new NetworkCredential(ftpUser.Trim(), ftpPassWord.Trim());
 
         FtpWebResponse r = (FtpWebResponse)ftp.GetResponse();
+        r.Close();
     }
     #endregion
 
@@ -197,6 +198,7 @@ public class sysftp
             ftp.Credentials = new NetworkCredential(ftpUser.Trim(), ftpPassWord.Trim());
 
             FtpWebResponse r = (FtpWebResponse)ftp.GetResponse();
+            r.Close();
 
         }
         catch
@@ -251,6 +253,7 @@ public class sysftp
 
 
         FtpWebResponse r = (FtpWebResponse)ftp.GetResponse();
+        r.Close();
        
     }
     #endregion
@@ -287,6 +290,7 @@ public class sysftp
       
 
         FtpWebResponse r = (FtpWebResponse)ftp.GetResponse();
+        r.Close();
 
     }
     #endregion
@@ -403,6 +407,8 @@ public class sysftp
         {
             rootFtppath = Ftppath2.Substring(0, i);//截取第一个“/”后面的信息作为根FTP地址信息
         }
+        else
+            rootFtppath = Ftppath2;
         return "ftp://" + rootFtppath;
     }
     #endregion
