@@ -353,7 +353,6 @@ public class CryptoHelp
                     cse.Close();
                     fr.Flush();
                     fr.Close();
-                    fs.Flush();
                     fs.Close();
                 }
             }          
@@ -455,6 +454,7 @@ public class CryptoHelp
                reqFTP.Method = WebRequestMethods.Ftp.DeleteFile;   
                reqFTP.Credentials = new NetworkCredential(ftpUser, ftpPass);   
                FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse();   
+               response.Close();
            }   
             catch {}      
 
@@ -474,6 +474,7 @@ public class CryptoHelp
                 reqFTP.Method = WebRequestMethods.Ftp.DeleteFile;
                 reqFTP.Credentials = new NetworkCredential(ftpUser, ftpPass);
                 FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse();
+                response.Close();
             }
             catch
             {
@@ -789,6 +790,7 @@ public class CryptoHelp
                 reqFTP.Credentials = new NetworkCredential(ftpUser, ftpPassWord);
                 FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse();
                 contentLen = response.ContentLength;
+                response.Close();
             }
             catch
             {
