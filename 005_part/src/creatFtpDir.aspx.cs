@@ -128,6 +128,7 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
                 ftp.Method = WebRequestMethods.Ftp.MakeDirectory;
                 ftp.Credentials = new NetworkCredential(ftpUser.Trim(), ftpPassWord.Trim());
                 FtpWebResponse response = (FtpWebResponse)ftp.GetResponse();
+                response.Close();
             }
             catch (Exception ex)
             {
@@ -189,6 +190,7 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
             ftp.Method = WebRequestMethods.Ftp.RemoveDirectory;
             ftp.Credentials = new NetworkCredential(ftpUser.Trim(), ftpPassWord.Trim());
             FtpWebResponse response = (FtpWebResponse)ftp.GetResponse();
+            response.Close();
 
             string ip = "";
             ip = Request.ServerVariables["REMOTE_ADDR"];
