@@ -247,5 +247,8 @@ public class AppsTests
         b = Browser.Login("nolend", "pw").Get("/myApp/toLend.aspx?id=" + Root);
         Assert.Contains("不具有该类文件的借阅权", b.Html);
         Assert.DoesNotContain("chk_id", b.Html);
+        // nor does the refresh button list the category's archived documents
+        Exec("update vtfile set filestate='已归档文件' where id=@i", "@i", DocsTests.AddDocument(Browser.Login(), "LD-NL1"));
+        Assert.DoesNotContain("LD-NL1", b.Post("Button4").Html);
     }
 }

@@ -23,10 +23,10 @@ public class Docs2Tests
 
     /// <summary>A document added through CreateFile.aspx (database save way); an archived one is then marked
     /// so as the approval on the my-works pages leaves it.</summary>
-    static string Document(int treeid, string fname, byte[] content, string state = Archived)
+    static string Document(int treeid, string fname, byte[] content, string state = Archived, string saveWay = "database")
     {
         string fileno = Unique("D2-");
-        DocsTests.AddDocument(Browser.Login(), fileno, fname + ".txt", content, treeid: treeid);
+        DocsTests.AddDocument(Browser.Login(), fileno, fname + ".txt", content, saveWay, treeid: treeid);
         if (state == Archived) Exec("update vtfile set filestate=@s where fileno=@f", "@s", state, "@f", fileno);
         return fileno;
     }
@@ -139,7 +139,20 @@ public class Docs2Tests
         var b = Browser.Login(Reader(tree), "pw");
         b.Get("/Document/lotAdd.aspx?treeid=" + tree);
         Assert.Contains("您没有添加文件的权限", b.Html);
+        Assert.Equal("", Hidden(b, "Hidden1"));
         Assert.Contains("请首先选择文件类别", b.Get("/Document/lotAdd.aspx?treeid=").Html);
+    }
+
+    [Fact]
+    public void CreateFileRefusesAUserWithoutTheAddRight()
+    {
+        int tree = Category(Unique("无权"));
+        string fileno = Unique("NR-");
+        var r = Browser.Login(Reader(tree), "pw").Get("/Document/CreateFile.aspx?treeid=" + tree);
+        r.PostBack("chk_fileno", "", "chk_fileno", "on");
+        r.Upload("Button3", "FileUpload1", "x.txt", new byte[] { 1 }, "TextBox9", fileno, "saveway", "database", "dpdfilestate", "临时文件");
+        Assert.Contains("您没有添加文件的权限", r.Html);
+        Assert.False(LDBcon.checkexit("select id from vtfile where fileno='" + fileno + "'"));
     }
 
     [Fact]
@@ -219,6 +232,12 @@ public class Docs2Tests
         b.Upload("Button1", "File1", "again.csv", content);
         Assert.Contains("BOM文件已经存在", b.Html);
         Assert.Equal(1, LDBcon.comClassRetInt("select count(*) as n from bom where fileno='" + fileno + "'", "n"));
+        // a reader of the category may not add one
+        string other = Document(tree, "part", new byte[] { 1 });
+        var r = Browser.Login(Reader(tree), "pw").Get("/Document/addBom.aspx?fileno=" + HttpUtility.UrlEncode(other));
+        r.Upload("Button1", "File1", "part-bom.csv", content);
+        Assert.Contains("您没有添加BOM表文件的权限", r.Html);
+        Assert.Equal(0, LDBcon.comClassRetInt("select count(*) as n from bom where fileno='" + other + "'", "n"));
     }
 
     [Fact]
@@ -314,6 +333,22 @@ public class Docs2Tests
         Assert.Equal("drawingB", LDBcon.comClassRetStr("select fname from oldversion where id=" + vid, "fname"));
         Assert.Equal("退回A版", LDBcon.comClassRetStr("select memo from oldversion where id=" + vid, "memo"));
         Assert.Equal(current, Blob("select fcontents from oldversion where id=" + vid));
+    }
+
+    [Fact]
+    public void VerbackSwapsVersionsStoredInDifferentWays()
+    {
+        int tree = Category(Unique("回退"));
+        byte[] old = Encoding.UTF8.GetBytes("version A");
+        string fileno = Document(tree, "sheetB", Encoding.UTF8.GetBytes("version B"), Archived, "folder");
+        int vid = OldVersion(fileno, "sheetA", "A", old, "");
+        var b = Browser.Login();
+        FromDetail(b, fileno, "verback.aspx?vid=" + vid);
+        b.Post("btn_save", "txt_note", "退回A版");
+        Assert.Contains("版本回退操作成功", b.Html);
+        Assert.Equal("database", LDBcon.comClassRetStr("select saveWay from vtfile where fileno='" + fileno + "'", "saveWay"));
+        Assert.Equal(old, Fileupload.SqlBlobToFileByte(fileno));
+        Assert.Equal("folder", LDBcon.comClassRetStr("select saveWay from oldversion where id=" + vid, "saveWay"));
     }
 
     [Fact]

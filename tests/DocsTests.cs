@@ -123,6 +123,7 @@ public class DocsTests
         Assert.Equal("HT-008", Field(b, "TextBox9"));
         Assert.Equal(new[] { "cchk", "capp", "admin", "capp", "cchk", "capp" },
             new[] { "txt_checker", "txt_approver", "dpdsend", "dpdlend", "dpdupdate", "dpdDel" }.Select(n => Field(b, n)));
+        Assert.Equal("HT-008", Field(b.Post("Button1"), "TextBox9"));
 
         // an archived document of the root saved the folder way is moved into it
         int moved = AddDocument(b, "HT-M", "m.txt", null, "folder");
@@ -133,6 +134,11 @@ public class DocsTests
         b.Post("Button2", chk, "on");
         Assert.Contains("转移至类别：合同类", b.Html);
         Assert.True(File.Exists(Path.Combine(SiteFixture.RepoRoot, "web/folderFiles", folder, "HT-M-m.txt")));
+
+        // numbers taken by hand are skipped, and the counter keeps its width past 009
+        AddDocument(b, "HT-008", treeid: id);
+        AddDocument(b, "HT-009", treeid: id);
+        Assert.Equal("HT-010", Field(b.Get("/Document/CreateFile.aspx?treeid=" + id), "TextBox9"));
     }
 
     [Fact]
@@ -154,6 +160,11 @@ public class DocsTests
         Assert.Equal("文件审核通知", Str("select topic from msg where receiverid='dchk'", "topic"));
         b.Get("/Document/openDoc.aspx?from=vtfile&id=" + id);
         Assert.Equal(body, File.ReadAllBytes(Path.Combine(SiteFixture.RepoRoot, "web/users/admin/sysConfig.txt")));
+        // without a login the page stops before it copies the document anywhere
+        string shared = Path.Combine(SiteFixture.RepoRoot, "web/users/sysConfig.txt");
+        File.Delete(shared);
+        Assert.Contains("会话已经过期", new Browser().Get("/Document/openDoc.aspx?from=vtfile&id=" + id).Html);
+        Assert.False(File.Exists(shared));
     }
 
     [Fact]

@@ -71,7 +71,9 @@ public class PInfoTests
     [Fact]
     public void SetsPasswordRecoveryQuestionAndAnswer()
     {
-        Assert.Contains("您的会话已经过期！", new Browser().Get("/pInfo/findPwd.aspx").Html);
+        var expired = new Browser().Get("/pInfo/findPwd.aspx");
+        Assert.Contains("您的会话已经过期！", expired.Html);
+        Assert.Contains("您的会话已经过期！", expired.Post("Button1", "TextBox1", "q", "TextBox2", "a").Html);
         var b = Browser.Login("pu4", "pu4").Get("/pInfo/findPwd.aspx");
         Assert.Contains("提示：您的邮箱还没有设置！", b.Html);
         b.Post("Button1", "TextBox1", "first pet", "TextBox2", "rex");

@@ -128,6 +128,11 @@ public class PfileTests
         b.Get("/pfile/openPfile.aspx?fileno=" + fileno);
         Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());
         Assert.Equal("kept on ftp", File.ReadAllText(Disk("../users/admin/sysPConfig.tmp")));
+
+        // a type set to open directly reaches the browser as a download
+        b.Get("/SystemManagement/setFtype.aspx").Post("Button1", "Text1", "txt", "DropDownList1", "0-直接打开");
+        try { Assert.Equal("kept on ftp", System.Text.Encoding.UTF8.GetString(b.Download("/pfile/openPfile.aspx?fileno=" + fileno))); }
+        finally { Exec("delete from ftype where ftype='txt'"); }
     }
 
     [Fact]

@@ -213,6 +213,12 @@ public class SysSettingsTests
         Assert.Contains("成功回收文件", b.Html);
         Assert.Equal(0, Count("select count(*) as n from lentfile where id=" + id3));
         Assert.Contains("t9借阅丙", Str("select top 1 logContent from vtLog order by logid desc", "logContent"));
+
+        // a record lent with no end date is not expired in a search by lending date either
+        LDBcon.executeQry("insert into lentfile (fileno, fname, lenderId, approverId, state, adate) values ('T9-L1', 't9借阅丁', 'admin', 'admin', '同意', getdate())");
+        string today = DateTime.Now.ToString("yyyy-MM-dd");
+        b.Get("/SystemManagement/returnLentFile.aspx").ClickImage("ImageButton1").Post("btnSubmit", "dpdKeywords", "edate", "txtKeyword", "未过期", "Checkbox1", "on", "txtD1", today, "txtD2", today);
+        Assert.Contains("t9借阅丁", b.Html);
     }
 
     [Fact]
@@ -230,10 +236,17 @@ public class SysSettingsTests
         b.Post("btn_save", "txt_goalPath", target, "dropd_days", "15");
         Assert.Contains("成功保存设置", b.Html);
         Assert.Equal("15", Str("select b_days from b_data", "b_days"));
+        string day = Path.Combine(target, DateTime.Now.ToString("yyyyMMdd"));
+
+        // a user with the other-management right may open the page, but only the administrator backs up
+        LDBcon.executeQry("insert into vtRole (rolename,roleType,sys,sysMgt,folderMgt,ftpMgt,userRoleMgt,othersMgt) values ('备份其他','',0,0,0,0,0,1)");
+        AddUser("bkother", "pw", LDBcon.comClassRetInt("select roleid from vtRole where rolename='备份其他'", "roleid"));
+        var other = Browser.Login("bkother", "pw").Get("/SystemManagement/data_backup.aspx").Post("btn_backup", "auto", "Radio2");
+        Assert.Equal("只有系统管理员才能备份系统数据！", Label(other, "lbl_state"));
+        Assert.False(Directory.Exists(day));
 
         b.Post("btn_backup");
         Assert.Equal("提示：手工备份数据成功！", Label(b, "lbl_state"));
-        string day = Path.Combine(target, DateTime.Now.ToString("yyyyMMdd"));
         var copy = Directory.GetFiles(Path.Combine(day, "database")).Single();
         Assert.StartsWith("SQLite format 3", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(copy), 0, 15));
         Assert.True(File.Exists(Path.Combine(day, "folderfiles", "BK-1-kept.txt")), string.Join(" ", Directory.GetFileSystemEntries(day, "*", SearchOption.AllDirectories)));

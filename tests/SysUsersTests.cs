@@ -132,6 +132,10 @@ public class SysUsersTests
         Assert.EndsWith("NoAuthority.aspx", u.Get(Sys + "UserManagement.aspx").Url.AbsolutePath);
         Assert.EndsWith("NoAuthority.aspx", u.Get(Sys + "addRoleQX.aspx?id=" + used).Url.AbsolutePath);
         Assert.EndsWith("NoAuthority.aspx", u.Get(Sys + "DataDictionary.aspx").Url.AbsolutePath);
+        // nor edit another user on the edit page, which it can open
+        int other = AddUser("sys1other", "pw", used, "", approverYes: 0);
+        Assert.EndsWith("NoAuthority.aspx", u.Get(Sys + "updateUsers.aspx?id=" + other).Post("Button1au", "txtpassword", "x").Url.AbsolutePath);
+        Assert.Equal("pw", DESHelper.DecryptDES(Str("select password from vtUser where uid=" + other, "password"), LDBcon.crppwd));
     }
 
     [Fact]

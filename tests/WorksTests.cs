@@ -148,6 +148,18 @@ public class WorksTests
     }
 
     [Fact]
+    public void CommentsWithBracesOrMarkupAreSentAndShownAsTyped()
+    {
+        foreach (string u in new[] { "wkba", "wkbb" }) AddUser(u);
+        Submit("WK-B1", "待审核文件", new[] { "wkba" }, true, "wkbb", "dpdsend", "admin");
+        Assert.Contains("1份文件审核成功", Decide(As("wkba"), "toCheck.aspx", "WK-B1", "RadioButton1", "数量{1}<5").Html);
+        Assert.Contains("1份文件批准成功", Decide(As("wkbb"), "toApprove.aspx", "WK-B1", "RadioButton1", "见{附件}").Html);
+        Assert.True(LDBcon.checkexit("select id from msg where receiverid='admin' and contents like '%WK-B1%见{附件}%'"));
+        string id = Str("select id from vtfile where fileno='WK-B1'", "id");
+        Assert.Contains("数量{1}&lt;5", Browser.Login().Get("/myWorks/checkLeaderWords.aspx?fileno=" + id + "&type=1").Html);
+    }
+
+    [Fact]
     public void ParallelReviewRejectedByOneStopsTheOthers()
     {
         foreach (string u in new[] { "wkg", "wkh", "wki" }) AddUser(u);
