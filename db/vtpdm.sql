@@ -324,7 +324,7 @@ CREATE TABLE msg (
 );
 
 -- Mail attachments, always kept in the database (openDoc.aspx?from=msgAttachs reads saveWay).
--- 001/002 store the content in fcontents, the 011/013 libraries in attachs.
+-- The site stores the content in fcontents, the briledor and eltenor libraries in attachs.
 CREATE TABLE msgAttachs (
   id int IDENTITY(1,1) PRIMARY KEY,
   attName nvarchar(300) NULL,
@@ -483,7 +483,7 @@ CREATE TABLE b_data (
   folder_path nvarchar(500) NULL
 );
 
--- Personal-file FTP settings read by the eltenor control (013).
+-- Personal-file FTP settings read by the eltenor control.
 CREATE TABLE sys (
   id int IDENTITY(1,1) PRIMARY KEY,
   pfileFtp nvarchar(500) NULL,
@@ -511,5 +511,5 @@ INSERT INTO dataDic (dataname, datadescription) VALUES (N'职务', N'职务名�
 INSERT INTO dataDic (dataname, datadescription) VALUES (N'公司代码', N'公司的文件编号代码');
 INSERT INTO dataDic (dataname, datadescription) VALUES (N'部门代码', N'部门的文件编号代码');
 INSERT INTO dataDic (dataname, datadescription) VALUES (N'文件发送组别', N'文件发送组');
--- 005_part: system management, part 2
+-- system management, part 2
 INSERT INTO ftp (ftpName, fatherid, ftpPath, cloginid, tops) VALUES (N'ftp根目录', 0, N'ftp://127.0.0.1:2121/', N'admin', 1);

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Db;
 
-/// <summary>My applications pages (007): borrow, modify and destroy requests, rejected documents.</summary>
+/// <summary>My applications pages: borrow, modify and destroy requests, rejected documents.</summary>
 [Collection("site")]
 public class AppsTests
 {

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Db;
 
-/// <summary>Document pages (004): category tree, list, search, export, add, open, properties, delete.</summary>
+/// <summary>Document pages: category tree, list, search, export, add, open, properties, delete.</summary>
 [Collection("site")]
 public class DocsTests
 {

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Db;
 
-/// Personal files (003): folders, files, sharing, comments, and turning a personal file into a document.
+/// Personal files: folders, files, sharing, comments, and turning a personal file into a document.
 [Collection("site")]
 public class PfileTests
 {

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Db;
 
-/// <summary>System management, part 2 (005_part): FTP, settings, notices, log, sent and lent
+/// <summary>System management, part 2: FTP, settings, notices, log, sent and lent
 /// records, backup, initialise, file transfer.</summary>
 [Collection("site")]
 public class SysSettingsTests

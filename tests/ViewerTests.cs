@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Db;
 
-/// <summary>Viewer pages (009 notOpen, 010 msDoc): the parameters each page hands its control, and saveInfo.</summary>
+/// <summary>Viewer pages (notOpen, msDoc): the parameters each page hands its control, and saveInfo.</summary>
 [Collection("site")]
 public class ViewerTests
 {

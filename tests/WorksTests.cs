@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Db;
 
-/// <summary>My works pages (006): waiting counts, review, approval, comment history, modification,
+/// <summary>My works pages: waiting counts, review, approval, comment history, modification,
 /// destruction and borrow approvals, sending documents.</summary>
 [Collection("site")]
 public class WorksTests

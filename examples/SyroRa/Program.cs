@@ -1,4 +1,4 @@
-// Example for the SyroRa library (012_SyroRa): its XML-config and query helpers, reading the
+// Example for the SyroRa library: its XML-config and query helpers, reading the
 // site's web/vtConfig.xml and the database of the SQL Server stand-in that examples/run.sh starts.
 // Usage: mono SyroRa-example.exe [path of vtConfig.xml]
 using System;

@@ -1,4 +1,4 @@
-// Example for the briledor library (011_briledor): a category's document numbering, the
+// Example for the briledor library: a category's document numbering, the
 // approval queue, and the encrypted FTP upload and download, against the SQL Server stand-in
 // and the FTP server that examples/run.sh starts.
 // Usage: mono briledor-example.exe [download-folder]

@@ -1,4 +1,4 @@
-// Example for the eltenor library (013_eltenor): UserControl1, the download control, hosted in a
+// Example for the eltenor library: UserControl1, the download control, hosted in a
 // Windows Forms window. A document is stored encrypted on the FTP server as the site stores one;
 // the control gets its parameters through Cstc(...), lists the document, and its Download button
 // fetches it into a local folder. The folder dialog and the message boxes it opens are answered

@@ -1,4 +1,4 @@
-// Example for briledor's batch-add control (011_briledor, briledor.UserControl1), doing the
+// Example for briledor's batch-add control (briledor.UserControl1), doing the
 // browser's part that IE does with the <object> of Document/lotAdd.aspx and pfile/createpfile.aspx:
 // it logs in to the running site, opens those pages, reads their hidden values, hosts the control
 // in a window with them, adds two local files (answering the file dialog as a user would) and

@@ -1,5 +1,5 @@
 // Stand-in for the w3 JMail COM component (jmail.Message): only the members that
-// 001_part/src/email.cs calls. The mail is handed on to System.Net.Mail.SmtpClient;
+// web/email.cs calls. The mail is handed on to System.Net.Mail.SmtpClient;
 // the server may be given as "host" or "host:port".
 using System;
 using System.Collections.Generic;

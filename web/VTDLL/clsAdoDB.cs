@@ -2,7 +2,7 @@ using System;
 using System.Data.SqlClient;
 
 // VTDLL.clsAdoDB: this product's own data-access DLL, missing from the first commit.
-// Written from its caller (SystemManagement_addRoleQX) beside 001's document.checkRight.
+// Written from its caller (SystemManagement_addRoleQX) beside the site's document.checkRight.
 namespace VTDLL.clsAdoDB
 {
     public class document
