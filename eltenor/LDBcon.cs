@@ -146,18 +146,18 @@ namespace eltenor
             {
                 return comClassRetStr("select fpath from pfolder where folderid=@id", "fpath", currentFolderid);
             }
-            string fatherTreeid;
+            string fatherFolderid;
             string path="";
             string topPath="";
             HashSet<string> seen = new HashSet<string>();
             while (istop)
             {
-                fatherTreeid = LDBcon.comClassRetStr("select fatherfolderid from pfolder where folderid=@id", "fatherfolderid", currentFolderid);
+                fatherFolderid = LDBcon.comClassRetStr("select fatherfolderid from pfolder where folderid=@id", "fatherfolderid", currentFolderid);
            
                
                
                 path = LDBcon.comClassRetStr("select fpath from pfolder where folderid=@id", "fpath", currentFolderid) + "/" + path;
-                currentFolderid = fatherTreeid;
+                currentFolderid = fatherFolderid;
                 if (currentFolderid == "" || !seen.Add(currentFolderid))
                     break;
                 if (checkexit("select folderid from pfolder where folderid=@id and tops=1", currentFolderid))

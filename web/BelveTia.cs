@@ -247,8 +247,8 @@ public class BelveTia
                     int a = j;
                     string sss = txt.Substring(b, a - b);
                     b = a + 1;
-                    int hahaha = sss.IndexOf(".");
-                    if (hahaha == -1)
+                    int dotIndex = sss.IndexOf(".");
+                    if (dotIndex == -1)
                     {
                         lb.Text = sArray[4];
                         return false;
@@ -271,8 +271,8 @@ public class BelveTia
 
             string cs = txt.Substring(txt.LastIndexOf(";") + 1);
             string xsss = cs.Substring(0, 1);
-            int ting = cs.IndexOf(".");
-            if (ting == -1)
+            int lastDotIndex = cs.IndexOf(".");
+            if (lastDotIndex == -1)
             {
                 lb.Text = sArray[4];
                 return false;

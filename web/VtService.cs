@@ -566,11 +566,11 @@ public class sysftp
     {
         string path = "";
         string vtfile_fileno = LDBcon.comClassRetStr("select fileno from oldversion where id=" + oldversion_id, "fileno");//文件编号
-        string treeArr = Convert.ToString(DBHelper.GetScalar("select treeid from vtfile where fileno=@fileno", new SqlParameter("@fileno", (object)vtfile_fileno ?? ""))); //文件所属节点编号
+        string treeid = Convert.ToString(DBHelper.GetScalar("select treeid from vtfile where fileno=@fileno", new SqlParameter("@fileno", (object)vtfile_fileno ?? ""))); //文件所属节点编号
         try
         {
             path = LDBcon.comClassRetStr("select ftppath from oldversion where id=" + oldversion_id, "ftppath"); //旧版本文件在服务器上的相对地址
-            path = sysftp.cutftpTail(commons.getTotalPath(treeArr, "ftp")) + path;
+            path = sysftp.cutftpTail(commons.getTotalPath(treeid, "ftp")) + path;
         }
         catch { path = ""; }
 

@@ -568,15 +568,15 @@ public class common
     public static string findTrans_loginid(string tbl_id)
     {
         bool isTransprocess = true;
-        string Original_loginid = "";
+        string fromId = "";
         string my_loginid = "";
         string pid = tbl_id;
         while (isTransprocess)
         {
-            Original_loginid = LDBcon.comClassRetStr("select from_id from toapprovefile where id='" + safeSql(pid) + "'", "from_id");
+            fromId = LDBcon.comClassRetStr("select from_id from toapprovefile where id='" + safeSql(pid) + "'", "from_id");
             isTransprocess = Convert.ToBoolean(LDBcon.comClassRetInt("select from_bit from toapprovefile where id='" + safeSql(pid) + "'", "from_bit"));
             my_loginid= LDBcon.comClassRetStr("select leaderid from toapprovefile where id='" + safeSql(pid) + "'", "leaderid");
-            pid = Original_loginid;
+            pid = fromId;
         }
         return my_loginid;
     }
@@ -774,24 +774,24 @@ public class common
     /// </summary>
     public static bool checkProhibitedChar(string str)
     {
-        string abc = str;
-        abc = abc.Replace('\\', 'M');
-        abc = abc.Replace('/', 'M');
-        abc = abc.Replace(':', 'M');
-        abc = abc.Replace('*', 'M');
-        abc = abc.Replace('?', 'M');
-        abc = abc.Replace('"', 'M');
-        abc = abc.Replace('<', 'M');
-        abc = abc.Replace('>', 'M');
-        abc = abc.Replace('|', 'M');
-        abc = abc.Replace('.', 'M');
-        abc = abc.Replace('~', 'M');
-        abc = abc.Replace('#', 'M');
-        if (abc != str)
+        string replaced = str;
+        replaced = replaced.Replace('\\', 'M');
+        replaced = replaced.Replace('/', 'M');
+        replaced = replaced.Replace(':', 'M');
+        replaced = replaced.Replace('*', 'M');
+        replaced = replaced.Replace('?', 'M');
+        replaced = replaced.Replace('"', 'M');
+        replaced = replaced.Replace('<', 'M');
+        replaced = replaced.Replace('>', 'M');
+        replaced = replaced.Replace('|', 'M');
+        replaced = replaced.Replace('.', 'M');
+        replaced = replaced.Replace('~', 'M');
+        replaced = replaced.Replace('#', 'M');
+        if (replaced != str)
         {
             return false;
         }
-        if (abc.Contains("'"))
+        if (replaced.Contains("'"))
         {
             return false;
         }

@@ -182,7 +182,7 @@ public class document
     {
         SqlConnection conn = LDBcon.getcon();
         SqlDataReader sdr;
-        bool isNull=false;
+        bool exists=false;
         string sql = "select id from fileapp where fileno='" + common.safeSql(fileno) + "' and lenderstate='" + common.safeSql(app_state) + "' and state='待批'";
         try
         {
@@ -191,7 +191,7 @@ public class document
             sdr = cnn.ExecuteReader();
             if (sdr.Read())
             {
-                isNull= true;
+                exists= true;
             }
             sdr.Close();
         }
@@ -203,14 +203,14 @@ public class document
         {
             conn.Close();
         }
-        return isNull;
+        return exists;
     }
     //检查是否在审核中.
     public static bool checkExist_inLentfile(string fileno ,string loginid)
     {
         SqlConnection conn = LDBcon.getcon();
         SqlDataReader sdr;
-        bool isNull= false;
+        bool exists= false;
         string sql = "select id from lentfile where fileno='" + common.safeSql(fileno) + "' and lenderid='"+common.safeSql(loginid)+"' and state='待批'";
         try
         {
@@ -219,7 +219,7 @@ public class document
             sdr = cnn.ExecuteReader();
             if (sdr.Read())
             {
-                isNull=true;
+                exists=true;
             }
             sdr.Close();
         }
@@ -230,7 +230,7 @@ public class document
         {
             conn.Close();
         }
-        return isNull;
+        return exists;
     }
     /// <summary>
     /// 检查是否有相应的权力,根据roleid在对应的table中whichRight是否为一.仅仅针对vtFile,vtUser,vtRoleplant.

@@ -13,7 +13,7 @@ public class sysInitialDAL
     /// 表的初始化
     /// </summary>
     /// <returns></returns>
-    public static bool sysInitalAll(List<string> lichekck)
+    public static bool sysInitalAll(List<string> checkedTables)
     {
        bool res = false;
        SqlConnection con = LDBcon.getcon();
@@ -27,7 +27,7 @@ public class sysInitialDAL
        string vtfile_powerid = "";
        try
        {
-           if (lichekck.Contains("vtfile") == true)
+           if (checkedTables.Contains("vtfile") == true)
            {
                //删除文件库
                sqlstr = "delete  from vtfile";
@@ -36,7 +36,7 @@ public class sysInitialDAL
            }
            // Keeps only the one permission row for role db_owner on the node under K0. These
            // lookups go through LDBcon helpers rather than this transaction's command.
-           if (lichekck.Contains("vtfile_power") == true)
+           if (checkedTables.Contains("vtfile_power") == true)
            {
                //先找到系统管理中的网络文件节点              
                sqlstr = "select treeid from vttree where fatherTreeName = 'K0'";
@@ -57,7 +57,7 @@ public class sysInitialDAL
                com.Parameters.Clear();
            }
            
-           if (lichekck.Contains("pfolder") == true)
+           if (checkedTables.Contains("pfolder") == true)
            {
                //查询公共文件夹最上层文件夹
                sqlstr = "select folderid from pFolder where (tops =1  and ownerloginid ='admin')";
@@ -67,21 +67,21 @@ public class sysInitialDAL
                com.ExecuteNonQuery();
            }
 
-           if (lichekck.Contains("vttree") == true)
+           if (checkedTables.Contains("vttree") == true)
            {
                //删除组织目录
                sqlstr = "delete from vttree where fatherTreeName != 'K0'";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("vtrole") == true)
+           if (checkedTables.Contains("vtrole") == true)
            {
                //删除vtrole表
                sqlstr = "delete from vtrole where roleName !='db_owner'";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("vtuser") == true)
+           if (checkedTables.Contains("vtuser") == true)
            {
                //删除vtuser表
                sqlstr = "delete from vtuser where loginId !='admin'";
@@ -89,7 +89,7 @@ public class sysInitialDAL
                com.ExecuteNonQuery();
            }
 
-           if (lichekck.Contains("attfile") == true)
+           if (checkedTables.Contains("attfile") == true)
            {
                //删除attfile表
                sqlstr = "delete from attfile";
@@ -97,147 +97,147 @@ public class sysInitialDAL
                com.ExecuteNonQuery();
            }
 
-           if (lichekck.Contains("fileapp") == true)
+           if (checkedTables.Contains("fileapp") == true)
            {
                //删除fileapp离职文件批量交接记录表
                sqlstr = "delete from fileapp";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("pfolderpower") == true)
+           if (checkedTables.Contains("pfolderpower") == true)
            {
                //删除pfolderpower //公共文件柜权限表
                sqlstr = "delete from pfolderpower ";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("pfile") == true)
+           if (checkedTables.Contains("pfile") == true)
            {
                //删除pfile表 存放个人保管箱文件
                sqlstr = "delete from pfile";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("pl_pfile") == true)
+           if (checkedTables.Contains("pl_pfile") == true)
            {
                //删除pl_pfile表
                sqlstr = "delete from pl_pfile";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("emailAddr") == true)
+           if (checkedTables.Contains("emailAddr") == true)
            {
                //删除emailAddr表 存放用户内部邮箱地址簿
                sqlstr = "delete from emailAddr";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("email") == true)
+           if (checkedTables.Contains("email") == true)
            {
                //删除email  内部邮箱表
                sqlstr = "delete from email";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("emailAttachment") == true)
+           if (checkedTables.Contains("emailAttachment") == true)
            {
                //删除emailAttachment内部邮箱附件表
                sqlstr = "delete from emailAttachment";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("ftplogin") == true)
+           if (checkedTables.Contains("ftplogin") == true)
            {
                //删除ftp登陆工作表
                sqlstr = "delete from ftplogin";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("oldversion") == true)
+           if (checkedTables.Contains("oldversion") == true)
            {
                //删除oldversion文件历史版本信息
                sqlstr = "delete from oldversion";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("related") == true)
+           if (checkedTables.Contains("related") == true)
            {
                //删除related文件的经办记录
                sqlstr = "delete from related";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("toTree") == true)
+           if (checkedTables.Contains("toTree") == true)
            {
                //删除toTree 文件经办的指向树表
                sqlstr = "delete from toTree";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("msg") == true)
+           if (checkedTables.Contains("msg") == true)
            {
                //删除msg  内部消息主表
                sqlstr = "delete from msg";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("msgAttachs") == true)
+           if (checkedTables.Contains("msgAttachs") == true)
            {
                //删除msgAttachs 内部消息附件表
                sqlstr = "delete from msgAttachs";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("notice") == true)
+           if (checkedTables.Contains("notice") == true)
            {
                //删除notice  通知公告表
                sqlstr = "delete from notice";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("sentfile") == true)
+           if (checkedTables.Contains("sentfile") == true)
            {
                //删除sentfile 文件的收发登记表
                sqlstr = "delete from sentfile";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("lentfile") == true)
+           if (checkedTables.Contains("lentfile") == true)
            {
                //删除lentfile表
                sqlstr = "delete from lentfile";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("toapprovefile") == true)
+           if (checkedTables.Contains("toapprovefile") == true)
            {
                //删除toapprovefile 文件待审批表
                sqlstr = "delete from toapprovefile";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("bom") == true)
+           if (checkedTables.Contains("bom") == true)
            {
                //删除 bom   单据记录表
                sqlstr = "delete from bom";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("noRightFile") == true)
+           if (checkedTables.Contains("noRightFile") == true)
            {
                //删除 noRightFile   权限批量移交记录表
                sqlstr = "delete from noRightFile";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("user_adds") == true)
+           if (checkedTables.Contains("user_adds") == true)
            {
                //删除user_adds表
                sqlstr = "delete from user_adds";
                com.CommandText = sqlstr;
                com.ExecuteNonQuery();
            }
-           if (lichekck.Contains("vtlog") == true)
+           if (checkedTables.Contains("vtlog") == true)
            {
                sqlstr = "delete from vtlog";
                com.CommandText = sqlstr;

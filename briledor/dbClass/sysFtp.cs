@@ -9,13 +9,13 @@ namespace briledor.dbClass
     {
         public static string getFtpUserPwd(string ftppath, string retVal)
         {
-            string ftpid;
+            string ftpRoot;
             // The lookup key is the longest-matching configured root, so a full file path maps to
             // its server's row in ftplogin.
-            ftpid = getfid(ftppath);
+            ftpRoot = getfid(ftppath);
             // Returns the column named by retVal from the first matching row, or an empty string
             // when no row matches.
-            string key = ftpid.Replace("'", "''");
+            string key = ftpRoot.Replace("'", "''");
             return LDBcon.comClassRetStr("select * from ftplogin where LTRIM(RTRIM(ftpPath)) in ('" + key + "','" + key + "/','" + key + "\\')", retVal);
         }
 
@@ -23,7 +23,7 @@ namespace briledor.dbClass
         /// Picks the configured ftpPath that is a prefix of the given path; if several match, the
         /// longest one wins.
         /// </summary>
-        public static string getfid(string ftpid)
+        public static string getfid(string ftppath)
         {
             List<string> ftplist = new List<string>();
             SqlConnection con = LDBcon.getcon();
@@ -41,7 +41,7 @@ namespace briledor.dbClass
             for (int i = 0; i < ftplist.Count; i++)
             {
                 // Ordinal comparison, so case differences in host or folder names prevent a match.
-                if (ftpid.Trim().StartsWith(ftplist[i], StringComparison.Ordinal) && ftplist[i].Trim().Length > root.Length)
+                if (ftppath.Trim().StartsWith(ftplist[i], StringComparison.Ordinal) && ftplist[i].Trim().Length > root.Length)
                     root = ftplist[i].Trim();
             }
             // Empty string when no configured root is a prefix of the path.

@@ -149,7 +149,7 @@ public partial class Document_CreateFile : System.Web.UI.Page
         }
         string savway = "";
         string intnum = this.txt_newIntnum.Text.Trim();
-        string equip = "";
+        string folderPath = "";
         string ftppath = "";
         bool blnCreated = false;
         SqlConnection con;
@@ -180,8 +180,8 @@ public partial class Document_CreateFile : System.Web.UI.Page
         else if (Radio3.Checked)
         {
             savway = "folder";
-            equip = LDBcon.comClassRetStr("select fpath from vtTree where treeid=" + sqlInt(Request.QueryString["treeid"]), "fpath").Trim();
-            if (equip == "")
+            folderPath = LDBcon.comClassRetStr("select fpath from vtTree where treeid=" + sqlInt(Request.QueryString["treeid"]), "fpath").Trim();
+            if (folderPath == "")
             {
                 lblState.Text = "该文件类别没有设置文件夹路径，文件不能保存在文件夹中！";
                 return;
@@ -740,21 +740,21 @@ public partial class Document_CreateFile : System.Web.UI.Page
         if (vtconfig.GetElement(Server.MapPath(LDBcon.xmlPath), "LockInDelEApeople").ToLower() == "true")
             this.dpdDel.Enabled = false;
         this.txtTreeName.Text = LDBcon.comClassRetStr(sqlTree, "treename");
-        string sqlTree2 = LDBcon.comClassRetStr(sqlTree, "saveWay").Trim().ToLower();
+        string saveWay = LDBcon.comClassRetStr(sqlTree, "saveWay").Trim().ToLower();
 
-        if (sqlTree2 == "database")
+        if (saveWay == "database")
         {
             this.Radio1.Checked = true;
             this.Radio2.Checked = false;
             this.Radio3.Checked = false;
         }
-        else if (sqlTree2 == "ftp")
+        else if (saveWay == "ftp")
         {
             this.Radio1.Checked = false;
             this.Radio2.Checked = true;
             this.Radio3.Checked = false;
         }
-        else if (sqlTree2 == "folder")
+        else if (saveWay == "folder")
         {
             this.Radio1.Checked = false;
             this.Radio2.Checked = false;

@@ -51,7 +51,7 @@ public partial class SystemManagement_addDicValue : System.Web.UI.Page
             return;
 
         }
-        string username = Session["loginid"].ToString();
+        string loginid = Session["loginid"].ToString();
         bool retvalue = false;
         int a = 0;
         if (txtssss.Text.Trim()!="")
@@ -89,11 +89,10 @@ public partial class SystemManagement_addDicValue : System.Web.UI.Page
         }
 
         string uname;
-        uname = LDBcon.comClassRetStr("select uname from vtuser where loginid='" + username.Replace("'", "''") + "'", "uname");
+        uname = LDBcon.comClassRetStr("select uname from vtuser where loginid='" + loginid.Replace("'", "''") + "'", "uname");
         
-        string url; url = "";
-        url = Request.ServerVariables["REMOTE_ADDR"];
-        BelveTia.insertvtLog(uname, "添加枚举值: " + TextBox6.Text.Trim(), "数据字典操作", System.DateTime.Now, url);
+        string ip = Request.ServerVariables["REMOTE_ADDR"];
+        BelveTia.insertvtLog(uname, "添加枚举值: " + TextBox6.Text.Trim(), "数据字典操作", System.DateTime.Now, ip);
 
         gridBind();
         txtssss.Text = "";
@@ -109,12 +108,11 @@ public partial class SystemManagement_addDicValue : System.Web.UI.Page
             return;
 
         }
-        string username = Session["loginid"].ToString();
+        string loginid = Session["loginid"].ToString();
 
         LinkButton bt = sender as LinkButton;
         string sqlstr2 = "select namevalue from dbo.dataDetails where id=" + bt.CommandName;
-        string scl; scl = "";
-        scl = LDBcon.comClassRetStr(sqlstr2, "namevalue");
+        string nameValue = LDBcon.comClassRetStr(sqlstr2, "namevalue");
         bool retvalue = LDBcon.executeQryBool("delete from dataDetails where id=" + bt.CommandName);
         if (!retvalue)
         {
@@ -122,10 +120,9 @@ public partial class SystemManagement_addDicValue : System.Web.UI.Page
         }
         else
         {
-            string uname = LDBcon.comClassRetStr("select uname from vtUser where loginid='" + username.Replace("'", "''") + "'", "uname");
-            string url; url = "";
-            url = Request.ServerVariables["REMOTE_ADDR"];
-            BelveTia.insertvtLog(uname, "删除枚举值: " + scl, "数据字典操作", System.DateTime.Now, url);
+            string uname = LDBcon.comClassRetStr("select uname from vtUser where loginid='" + loginid.Replace("'", "''") + "'", "uname");
+            string ip = Request.ServerVariables["REMOTE_ADDR"];
+            BelveTia.insertvtLog(uname, "删除枚举值: " + nameValue, "数据字典操作", System.DateTime.Now, ip);
             
             GridView1.DataBind();
             TextBox6.Text = "";

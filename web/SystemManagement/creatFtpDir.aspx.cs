@@ -222,19 +222,19 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
         }
 
 
-        System.Web.UI.WebControls.Label ftpiddd;
-        string sqlftppat;
+        System.Web.UI.WebControls.Label lblFtpId;
+        string ftpPath;
         
         try
         {
             
             for (int i = 0; i < GridView1.Rows.Count; i++)
             {
-                ftpiddd = GridView1.Rows[i].FindControl("Label1") as Label;
-                sqlftppat = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpiddd.Text.Trim(), "ftpPath").Trim();
+                lblFtpId = GridView1.Rows[i].FindControl("Label1") as Label;
+                ftpPath = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + lblFtpId.Text.Trim(), "ftpPath").Trim();
 
-                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) != "0" ||
-                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") != "0") ||
+                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + lblFtpId.Text.Trim()) != "0" ||
+                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + ftpPath.Replace("'", "''") + "%'") != "0") ||
                     ftpMgt == false)
                 {
                     ImageButton ImageButton2 = GridView1.Rows[i].FindControl("ImageButton2") as ImageButton;
@@ -254,19 +254,19 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
         { return; }
 
         //子目录
-        System.Web.UI.WebControls.Label ftpiddd;
-        string sqlftppat;
+        System.Web.UI.WebControls.Label lblFtpId;
+        string ftpPath;
 
         try
         {
             
             for (int i = 0; i < GridView2.Rows.Count; i++)
             {
-                ftpiddd = GridView2.Rows[i].FindControl("Label1") as Label;
-                sqlftppat = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + ftpiddd.Text.Trim(), "ftpPath").Trim();
+                lblFtpId = GridView2.Rows[i].FindControl("Label1") as Label;
+                ftpPath = LDBcon.comClassRetStr("select ftpPath from ftp where id=" + lblFtpId.Text.Trim(), "ftpPath").Trim();
 
-                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + ftpiddd.Text.Trim()) != "0" ||
-                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + sqlftppat.Replace("'", "''") + "%'") != "0"))
+                if ((LDBcon.GetIdentity("select count(*) from ftp where fatherid=" + lblFtpId.Text.Trim()) != "0" ||
+                    LDBcon.GetIdentity("select count(*) from vtfile where ftppath like '%" + ftpPath.Replace("'", "''") + "%'") != "0"))
                 {
                     ImageButton ImageButton3 = GridView2.Rows[i].FindControl("ImageButton3") as ImageButton;
 

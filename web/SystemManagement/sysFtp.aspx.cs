@@ -119,7 +119,7 @@ public partial class SystemManagement_sysFtp : System.Web.UI.Page
         SqlConnection myCon = LDBcon.getcon();
         myCon.Open();
         SqlCommand cmd;
-        SqlTransaction strcom = myCon.BeginTransaction(System.Data.IsolationLevel.Serializable);
+        SqlTransaction tran = myCon.BeginTransaction(System.Data.IsolationLevel.Serializable);
         try
         {
 
@@ -130,7 +130,7 @@ public partial class SystemManagement_sysFtp : System.Web.UI.Page
                 if (LDBcon.checkexit("select ftpname from ftplogin where ftpDefault=1"))
                 {
                     strCmd = "update ftplogin set ftpDefault=0 where ftpDefault=1";
-                    cmd = new SqlCommand(strCmd, myCon, strcom);
+                    cmd = new SqlCommand(strCmd, myCon, tran);
                     cmd.ExecuteNonQuery();
                 }
                 //标记现在选择为默认
@@ -140,7 +140,7 @@ public partial class SystemManagement_sysFtp : System.Web.UI.Page
             {
                 strCmd = "insert into ftplogin (ftpname,ftppath,ftplogin,ftppwd,cdate,cloginid,ftpDefault) values (@ftpname,@ftppath,@ftplogin,@ftppwd,@cdate,@cloginid,0 )";
             }
-            cmd = new SqlCommand(strCmd, myCon, strcom);
+            cmd = new SqlCommand(strCmd, myCon, tran);
             cmd.Parameters.AddWithValue("@ftpname", this.txtftpname.Text.Trim());
             cmd.Parameters.AddWithValue("@ftppath", myftppath);
             cmd.Parameters.AddWithValue("@ftplogin", this.txtlogin.Text.Trim());
@@ -152,17 +152,17 @@ public partial class SystemManagement_sysFtp : System.Web.UI.Page
             if (this.radioDefault.Checked)  //设为默认
             {
                 strCmd = "update vttree set  ftppath=@ftppath,fpath='../folderFiles' where fatherTreeName='K0'";
-                cmd = new SqlCommand(strCmd, myCon, strcom);
+                cmd = new SqlCommand(strCmd, myCon, tran);
                 cmd.Parameters.AddWithValue("@ftppath", myftppath + "/ftpFiles");
                 cmd.ExecuteNonQuery();
             }
-            strcom.Commit();
+            tran.Commit();
             this.Label7.Visible = true;
             this.Label7.Text = "成功添加ftp记录！";
         }
         catch
         {
-            strcom.Rollback();
+            tran.Rollback();
             this.Label7.Text = "添加ftp记录失败，请检查系统数据连接！";
         }
         finally
@@ -190,16 +190,16 @@ public partial class SystemManagement_sysFtp : System.Web.UI.Page
         }
         string loginid = Session["loginid"].ToString();
         ImageButton imgBtn = sender as ImageButton;
-        string ftpid = imgBtn.CommandName.Trim();
+        string ftpname = imgBtn.CommandName.Trim();
         string uname = LDBcon.comClassRetStr("select uname from vtUser where loginid='" + loginid + "'", "uname");
         try
         {
 
-            string strCmd = "delete from ftplogin where ftpname='" + ftpid.Replace("'", "''") + "'";
+            string strCmd = "delete from ftplogin where ftpname='" + ftpname.Replace("'", "''") + "'";
             LDBcon.executeQry(strCmd);
             string ipaddress = "";
             ipaddress = Request.ServerVariables["REMOTE_ADDR"];
-            BelveTia.insertvtLog(uname, "删除ftp记录：ftp名称： " + ftpid, "系统ftp设置操作", System.DateTime.Now, ipaddress);
+            BelveTia.insertvtLog(uname, "删除ftp记录：ftp名称： " + ftpname, "系统ftp设置操作", System.DateTime.Now, ipaddress);
         }
         catch
         {
@@ -211,13 +211,13 @@ public partial class SystemManagement_sysFtp : System.Web.UI.Page
     protected void Button3_Click(object sender, EventArgs e)
     {
         Button btn = (Button)sender;
-        string ftpid = btn.CommandName.Trim();
+        string ftpname = btn.CommandName.Trim();
         string ftppath="";
         try
         {
             LDBcon.executeQry("update ftplogin set ftpDefault=0 where ftpDefault=1");
-            LDBcon.executeQry("update ftplogin set ftpDefault=1 where ftpname='" + ftpid.Replace("'", "''") + "'");
-            ftppath = LDBcon.comClassRetStr("select ftppath from ftplogin where ftpname='" + ftpid.Replace("'", "''") + "'","ftppath");
+            LDBcon.executeQry("update ftplogin set ftpDefault=1 where ftpname='" + ftpname.Replace("'", "''") + "'");
+            ftppath = LDBcon.comClassRetStr("select ftppath from ftplogin where ftpname='" + ftpname.Replace("'", "''") + "'","ftppath");
             ftppath = sysftp.cutftpTail(ftppath) + ftpDefaultPath;
             ftppath = "update vttree  set ftppath ='" + ftppath.Replace("'", "''") + "' where fatherTreeName='K0'";
             LDBcon.executeQry(ftppath);

@@ -104,9 +104,8 @@ public partial class SystemManagement_userAdds : System.Web.UI.Page
             }
             else
             {
-                string url; url = "";
-                url = Request.ServerVariables["REMOTE_ADDR"];
-                BelveTia.insertvtLog(uploaders, "删除记录: " + rname, "用户自定义字段操作", System.DateTime.Now, url);
+                string ip = Request.ServerVariables["REMOTE_ADDR"];
+                BelveTia.insertvtLog(uploaders, "删除记录: " + rname, "用户自定义字段操作", System.DateTime.Now, ip);
             }
             getlist();
 

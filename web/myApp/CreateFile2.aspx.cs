@@ -219,7 +219,7 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
             lblState.Text = "文件状态错误或没有修改权限";
             return;
         }
-        string people = "", savetype = "", path = "", FtpPath = "", userRole = "", ftplogin = "", ftppwd = "";
+        string treeid = "", savetype = "", path = "", FtpPath = "", userRole = "", ftplogin = "", ftppwd = "";
         userRole = LDBcon.comClassRetStr("select roleid from vtuser where loginid='" + sqlText(userlogin) + "'", "roleid");
         string reloadState = "";
         //数据访问
@@ -233,7 +233,7 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
         try
         {
             savetype = LDBcon.comClassRetStr("select saveWay from vtfile where fileno='" + sqlText(selectedfno) + "'", "saveWay").Trim().ToLower();
-            people = LDBcon.comClassRetStr("select treeid from vtfile where fileno='" + sqlText(selectedfno) + "'", "treeid");
+            treeid = LDBcon.comClassRetStr("select treeid from vtfile where fileno='" + sqlText(selectedfno) + "'", "treeid");
             FtpPath = LDBcon.comClassRetStr("select ftppath from vtfile where fileno='" + sqlText(selectedfno) + "'", "ftppath");
 
             reloadState = dpdfilestate.SelectedItem.Text;
@@ -323,7 +323,7 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
             #region   保存方式
             if (savetype == "ftp")
             {
-                treePath = commons.getTotalPath(people, savetype);
+                treePath = commons.getTotalPath(treeid, savetype);
                 string filepath = LDBcon.comClassRetStr("select ftpPath from vtfile where fileno='" + sqlText(selectedfno) + "'", "ftpPath");
                 if (hasfile)
                 {
@@ -458,7 +458,7 @@ public partial class myApp_CreateFile2 : System.Web.UI.Page
             else if (savetype == "folder")
             {
                 string filepath = LDBcon.comClassRetStr("select fPath from vtfile where fileno='" + sqlText(selectedfno) + "'", "fPath");
-                FtpPath = commons.getTotalPath(people, savetype);
+                FtpPath = commons.getTotalPath(treeid, savetype);
 
                 if (hasfile)
                 {

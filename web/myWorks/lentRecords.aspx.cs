@@ -262,32 +262,32 @@ public partial class myWorks_lentRecords : System.Web.UI.Page
                 return;
             }
         }
-        string mailAddr = "";
-        string fullname = "";
+        string lenderLoginid = "";
+        string fname = "";
         string result = "";
         string sql = "";
         #endregion
         #region sqlconnection
         SqlConnection con = LDBcon.getcon();
         con.Open();
-        SqlCommand aaa = null;
-        SqlDataReader myblogreader = null;
+        SqlCommand cmd = null;
+        SqlDataReader reader = null;
         bool ref_flag = false;
         string upflno = "";
         try
         {
             foreach (string id in mlist)
             {
-                aaa = new SqlCommand("select lenderId,fname,fileno from lentFile where id=" + id + "", con);
-                myblogreader = aaa.ExecuteReader();
-                while (myblogreader.Read())
+                cmd = new SqlCommand("select lenderId,fname,fileno from lentFile where id=" + id + "", con);
+                reader = cmd.ExecuteReader();
+                while (reader.Read())
                 {
-                    mailAddr = Convert.ToString(myblogreader[0]).Trim();
-                    fullname = Convert.ToString(myblogreader[1]).Trim();
-                    upflno = Convert.ToString(myblogreader["fileno"]).Trim();
+                    lenderLoginid = Convert.ToString(reader[0]).Trim();
+                    fname = Convert.ToString(reader[1]).Trim();
+                    upflno = Convert.ToString(reader["fileno"]).Trim();
                 }
-                myblogreader.Close();
-                result = "文件:" + fullname + "审批结果为:" + state + ".";
+                reader.Close();
+                result = "文件:" + fname + "审批结果为:" + state + ".";
                 if (TextBox3.Text.Trim() != "")
                 {
                     result += "审批意见:" + TextBox3.Text.Trim();
@@ -304,12 +304,12 @@ public partial class myWorks_lentRecords : System.Web.UI.Page
                         sql = "update lentFile set state='同意',adate=@adate,leaderReason=@reason where id=" + id;
                     }
 
-                    aaa = new SqlCommand(sql, con);
-                    aaa.Parameters.AddWithValue("@adate", System.DateTime.Now.ToString());
-                    aaa.Parameters.AddWithValue("@edate", edate);
-                    aaa.Parameters.AddWithValue("@reason", TextBox3.Text.Trim());
-                    aaa.ExecuteNonQuery();
-                    email.sendSystemMsg(mailAddr, loginid, "文件借阅审批通知", result.Trim(), DateTime.Now, 0);
+                    cmd = new SqlCommand(sql, con);
+                    cmd.Parameters.AddWithValue("@adate", System.DateTime.Now.ToString());
+                    cmd.Parameters.AddWithValue("@edate", edate);
+                    cmd.Parameters.AddWithValue("@reason", TextBox3.Text.Trim());
+                    cmd.ExecuteNonQuery();
+                    email.sendSystemMsg(lenderLoginid, loginid, "文件借阅审批通知", result.Trim(), DateTime.Now, 0);
                 }
                 #endregion
                 #region "不同意"
@@ -321,39 +321,39 @@ public partial class myWorks_lentRecords : System.Web.UI.Page
                     {
                         sql = "update lentFile set state='不同意',adate=@adate,leaderReason=@reason where id=" + id;
                     }
-                    aaa = new SqlCommand(sql, con);
-                    aaa.Parameters.AddWithValue("@adate", System.DateTime.Now.ToString());
-                    aaa.Parameters.AddWithValue("@edate", edate);
-                    aaa.Parameters.AddWithValue("@reason", TextBox3.Text.Trim());
-                    aaa.ExecuteNonQuery();
-                    email.sendSystemMsg(mailAddr, loginid, "文件借阅申请批准通知", result.Trim(), DateTime.Now, 0);
+                    cmd = new SqlCommand(sql, con);
+                    cmd.Parameters.AddWithValue("@adate", System.DateTime.Now.ToString());
+                    cmd.Parameters.AddWithValue("@edate", edate);
+                    cmd.Parameters.AddWithValue("@reason", TextBox3.Text.Trim());
+                    cmd.ExecuteNonQuery();
+                    email.sendSystemMsg(lenderLoginid, loginid, "文件借阅申请批准通知", result.Trim(), DateTime.Now, 0);
                 }
                 #endregion
                 #region "转他人"
                 else if (RadioButton3.Checked)
                 {
                     sql = string.Format("update lentfile set state=@state,leaderReason=@reason,adate=@adate where id={0}", id);
-                    aaa = new SqlCommand(sql, con);
-                    aaa.Parameters.AddWithValue("@state", state);
-                    aaa.Parameters.AddWithValue("@reason", TextBox3.Text.Trim());
-                    aaa.Parameters.AddWithValue("@adate", DateTime.Now.ToString());
-                    aaa.ExecuteNonQuery();
+                    cmd = new SqlCommand(sql, con);
+                    cmd.Parameters.AddWithValue("@state", state);
+                    cmd.Parameters.AddWithValue("@reason", TextBox3.Text.Trim());
+                    cmd.Parameters.AddWithValue("@adate", DateTime.Now.ToString());
+                    cmd.ExecuteNonQuery();
                     string lendId = LDBcon.comClassRetStr("select lenderid from lentfile where id=" + id, "lenderid");
-                    int body = LDBcon.comClassRetInt("select prints from lentfile where id=" + id, "prints");
-                    int flag = LDBcon.comClassRetInt("select downloads from lentfile where id=" + id, "downloads");
+                    int prints = LDBcon.comClassRetInt("select prints from lentfile where id=" + id, "prints");
+                    int downloads = LDBcon.comClassRetInt("select downloads from lentfile where id=" + id, "downloads");
 
-                    string sql1 = "insert into lentfile (fileno, fname, lenderid,approverid,state,cdate, downloads,prints,from_bit,from_id) values (@fileno,@fname,@lenderid,@approverid,'待批',@cdate," + flag + "," + body + ",1," + id + ")";
-                    aaa = new SqlCommand(sql1, con);
-                    aaa.Parameters.AddWithValue("@fileno", upflno);
-                    aaa.Parameters.AddWithValue("@fname", fullname);
-                    aaa.Parameters.AddWithValue("@lenderid", lendId);
-                    aaa.Parameters.AddWithValue("@approverid", lbl_loginid.Text.Trim());
-                    aaa.Parameters.AddWithValue("@cdate", DateTime.Now.ToString());
-                    aaa.ExecuteNonQuery();
-                    email.sendSystemMsg(lbl_loginid.Text.Trim(), loginid, "文件借阅申请批准通知", "文件：" + fullname + " 借阅申请已经转交给您批准。请尽快办理! 留言内容：" + TextBox3.Text.Trim(), DateTime.Now, 1);
+                    string sql1 = "insert into lentfile (fileno, fname, lenderid,approverid,state,cdate, downloads,prints,from_bit,from_id) values (@fileno,@fname,@lenderid,@approverid,'待批',@cdate," + downloads + "," + prints + ",1," + id + ")";
+                    cmd = new SqlCommand(sql1, con);
+                    cmd.Parameters.AddWithValue("@fileno", upflno);
+                    cmd.Parameters.AddWithValue("@fname", fname);
+                    cmd.Parameters.AddWithValue("@lenderid", lendId);
+                    cmd.Parameters.AddWithValue("@approverid", lbl_loginid.Text.Trim());
+                    cmd.Parameters.AddWithValue("@cdate", DateTime.Now.ToString());
+                    cmd.ExecuteNonQuery();
+                    email.sendSystemMsg(lbl_loginid.Text.Trim(), loginid, "文件借阅申请批准通知", "文件：" + fname + " 借阅申请已经转交给您批准。请尽快办理! 留言内容：" + TextBox3.Text.Trim(), DateTime.Now, 1);
                     if (CheckBox10.Checked)
                     {
-                        dealEmail("文件：" + fullname + " 借阅申请已经转交给您批准。请尽快办理! 留言内容：" + TextBox3.Text.Trim(), lbl_loginid.Text.Trim());
+                        dealEmail("文件：" + fname + " 借阅申请已经转交给您批准。请尽快办理! 留言内容：" + TextBox3.Text.Trim(), lbl_loginid.Text.Trim());
                     }
                 }
                 #endregion
@@ -368,15 +368,14 @@ public partial class myWorks_lentRecords : System.Web.UI.Page
         }
         finally
         {
-            if (myblogreader != null) myblogreader.Close();
+            if (reader != null) reader.Close();
             if (con != null) con.Close();
         }
         #endregion
         //刷新父窗体中内容
         if (ref_flag)
         {
-            sql = "<script>window.parent['homeLeft'].location='left.aspx?a=1'</script>";
-            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), " ", sql, false);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), " ", "<script>window.parent['homeLeft'].location='left.aspx?a=1'</script>", false);
             TextBox3.Text = "";
             mlist.Clear();
             ViewState["fid"] = mlist;

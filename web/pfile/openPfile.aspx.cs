@@ -122,8 +122,8 @@ public partial class pfile_openPfile : System.Web.UI.Page
          {
              sql = "select ftype.openWay from ftype, pfile where pfile.ftype=ftype.ftype and pfile.fileno='" + fno.Replace("'", "''") + "'";
 
-             sql =LDBcon.comClassRetStr(sql, "openWay");
-             if (sql.Trim() == "0-直接打开")
+             string openWay = LDBcon.comClassRetStr(sql, "openWay");
+             if (openWay.Trim() == "0-直接打开")
              {
                  openDirect(fpath);
              }
