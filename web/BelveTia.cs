@@ -76,7 +76,7 @@ public class BelveTia
                 s = s + "0";
             }
 
-            MZ = s + Convert.ToString(MM);
+            MZ = s + MM;
             return fc + "-" + MZ;
         }
     }

@@ -190,16 +190,13 @@ public class common
         switch (curStr)
         {
             case "year":
-                DateTime tm1 = DateTime.Now;
-                fileno = Convert.ToString(tm1.Year);
+                fileno = Convert.ToString(DateTime.Now.Year);
                 break;
             case "month":
-                DateTime tm2 = DateTime.Now;
-                fileno = Convert.ToString(tm2.Month);
+                fileno = Convert.ToString(DateTime.Now.Month);
                 break;
             case "day":
-                DateTime tm3 = DateTime.Now;
-                fileno = Convert.ToString(tm3.Day);
+                fileno = Convert.ToString(DateTime.Now.Day);
                 break;
             case "nows":
                 fileno = String.Format("{0:yyyyMMddHHmmss}", DateTime.Now);

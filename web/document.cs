@@ -58,7 +58,7 @@ public class document
     public static bool checkSameFileno(string fileno)
     {
         SqlConnection conn = LDBcon.getcon();
-        SqlCommand cnn; ;
+        SqlCommand cnn;
         SqlDataReader sdr;
         bool sbit = false;
         try

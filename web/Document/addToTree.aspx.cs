@@ -140,7 +140,7 @@ public partial class Document_addToTree : System.Web.UI.Page
                         //排除已存在的附件
                         if (LDBcon.comClassRetStr(oldfno, "fileno") == "")
                         {
-                            string sb = ss + Convert.ToInt32(n.Value.Trim()) + ",'" + sqlStr(Convert.ToString(n.Text)) + "')";
+                            string sb = ss + Convert.ToInt32(n.Value.Trim()) + ",'" + sqlStr(n.Text) + "')";
 
                             //执行添加
                             cmd = new SqlCommand(sb, con);

@@ -574,13 +574,13 @@ public partial class docList : System.Web.UI.Page
     {
         Label7.Text = "查询结果";
         lbl_state.Text = "";
-        string keyword = txtKeyword.Text.ToString().Trim().ToLower(); 
+        string keyword = txtKeyword.Text.Trim().ToLower(); 
         if (keyword == "")
         {
             txtKeyword.Focus();
             return;
         }
-        string dpdkeyword = dpdKeywords.SelectedValue.ToString().Trim();
+        string dpdkeyword = dpdKeywords.SelectedValue.Trim();
         if (dpdkeyword == "")
         {
             dpdKeywords.Focus();
@@ -624,8 +624,8 @@ public partial class docList : System.Web.UI.Page
             attSearch(keyword);
             return;
         }
-        string startDate = txtD1.Value.ToString().Trim();
-        string endDate = txtD2.Value.ToString().Trim();
+        string startDate = txtD1.Value.Trim();
+        string endDate = txtD2.Value.Trim();
         if (Radio2.Checked) //精确查询
         {
             if (Checkbox1.Checked)//选中时间范围

@@ -22,7 +22,7 @@ public partial class Document_OperationDocuments : System.Web.UI.Page
             {
                 int tree_roleid = LDBcon.comClassRetInt("select roleid from vtUser where loginid='" + this.tree_loginid + "'", "RoleID");
                 string docClassDeep = LDBconTow.getstring_top();
-                string CheckAuthority_roleName = LDBcon.comClassRetStr("select rolename from vtrole where  roleid= " + tree_roleid, "rolename").ToLower(); ;
+                string CheckAuthority_roleName = LDBcon.comClassRetStr("select rolename from vtrole where  roleid= " + tree_roleid, "rolename").ToLower();
                 LDBcon.get22(TreeView1, docClassDeep,"K0", "docList.aspx", "homeRight", tree_roleid, tree_loginid, CheckAuthority_roleName);
             }
             catch { }

@@ -548,11 +548,11 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
         {
             string loginid = Session["loginID"].ToString();
             MultiView1.ActiveViewIndex = 0;
-            mytext.Value = LDBcon.comClassRetStr("select fname from pfile where id="+System.Convert.ToInt32(System.Convert.ToString(Request.QueryString["id"]).Trim()), "fname");
+            mytext.Value = LDBcon.comClassRetStr("select fname from pfile where id="+System.Convert.ToInt32(Request.QueryString["id"].Trim()), "fname");
             txtkeyword.Text = mytext.Value;
 
             int roleNum = LDBcon.comClassRetInt("select roleid from vtUser where loginid='" + loginid + "'", "RoleID");
-            string rolename = LDBcon.comClassRetStr("select rolename from vtrole where  roleid= " + roleNum, "rolename").ToLower(); ;
+            string rolename = LDBcon.comClassRetStr("select rolename from vtrole where  roleid= " + roleNum, "rolename").ToLower();
             string sqlBuild = LDBconTow.getstring_top();
             LDBcon.getRead(TreeView1, sqlBuild, "K0", "", "", roleNum, rolename);
 
@@ -1239,16 +1239,16 @@ public class Document_pfileToDoc : System.Web.UI.Page, System.Web.SessionState.I
 
         ///载入自定义信息
 
-        nvarchar1 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar1'", "show_name"); ;
-        nvarchar2 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar2'", "show_name"); ;
-        nvarchar3 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar3'", "show_name"); ;
-        nvarchar4 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar4'", "show_name"); ;
-        nvarchar5 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar5'", "show_name"); ;
-        nvarchar6 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar6'", "show_name"); ;
-        nvarchar7 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar7'", "show_name"); ;
-        nvarchar8 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar8'", "show_name"); ;
-        date1 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='date1'", "show_name"); ;
-        date2 =LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='date2'", "show_name"); ;
+        nvarchar1 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar1'", "show_name");
+        nvarchar2 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar2'", "show_name");
+        nvarchar3 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar3'", "show_name");
+        nvarchar4 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar4'", "show_name");
+        nvarchar5 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar5'", "show_name");
+        nvarchar6 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar6'", "show_name");
+        nvarchar7 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar7'", "show_name");
+        nvarchar8 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='nvarchar8'", "show_name");
+        date1 = LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='date1'", "show_name");
+        date2 =LDBcon.comClassRetStr("select show_name from user_adds where vtfile_name='date2'", "show_name");
 
         if (nvarchar1 != "")
         {

@@ -130,7 +130,7 @@ public class SystemManagement_LogManagement : System.Web.UI.Page, System.Web.Ses
         if (e.CommandName == "delete")
         {
             Label lbl = (Label)e.Item.FindControl("Label1");
-            int userid = Convert.ToInt32((Convert.ToString(lbl.Text)));
+            int userid = Convert.ToInt32(lbl.Text);
             //然后在删除语句中用where限制字段
             String qry = "delete  from vtlog where logid=" + userid;
             LDBcon.executeQry(qry);

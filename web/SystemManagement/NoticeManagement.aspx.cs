@@ -120,15 +120,15 @@ public partial class SystemManagement_NoticeManagement : System.Web.UI.Page
     protected void btnSubmit_Click(object sender, EventArgs e)
     {
         lbl_state.Text = "";
-        string keyword = txtKeyword.Text.ToString().Trim().ToLower();
+        string keyword = txtKeyword.Text.Trim().ToLower();
         if (keyword == "")
         {
             txtKeyword.Focus();
             return;
         }
-        string dpdkeyword = dpdKeywords.SelectedValue.ToString();
-        string StartDate = txtD1.Value.ToString().Trim();
-        string EndDate = txtD2.Value.ToString().Trim();
+        string dpdkeyword = dpdKeywords.SelectedValue;
+        string StartDate = txtD1.Value.Trim();
+        string EndDate = txtD2.Value.Trim();
         if (dpdkeyword == "")
         {
             dpdKeywords.Focus();

@@ -73,7 +73,7 @@ public class SystemManagement_SettingRole : System.Web.UI.Page, System.Web.Sessi
         if (e.CommandName == "delete")
         {
             Label lbl = (Label)e.Item.FindControl("lbl_roleid");
-            int id = Convert.ToInt32((Convert.ToString(lbl.Text)));
+            int id = Convert.ToInt32(lbl.Text);
             if (LDBcon.checkexit("select roleid from vtrole where roleid= " + id + " and roleName='db_owner' "))
             {
                 commons.MsgBox("系统管理员角色不能删除!");

@@ -120,7 +120,7 @@ public partial class SystemManagement_SystemSettings : System.Web.UI.Page
                 }
                 else if (node.Name.Trim().ToLower() == "defaultfilestate")
                 {
-                    this.DropDownList3.Items.FindByValue(node.InnerText.Trim()).Selected = true;;
+                    this.DropDownList3.Items.FindByValue(node.InnerText.Trim()).Selected = true;
                 }
                 else if (node.Name.Trim().ToLower() == "serverip")
                 {

@@ -42,7 +42,7 @@ public partial class SystemManagement_UserManagement : System.Web.UI.Page
         {
             //获取该条记录编号
             Label lbluid = (Label)e.Item.FindControl("Label1");
-            int uid = Convert.ToInt32(Convert.ToString(lbluid.Text));
+            int uid = Convert.ToInt32(lbluid.Text);
             //限制删除admin
             if (check_admin(uid))
             {

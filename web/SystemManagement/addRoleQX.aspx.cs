@@ -44,7 +44,7 @@ public partial class SystemManagement_addRoleQX : System.Web.UI.Page
             }
             catch
             {
-                Response.Write("数据加载出错。。。。。。"); ;
+                Response.Write("数据加载出错。。。。。。");
             }
             
         }
@@ -120,7 +120,7 @@ public partial class SystemManagement_addRoleQX : System.Web.UI.Page
         }
         this.chk_allXX.Checked = false;
         this.Label3.Text = "";
-        this.Label2.Text = LDBcon.comClassRetStr("select treeName from vtTree where treeid=" + sqlInt(TreeView1.SelectedNode.Value.Trim()), "treeName"); ;
+        this.Label2.Text = LDBcon.comClassRetStr("select treeName from vtTree where treeid=" + sqlInt(TreeView1.SelectedNode.Value.Trim()), "treeName");
     }
     protected void Button1_Click(object sender, EventArgs e)
     {

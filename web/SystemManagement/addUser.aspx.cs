@@ -80,7 +80,7 @@ public partial class SystemManagement_addUser : System.Web.UI.Page
         if (!check())
             return;
         
-        string roleid = Convert.ToString(pdp_role.SelectedValue.Trim());
+        string roleid = pdp_role.SelectedValue.Trim();
 
         string loginid = txt_loginid.Text.Trim();
 

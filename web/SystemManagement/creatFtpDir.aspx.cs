@@ -138,7 +138,7 @@ public partial class SystemManagement_creatFtpDir : System.Web.UI.Page
 
             //ftp成功插入数据表
             LDBcon.executeQry(string.Format("insert into ftp (ftpName,fatherid,ftpPath,cdate,cloginid) values ('{0}',{1},'{2}','{3}','{4}')",
-                TextBox1.Text.Trim().Replace("'", "''"), Label2.Text.Trim(), (ftppath + "/" + TextBox1.Text.Trim()).Replace("'", "''"), DateTime.Now.ToString(), System.Convert.ToString(loginid)));
+                TextBox1.Text.Trim().Replace("'", "''"), Label2.Text.Trim(), (ftppath + "/" + TextBox1.Text.Trim()).Replace("'", "''"), DateTime.Now.ToString(), loginid));
 
             Label3.Text = "操作提示：文件夹创建成功！";
             TextBox1.Text = "";

@@ -36,7 +36,7 @@ public partial class SystemManagement_filePic : System.Web.UI.Page
             {
                 fname = Path.GetFileName(f);
                 if (fname.ToLower() != "thumbs.db")
-                    ht.Add((object)fname, (object)(ppath + fname));//显示文件名
+                    ht.Add(fname, ppath + fname);//显示文件名
             }
         }
         catch { }

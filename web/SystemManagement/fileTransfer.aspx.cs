@@ -141,7 +141,7 @@ public partial class SystemManagement_fileTransfer : System.Web.UI.Page
             if (ckTmp.Checked )
             {
                 myExit = true;
-                alist.Add((object)ckTmp.ValidationGroup.ToString());
+                alist.Add(ckTmp.ValidationGroup);
             }
         }
         if (myExit == false)

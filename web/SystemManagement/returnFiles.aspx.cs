@@ -197,15 +197,15 @@ public partial class SystemManagement_returnFiles : System.Web.UI.Page , System.
     {
 
         lbl_state.Text = "";
-        string keyword = txtKeyword.Text.ToString().Trim().ToLower().Replace("'", "''");
+        string keyword = txtKeyword.Text.Trim().ToLower().Replace("'", "''");
         if (keyword == "")
         {
             txtKeyword.Focus();
             return;
         }
-        string dpdkeyword = dpdKeywords.SelectedValue.ToString();
-        string startDate = txtD1.Value.ToString().Trim().Replace("'", "''");
-        string endDate = txtD2.Value.ToString().Trim().Replace("'", "''");
+        string dpdkeyword = dpdKeywords.SelectedValue;
+        string startDate = txtD1.Value.Trim().Replace("'", "''");
+        string endDate = txtD2.Value.Trim().Replace("'", "''");
         if (dpdkeyword == "" || dpdKeywords.Items.FindByValue(dpdkeyword) == null)
         {
             dpdKeywords.Focus();

@@ -204,15 +204,15 @@ public partial class SystemManagement_returnLentFile : System.Web.UI.Page
     protected void btnSubmit_Click(object sender, EventArgs e)
     {
         lbl_state.Text = "";
-        string keyword = txtKeyword.Text.ToString().Trim().ToLower().Replace("'", "''");
+        string keyword = txtKeyword.Text.Trim().ToLower().Replace("'", "''");
         if (keyword == "")
         {
             txtKeyword.Focus();
             return;
         }
-        string dpdkeyword = dpdKeywords.SelectedValue.ToString();
-        string sDate = txtD1.Value.ToString().Trim().Replace("'", "''");
-        string eDate = txtD2.Value.ToString().Trim().Replace("'", "''");
+        string dpdkeyword = dpdKeywords.SelectedValue;
+        string sDate = txtD1.Value.Trim().Replace("'", "''");
+        string eDate = txtD2.Value.Trim().Replace("'", "''");
         if (dpdkeyword == "" || dpdKeywords.Items.FindByValue(dpdkeyword) == null)
         {
             dpdKeywords.Focus();

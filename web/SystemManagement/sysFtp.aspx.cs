@@ -22,7 +22,7 @@ public partial class SystemManagement_sysFtp : System.Web.UI.Page
         if (!IsPostBack)
         {
             //判断画面访问权限
-            string loginname = Session["loginid"].ToString(); ;
+            string loginname = Session["loginid"].ToString();
             string rolename = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginname + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
             if (!document.checkRight(loginname, "vtRole", "ftpMgt"))
             {

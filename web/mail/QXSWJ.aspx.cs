@@ -12,7 +12,7 @@ public partial class SystemManagement_QXSWJ : System.Web.UI.Page
     {
         if (!IsPostBack)
         {
-            Response.Redirect("XSWJ.aspx?file=" + Convert.ToString(Request.QueryString["file"]) + "&hz=" + Convert.ToString(Request.QueryString["hz"]));
+            Response.Redirect("XSWJ.aspx?file=" + Request.QueryString["file"] + "&hz=" + Request.QueryString["hz"]);
         }
     }
 }

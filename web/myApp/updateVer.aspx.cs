@@ -299,7 +299,7 @@ public partial class Document_updateVer : System.Web.UI.Page
                 }                
             }
             thedr.Close();
-            thedr = null; ;
+            thedr = null;
         }
         catch
         {
@@ -308,7 +308,7 @@ public partial class Document_updateVer : System.Web.UI.Page
         finally
         {
             thecon.Close();
-            thecon = null; ;
+            thecon = null;
         }
 
         if (oldsaveway != "database" && (TextBox3.Text.Trim().IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || TextBox3.Text.IndexOf('\\') >= 0 || filename.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0) || (oldsaveway == "folder" && isScriptTail(filename)))

@@ -45,10 +45,10 @@ public class pfile_pfiles : System.Web.UI.Page
             }
 
             //显示指定文件夹的文件,记住这个树在什么文件夹展开的
-            this.Label1.Text = Convert.ToString(Request.QueryString["id"]);
+            this.Label1.Text = Request.QueryString["id"];
 
             //保存父目录
-            Label3.Text = Convert.ToString(Request.QueryString["id"]);
+            Label3.Text = Request.QueryString["id"];
 
             //加载面包屑
             try

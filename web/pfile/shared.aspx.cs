@@ -22,7 +22,7 @@ public partial class pfile_shared : System.Web.UI.Page
         if (!IsPostBack)
         {
            
-            Label1.Text = LDBcon.comClassRetStr("select folderName from pFolder where folderid='" + Convert.ToString(Request.QueryString["id"]).Replace("'", "''") + "'", "folderName");
+            Label1.Text = LDBcon.comClassRetStr("select folderName from pFolder where folderid='" + Request.QueryString["id"].Replace("'", "''") + "'", "folderName");
 
            
             LDBconTow.dropdownlistBind(DropDownList1, "nameValue", "nameValue", "", "select distinct * from dataDetails where dataname='部门'");
@@ -56,7 +56,7 @@ public partial class pfile_shared : System.Web.UI.Page
         SqlConnection con = LDBcon.getcon();
         SqlCommand cmd = con.CreateCommand();
         cmd.CommandText = "select loginid from pFolderPower where folderid=@folderid";
-        cmd.Parameters.AddWithValue("@folderid", Convert.ToString(Request.QueryString["id"]));
+        cmd.Parameters.AddWithValue("@folderid", Request.QueryString["id"]);
         con.Open();
         SqlDataReader dr =cmd .ExecuteReader();
         string s = "";
@@ -110,7 +110,7 @@ public partial class pfile_shared : System.Web.UI.Page
         {
             fs.Remove(lbn.CommandName);
             loginid = GetLoginidByUid(lbn.CommandName);
-            LDBcon.executeQry("delete from pFolderPower where folderid='" + Convert.ToString(Request.QueryString["id"]).Replace("'", "''") + "' and ownerloginid='" + ologinid.Replace("'", "''") + "' and loginid='" + loginid.Replace("'", "''") + "'");
+            LDBcon.executeQry("delete from pFolderPower where folderid='" + Request.QueryString["id"].Replace("'", "''") + "' and ownerloginid='" + ologinid.Replace("'", "''") + "' and loginid='" + loginid.Replace("'", "''") + "'");
         }
         this.ViewState["fs"] = fs;
         Dr2Fy(fs);
@@ -231,7 +231,7 @@ public partial class pfile_shared : System.Web.UI.Page
                 loginid = GetLoginidByUid(chk.ToolTip);
                 if (ologinid != loginid)
                 {
-                    string folderid = Convert.ToString(Request.QueryString["id"]).Replace("'", "''");
+                    string folderid = Request.QueryString["id"].Replace("'", "''");
                     if (LDBcon.comClassRetStr("select folderid from pfolderpower where folderid='" + folderid + "' and ownerloginid='" + ologinid.Replace("'", "''") + "' and loginid='" + loginid.Replace("'", "''") + "'", "folderid") == "")
                     {
                         LDBcon.executeQry(string.Format("insert into pFolderPower (folderid,ownerloginid,loginid) values ('{0}','{1}','{2}')", folderid, ologinid.Replace("'", "''"), loginid.Replace("'", "''")));

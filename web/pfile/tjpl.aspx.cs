@@ -21,7 +21,7 @@ public partial class pfile_tjpl : System.Web.UI.Page
         if (!IsPostBack)
         {
           
-            Label2.Text = Convert.ToString(Request.QueryString["id"]).Trim();
+            Label2.Text = Request.QueryString["id"].Trim();
             Label1.Text = LDBcon.comClassRetStr("select fname from pfile where fileno='" + Label2.Text.Trim().Replace("'", "''") + "'", "fname");
         }
     }
