@@ -434,8 +434,6 @@ public class CryptoHelp
         stmt.Flush(); // 写缓存中的数据
         stmt.Close(); // 一定关闭请求流
 
-        if (fs.CanWrite)
-            fs.Flush();
         fs.Close();
         if (uploadResponse != null)
             uploadResponse.Close();
