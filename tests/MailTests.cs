@@ -191,6 +191,14 @@ public class MailTests
         Assert.Equal(Attachment, b.Download(link));
         b.PostBack(Regex.Match(System.Net.WebUtility.HtmlDecode(b.Html), "__doPostBack\\('([^']*LinkButton1)'").Groups[1].Value);
         Assert.Equal(Attachment, b.Download(Regex.Match(b.Html, "window.open\\('([^']*downfile.aspx[^']*)'").Groups[1].Value));
+
+        // another user given the same addresses reads nothing, leaves it unread and gets no attachment
+        Send("t-other", false, Attachment, "mu2");
+        int other = MsgId("t-other", "mu2");
+        var mu3 = Browser.Login("mu3", "mu3").Get("/mail/checkMail.aspx?id=" + other);
+        Assert.DoesNotContain("body of t-other", mu3.Html);
+        Assert.Equal(false, MailDb.Scalar("select reads from msg where id=@p0", other));
+        Assert.Empty(mu3.Download("/mail/" + link));
     }
 
     [Fact]

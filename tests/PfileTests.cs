@@ -103,6 +103,11 @@ public class PfileTests
 
         string list = b.Get("/pfile/pfiles.aspx?id=" + folder).Html;
         Assert.Contains("lotAdd.aspx?pfile_treeid=" + folder, list);
+        // another user given the folder's address is refused its list
+        AddUser("pfother");
+        var other = Browser.Login("pfother", "pw").Get("/pfile/pfiles.aspx?id=" + folder);
+        Assert.EndsWith("NoAuthority.aspx", other.Url.AbsolutePath);
+        Assert.DoesNotContain("minutes", other.Html);
         foreach (var file in new[] { new[] { "minutes", "meeting minutes" }, new[] { "agenda", "items" } })
         {
             string id = Str("select id from pfile where fname='" + file[0] + "' and folderno=" + folder, "id");
@@ -128,6 +133,9 @@ public class PfileTests
         b.Get("/pfile/openPfile.aspx?fileno=" + fileno);
         Assert.Contains("notOpen/openByCtrl.aspx", b.Url.ToString());
         Assert.Equal("kept on ftp", File.ReadAllText(Disk("../users/admin/sysPConfig.tmp")));
+        // another user given the file's address is refused it
+        AddUser("pfftp");
+        Assert.Contains("您没有打开此文件的权限", Browser.Login("pfftp", "pw").Get("/pfile/openPfile.aspx?fileno=" + fileno).Html);
 
         // a type set to open directly reaches the browser as a download
         b.Get("/SystemManagement/setFtype.aspx").Post("Button1", "Text1", "txt", "DropDownList1", "0-直接打开");

@@ -257,6 +257,15 @@ public class SysUsersTests
         Assert.Equal("True", Str("select drop_yes from user_adds where vtfile_name='date2'", "drop_yes"));
 
         string id = Str("select id from user_adds where vtfile_name='nvarchar7'", "id");
+        // a user whose system-management right is taken while the list is open deletes nothing
+        LDBcon.executeQry("insert into vtRole (rolename,roleType,sys,sysMgt,folderMgt,ftpMgt,userRoleMgt,othersMgt) values ('sys1字段','',0,1,0,0,0,0)");
+        AddUser("sys1fields", "pw", RoleId("sys1字段"), "", approverYes: 0);
+        var u = Browser.Login("sys1fields", "pw").Get(Sys + "userAdds.aspx");
+        LDBcon.executeQry("update vtRole set sysMgt=0 where rolename='sys1字段'");
+        u.ClickImage(NameAfter(u, Span(u, "Label4", id), "ImageButton6"));
+        Assert.EndsWith("NoAuthority.aspx", u.Url.AbsolutePath);
+        Assert.True(LDBcon.checkexit("select id from user_adds where id=" + id));
+
         b.Get(Sys + "userAdds.aspx");
         Assert.Contains("sys1合同号", b.Html);
         b.ClickImage(NameAfter(b, Span(b, "Label4", id), "ImageButton6"));

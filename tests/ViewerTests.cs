@@ -139,6 +139,11 @@ public class ViewerTests
         Assert.NotEqual("", b.Html.Trim());
         Assert.Equal("report v1", File.ReadAllText(stored));
 
+        // saved after the session has ended: the document stays
+        var ended = new Browser { Html = editor, Url = b.Url };
+        ended.Upload(null, "uploadfile", "report.doc", Encoding.UTF8.GetBytes("report v2, no session"));
+        Assert.Equal("report v1", File.ReadAllText(stored));
+
         b.Html = editor;
         b.Upload(null, "uploadfile", "report.doc", Encoding.UTF8.GetBytes("report v2, edited"));
         Assert.Equal("", b.Html.Trim());

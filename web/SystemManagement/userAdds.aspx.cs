@@ -18,18 +18,16 @@ public partial class SystemManagement_userAdds : System.Web.UI.Page
             Response.Redirect("../relogin.aspx");
         }
 
+        string loginID = Session["loginID"].ToString();
+        string rolename = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginID.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
+
+        if (!document.checkRight(loginID, "vtRole", "sysMgt") && rolename != "db_owner")
+        {
+            Response.Redirect("../NoAuthority.aspx");
+        }
+
         if (!this.Page.IsPostBack)
         {
-            string loginID = Session["loginID"].ToString();
-            string rolename = LDBcon.comClassRetStr("select vtrole.rolename from vtrole, vtuser where vtuser.loginid='" + loginID.Replace("'", "''") + "' and vtuser.roleid=vtrole.roleid ", "rolename").ToLower();
-
-            if (!document.checkRight(loginID, "vtRole", "sysMgt") && rolename != "db_owner")
-            {
-                Response.Redirect("../NoAuthority.aspx");
-            }
-          
-           
-            
             getlist();
             
         } 

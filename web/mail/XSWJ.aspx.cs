@@ -11,6 +11,11 @@ public partial class SystemManagement_XSWJ : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["loginid"] == null)
+        {
+            Response.Redirect("../relogin.aspx");
+            return;
+        }
         if (Request.QueryString["hz"] != null)
         {
 
@@ -76,8 +81,9 @@ public partial class SystemManagement_XSWJ : System.Web.UI.Page
         {
 
             int trumpImageIndex = 0;
-            SqlCommand objSqlCommand = new SqlCommand("SELECT   fcontents   FROM   msgAttachs   WHERE   Id=@id", conn);
+            SqlCommand objSqlCommand = new SqlCommand("SELECT   fcontents   FROM   msgAttachs   WHERE   Id=@id and Id in (select attId from msg where receiverid=@loginid or senderid=@loginid)", conn);
             objSqlCommand.Parameters.AddWithValue("@id", attid);
+            objSqlCommand.Parameters.AddWithValue("@loginid", Session["loginid"].ToString());
             SqlDataReader objSqlDataReader = objSqlCommand.ExecuteReader();
             objSqlDataReader.Read();
             byte[] content = new Byte[objSqlDataReader.GetBytes(trumpImageIndex, 0, null, 0, System.Int32.MaxValue)]; // read all the bytes

@@ -25,7 +25,8 @@ public partial class mail_checkMail : System.Web.UI.Page
     protected string GetMsgId()
     {
         long msgId;
-        if (long.TryParse((Request.QueryString["id"] ?? "").Trim(), out msgId))
+        if (long.TryParse((Request.QueryString["id"] ?? "").Trim(), out msgId) && Session["loginid"] != null
+            && Convert.ToInt32(DBHelper.GetScalar("select count(*) from msg where id=@id and receiverid=@loginid", new SqlParameter("@id", msgId), new SqlParameter("@loginid", Session["loginid"].ToString()))) > 0)
         {
             return msgId.ToString();
         }

@@ -18,12 +18,24 @@ public partial class msDoc_saveInfo : System.Web.UI.Page
 
     public void GetFormInfo()
     {
+        if (Session["loginid"] == null)
+        {
+            Response.Write("您的会话已经过期,请重新登录!");
+            return;
+        }
         try
         {
             string fileUrl = Request.Form["fileUrl"].ToString().Trim();
             System.Web.HttpPostedFile file = Request.Files["uploadfile"];
 
-            file.SaveAs(Server.MapPath(fileUrl));
+            //只保存到文件夹存储(folderFiles)和用户文件夹(users)之内
+            string savePath = System.IO.Path.GetFullPath(Server.MapPath(fileUrl));
+            if (!savePath.StartsWith(Server.MapPath("~/folderFiles") + System.IO.Path.DirectorySeparatorChar) && !savePath.StartsWith(Server.MapPath("~/users") + System.IO.Path.DirectorySeparatorChar))
+            {
+                Response.Write("文件路径错误");
+                return;
+            }
+            file.SaveAs(savePath);
         }
         catch (System.Exception ex)
         {

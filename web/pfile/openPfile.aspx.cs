@@ -25,6 +25,13 @@ public partial class pfile_openPfile : System.Web.UI.Page
         }
 
         string fileno = Request["fileno"].ToString().Trim();//文件编号
+        if (Convert.ToInt32(DBHelper.GetScalar("select count(*) from pfile, pFolder where pfile.folderno=pFolder.folderid and pfile.fileno=@fileno and pFolder.ownerloginid=@loginid",
+            new System.Data.SqlClient.SqlParameter("@fileno", fileno), new System.Data.SqlClient.SqlParameter("@loginid", loginid))) == 0)
+        {
+            commons.MsgBox("您没有打开此文件的权限!");
+            commons.closeWindow();
+            return;
+        }
         
         string spath = LDBcon.comClassRetStr("select ftpPath from Pfile where fileno='" + fileno.Replace("'", "''") + "'", "ftpPath");//获取文件ftp路径
         string sourcepth = "";

@@ -43,6 +43,11 @@ public class pfile_pfiles : System.Web.UI.Page
             {
                 return;
             }
+            if (Convert.ToInt32(DBHelper.GetScalar("select count(*) from pFolder where folderid=@folderid and ownerloginid=@loginid",
+                new SqlParameter("@folderid", folderNumber), new SqlParameter("@loginid", Session["loginID"].ToString()))) == 0)
+            {
+                Response.Redirect("../NoAuthority.aspx");
+            }
 
             //显示指定文件夹的文件,记住这个树在什么文件夹展开的
             this.Label1.Text = Request.QueryString["id"];
