@@ -28,7 +28,7 @@ public class DESHelper
     /// </summary>
     /// <param name="encryptString">待加密的字符串</param>
     /// <param name="encryptKey">加密密钥,要求为8位</param>
-    /// <returns>加密成功返回加密后的字符串，失败返回源串</returns>
+    /// <returns>返回加密后的字符串，失败时抛出异常</returns>
     private static  byte[] Keys = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
     public static string EncryptDES(string encryptString, string encryptKey)
     {
@@ -46,7 +46,7 @@ public class DESHelper
         }
         catch
         {
-            return encryptString;
+            throw;
         }
     }
     #endregion

@@ -27,6 +27,15 @@ public class DbTests
     }
 
     [Fact]
+    public void HelpersAnswerEmptyResultsAndFailedFtpCallsAsSuch()
+    {
+        Assert.Equal(0, LDBcon.getmax("select max(id) from notice where id=-1"));
+        Assert.Empty(VtService.SelectUser(""));
+        // no FTP server listens on port 1: the folder is not made, and the caller is told
+        Assert.False(sysftp.createPfolderBool("ftp://127.0.0.1:1/none", Path.Combine(SiteFixture.RepoRoot, "web/vtConfig.xml")));
+    }
+
+    [Fact]
     public void IdentityOfTheInsertedRowIsReturned()
     {
         string first = LDBcon.GetIdentity("insert into notice (theme) values ('ident-a');select @@identity");

@@ -232,6 +232,11 @@ public class DocsTests
         Assert.Equal("admin", MailDb.Scalar("select delapprover from vtfile where id=@p0", id));
         Assert.Equal("待审", Str("select state from toapproveFile where fileno='ED-001' and leaderid='echk'", "state"));
         Assert.Equal("文件审核通知", Str("select topic from msg where receiverid='echk'", "topic"));
+
+        // a document without a creation date shows all its fields, so saving it keeps them
+        Exec("update vtfile set cdate=null where id=@id", "@id", id);
+        b.Get("changeDocP.aspx?id=" + id).Post("Button1");
+        Assert.Equal("计划", Str("select keywords from vtfile where id=" + id, "keywords"));
     }
 
     [Fact]

@@ -8,6 +8,8 @@ public class HelperTests
         string stored = DESHelper.EncryptDES("s3cret-密码", LDBcon.crppwd);
         Assert.NotEqual("s3cret-密码", stored);
         Assert.Equal("s3cret-密码", DESHelper.DecryptDES(stored, LDBcon.crppwd));
+        // a key too short to encrypt with fails instead of giving the text back as if encrypted
+        Assert.ThrowsAny<System.Exception>(() => DESHelper.EncryptDES("s3cret-密码", "short"));
     }
 
     [Fact]

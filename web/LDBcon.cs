@@ -532,7 +532,7 @@ public class LDBcon
             cmd = null;
             con.Close();
         }
-        return Convert.ToInt32(mystr);
+        return mystr == "" ? 0 : Convert.ToInt32(mystr);
     }
     /// <summary>
     /// 判断是否存在相应记录

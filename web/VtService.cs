@@ -95,10 +95,9 @@ public class VtService
         connection.Open();
 
         List<vtUser> list = new List<vtUser>();
-        SqlDataReader sdr = command.ExecuteReader();
         try
         {
-           
+            SqlDataReader sdr = command.ExecuteReader();
             while (sdr.Read())
             {
                 vtUser vtFileAut = new vtUser();
@@ -179,32 +178,24 @@ public class sysftp
     public static void FtpManager(string fatherftp, string ftpUser,
                                         string ftpPassWord, string method)
     {
-        try
+        if (fatherftp.Substring(fatherftp.Length - 1, 1) == "/" || fatherftp.Substring(fatherftp.Length - 1, 1) == "\\")
         {
-            if (fatherftp.Substring(fatherftp.Length - 1, 1) == "/" || fatherftp.Substring(fatherftp.Length - 1, 1) == "\\")
-            {
-                fatherftp = fatherftp.Substring(0, fatherftp.Length - 1);
-            }
-            Uri uri = new Uri(fatherftp);
-            FtpWebRequest ftp = (FtpWebRequest)FtpWebRequest.Create(uri);
-
-            if (method == "MakeDirectory")
-                ftp.Method = "MKD";  //创建目录
-            if (method == "RemoveDirectory")
-                ftp.Method = "RMD";   //删除目录
-            if (method == "DeleteFile")
-                ftp.Method = "DELE";  //删除文件  当前目录存在文件或目录则出错
-
-            ftp.Credentials = new NetworkCredential(ftpUser.Trim(), ftpPassWord.Trim());
-
-            FtpWebResponse r = (FtpWebResponse)ftp.GetResponse();
-            r.Close();
-
+            fatherftp = fatherftp.Substring(0, fatherftp.Length - 1);
         }
-        catch
-        {
+        Uri uri = new Uri(fatherftp);
+        FtpWebRequest ftp = (FtpWebRequest)FtpWebRequest.Create(uri);
 
-        }
+        if (method == "MakeDirectory")
+            ftp.Method = "MKD";  //创建目录
+        if (method == "RemoveDirectory")
+            ftp.Method = "RMD";   //删除目录
+        if (method == "DeleteFile")
+            ftp.Method = "DELE";  //删除文件  当前目录存在文件或目录则出错
+
+        ftp.Credentials = new NetworkCredential(ftpUser.Trim(), ftpPassWord.Trim());
+
+        FtpWebResponse r = (FtpWebResponse)ftp.GetResponse();
+        r.Close();
     }
 
     #endregion

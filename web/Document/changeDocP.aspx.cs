@@ -191,7 +191,7 @@ public partial class Document_changeDocP : System.Web.UI.Page
 
                 dpdstate.Text = dr["filestate"].ToString().Trim();
                 txt_version.Text = dr["version"].ToString();
-                lblcdate.Text = String.Format("{0:yyyy-MM-dd}", Convert.ToDateTime(dr["cdate"]));
+                lblcdate.Text = String.Format("{0:yyyy-MM-dd}", dr["cdate"]);
                 txbkeyword.Text = dr["keywords"].ToString();
                 txt_note.Text = dr["note"].ToString();
                 txt_orderid.Text = dr["orderid"].ToString();
@@ -467,7 +467,7 @@ public partial class Document_changeDocP : System.Web.UI.Page
         }
         catch
         {
-
+            Button1.Enabled = false;
         }
         finally
         {
